@@ -1,0 +1,32 @@
+namespace TeltaTro.MelsaNex.Controllers
+{
+    using TeltaTro.MelsaNex.MIDisplayRssFeed.Dialogs;
+    using System;
+    using System.Runtime.InteropServices;
+
+    public class NotificationsPreferencesController : ModalDialogController, INotificationsPreferencesController
+    {
+        private NotificationsPreferencesDialog _notificationsPreferencesDialog;
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool ShowNotificationsPreferencesDialog(IntPtr owner)
+        {
+            bool flag = false;
+            // No dialog instance is ever assigned in this class, so unless one is set elsewhere
+            // the method returns false without showing anything.
+            NotificationsPreferencesDialog dialog = this._notificationsPreferencesDialog;
+            if (null != dialog)
+            {
+                Nullable<bool> flag2 = dialog.ShowModalDialog(owner, true);
+                // A null dialog result, as well as false, counts as not accepted.
+                flag = (flag2.HasValue && flag2.Value) ? true : flag;
+            }
+            return flag;
+        }
+
+        public virtual void ShowHelp()
+        {
+            TeltaTro.MelsaNex.Interop.InteropUtility.OpenHelpContext(10089);
+        }
+    }
+}
