@@ -1,4 +1,5 @@
 using System;
+using TeltaTro.MelsaNex.Controllers;
 
 namespace TeltaTro.MelsaNex.MiGeometry
 {
