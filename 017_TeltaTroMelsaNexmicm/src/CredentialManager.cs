@@ -110,6 +110,30 @@ namespace TeltaTro.MelsaNex.micm
             return MakeRequest(parentWindow, requestFactory, handleCredentialExceptions);
         }
 
+        /// <summary>
+        /// Sends the factory's request; on 401/407 asks for credentials, keeps them in Credentials and sends it again
+        /// </summary>
+        public HttpWebResponse MakeRequest(IntPtr parentWindow, IHttpRequestFactory webRequestFactory, bool handleCredentialExceptions = true)
+        {
+            _cryptUi = handleCredentialExceptions;
+            while (true)
+            {
+                var webRequest = webRequestFactory.CreateHttpWebRequest();
+                webRequest.Credentials = Credentials;
+                var postStream = webRequestFactory.PostStream;
+                try
+                {
+                    if (postStream != null)
+                        SendData(webRequest, postStream, webRequestFactory.StreamEncoding);
+                    return (HttpWebResponse)webRequest.GetResponse();
+                }
+                catch (WebException ex) when (handleCredentialExceptions)
+                {
+                    HandleWebException(parentWindow, webRequest, ex, null, webRequestFactory.AuthenticationHandler)?.Dispose();
+                }
+            }
+        }
+
         private HttpWebResponse HandleWebException(IntPtr parentWindow, HttpWebRequest webRequest, WebException ex, HttpWebResponse webResponse, IAuthenticationHandler authenticationHandler)
         {
             if (WebExceptionStatus.ProtocolError == ex.Status)

@@ -10,7 +10,12 @@ namespace TeltaTro.MelsaNex.micm
     {
         NoError = 0,
         Cancelled = 1,
-        OtherError = 2
+        OtherError = 2,
+        Abort = 3,
+        FailedToRetrieve = 4,
+        Success = NoError,
+        UserCancelled = Cancelled,
+        UserCancelledOperation = Cancelled
     }
 
     public interface IAuthenticationHandler

@@ -1,4 +1,4 @@
-namespace MiPro
+namespace mibase
 {
 	/// <summary>
 	/// Set only from inside this assembly; add-ins may read it but cannot change it.

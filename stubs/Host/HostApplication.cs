@@ -1,0 +1,91 @@
+// Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
+// that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
+// no MapBasic interpreter, windows or docking: it records and prints what it is asked.
+namespace TeltaTro.Host
+{
+    using System;
+    using System.Collections.Generic;
+    using TeltaTro.MelsaNex.Interop;
+    using TeltaTro.Types;
+
+    class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost
+    {
+        readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
+
+        static void Log(string format, params object[] args)
+        {
+            Console.WriteLine("host: " + format, args);
+        }
+
+        // ITeltaTro3 / ITeltaTro
+        public object Application { get { return this; } }
+        public object Parent { get { return this; } }
+        public string Name { get { return "Host"; } }
+        public string FullName { get { return GetType().Assembly.Location; } }
+        public string Version { get { return GetType().Assembly.GetName().Version.ToString(); } }
+        public bool Visible { get; set; }
+        public int LastErrorCode { get; set; }
+        public string LastErrorMessage { get; private set; }
+        public object MBApplications { get { return null; } }
+        public int ProductLevel { get { return 0; } }
+        public object MIMapGen { get { return null; } }
+
+        public void Do(string command)
+        {
+            LastErrorCode = 0;
+            LastErrorMessage = "";
+            Log("Do {0}", command);
+        }
+
+        public string Eval(string expression)
+        {
+            // No interpreter: every expression evaluates to the empty string.
+            LastErrorCode = 0;
+            LastErrorMessage = "";
+            Log("Eval {0}", expression);
+            return "";
+        }
+
+        public void RunCommand(string command) { Do(command); }
+        public void RunMenuCommand(int id) { Log("RunMenuCommand {0}", id); }
+        public object DataObject(int windowId) { return null; }
+        public void SetCallback(object callbackobject) { }
+
+        public void RegisterCallback(IntPtr callbackobject) { Log("RegisterCallback {0}", callbackobject); }
+        public void SetCallbackEvents(IntPtr callbackobject, int eventFlags) { Log("SetCallbackEvents {0} {1}", callbackobject, eventFlags); }
+        public void UnregisterCallback(IntPtr callbackobject) { Log("UnregisterCallback {0}", callbackobject); }
+
+        public object RegisterDockWindow(int hwnd, int domainid)
+        {
+            throw new NotSupportedException("The stand-in host has no docking system.");
+        }
+
+        public void UnregisterDockWindow(object dockWindow) { }
+
+        // ITeltaTroPro
+        public string EvalMapBasicCommand(string command) { return Eval(command); }
+        public void RunMapBasicCommand(string command, bool flag) { Do(command); }
+
+        public IMapBasicApplication GetMapBasicApplication(string mbxname)
+        {
+            MapBasicApplication mbx;
+            if (!_mapBasicApplications.TryGetValue(mbxname, out mbx))
+            {
+                _mapBasicApplications.Add(mbxname, mbx = new MapBasicApplication(mbxname));
+                Log("MapBasic application {0}", mbxname);
+            }
+            return mbx;
+        }
+
+        // IUnmanagedHost
+        public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }
+        public void RegisterAssembly(int domainId, string assemblyName) { Log("loaded {0}", assemblyName); }
+    }
+
+    /// <summary>The .mbx an add-in belongs to; the stand-in runs no MapBasic, so it only has its name.</summary>
+    class MapBasicApplication : IMapBasicApplication
+    {
+        public MapBasicApplication(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
+namespace TeltaTro.Types
+{
+    /// <summary>The application object the host hands to an add-in's Initialize.</summary>
+    public interface ITeltaTroPro
+    {
+        /// <summary>Evaluates a MapBasic expression and returns its value as text.</summary>
+        string EvalMapBasicCommand(string command);
+
+        /// <summary>Runs a MapBasic statement (the callers give no meaning for the flag).</summary>
+        void RunMapBasicCommand(string command, bool flag);
+
+        /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
+        IMapBasicApplication GetMapBasicApplication(string mbxname);
+    }
+}
