@@ -115,14 +115,14 @@ namespace TeltaTro.MelsaNex.Mws
       ReadAttributes(xmlReader);
       // Required children (RangeValueExpression, RangeThemeBinSet) are read directly, so XML
       // without them throws XmlException. Optional children are tested first.
-      xmlReader.ReadStartElement("FeatureStyleRangeTheme", StyleUtility.MWS_NAMESPACE);
+      xmlReader.ReadStartElement("FeatureStyleRangeTheme", MwsTags.nsMXPString);
 
       if(xmlReader.IsStartElement() && "Visibility".Equals(xmlReader.Name))
       {
         _visibility=new MwsVisibilityReader(xmlReader);
       }
       
-      xmlReader.ReadStartElement("RangeValueExpression", StyleUtility.MWS_NAMESPACE);
+      xmlReader.ReadStartElement("RangeValueExpression", MwsTags.nsMXPString);
       if (xmlReader.IsStartElement() &&
           ("StringValueExpression".Equals(xmlReader.Name) ||
            "NumericValueExpression".Equals(xmlReader.Name) ||
@@ -155,12 +155,12 @@ namespace TeltaTro.MelsaNex.Mws
       if (xmlReader.IsStartElement() && "RangeThemeBaseStyle".Equals(xmlReader.Name))
       {
         _mApplyStylePart = xmlReader.GetAttribute("applyStylePart");
-        xmlReader.ReadStartElement("RangeThemeBaseStyle", StyleUtility.MWS_NAMESPACE);
+        xmlReader.ReadStartElement("RangeThemeBaseStyle", MwsTags.nsMXPString);
         ReadStyles(_mBaseStyleList, xmlReader);
         xmlReader.ReadEndElement();
       }
 
-      xmlReader.ReadStartElement("RangeThemeBinSet", StyleUtility.MWS_NAMESPACE);
+      xmlReader.ReadStartElement("RangeThemeBinSet", MwsTags.nsMXPString);
 
       while (xmlReader.IsStartElement() && "RangeThemeBin".Equals(xmlReader.Name) )
       {
@@ -170,7 +170,7 @@ namespace TeltaTro.MelsaNex.Mws
 
       if (xmlReader.IsStartElement() && "AllOthersStyle".Equals(xmlReader.Name))
       {
-        xmlReader.ReadStartElement("AllOthersStyle", StyleUtility.MWS_NAMESPACE);
+        xmlReader.ReadStartElement("AllOthersStyle", MwsTags.nsMXPString);
         ReadStyles(_mOtherStyleList, xmlReader);
 
         if (xmlReader.IsStartElement() && "LegendRowOverride".Equals(xmlReader.Name))
@@ -193,11 +193,11 @@ namespace TeltaTro.MelsaNex.Mws
 
       if (xmlReader.IsStartElement() && "RangeThemeBinValueConstraints".Equals(xmlReader.Name))
       {
-        xmlReader.ReadStartElement("RangeThemeBinValueConstraints", StyleUtility.MWS_NAMESPACE);
+        xmlReader.ReadStartElement("RangeThemeBinValueConstraints", MwsTags.nsMXPString);
         // When the constraints element exists, both children must be present in this order, or
         // ReadElementString throws.
-        _mRangeSpreadMethod = xmlReader.ReadElementString("RangeSpreadMethod", StyleUtility.MWS_NAMESPACE);
-        _mRoundTo = xmlReader.ReadElementString("RoundTo", StyleUtility.MWS_NAMESPACE);
+        _mRangeSpreadMethod = xmlReader.ReadElementString("RangeSpreadMethod", MwsTags.nsMXPString);
+        _mRoundTo = xmlReader.ReadElementString("RoundTo", MwsTags.nsMXPString);
 
         if (xmlReader.IsStartElement() && "QuantileExpression".Equals(xmlReader.Name))
         {
@@ -212,11 +212,11 @@ namespace TeltaTro.MelsaNex.Mws
 
       if (xmlReader.IsStartElement() && "RangeThemeBinStyleConstraints".Equals(xmlReader.Name))
       {
-        xmlReader.ReadStartElement("RangeThemeBinStyleConstraints", StyleUtility.MWS_NAMESPACE);
+        xmlReader.ReadStartElement("RangeThemeBinStyleConstraints", MwsTags.nsMXPString);
         if (xmlReader.IsStartElement() && "ColorSpreadMethod".Equals(xmlReader.Name))
         {
           // The colour and size spread methods are read past but not used.
-          xmlReader.ReadElementString("ColorSpreadMethod", StyleUtility.MWS_NAMESPACE);
+          xmlReader.ReadElementString("ColorSpreadMethod", MwsTags.nsMXPString);
         }
         if (xmlReader.IsStartElement() && "ColorSpreadInflection".Equals(xmlReader.Name))
         {
@@ -224,7 +224,7 @@ namespace TeltaTro.MelsaNex.Mws
         }
         if (xmlReader.IsStartElement() && "SizeSpreadMethod".Equals(xmlReader.Name))
         {
-          xmlReader.ReadElementString("SizeSpreadMethod", StyleUtility.MWS_NAMESPACE);
+          xmlReader.ReadElementString("SizeSpreadMethod", MwsTags.nsMXPString);
         }
         xmlReader.ReadEndElement();
       }
@@ -346,7 +346,7 @@ namespace TeltaTro.MelsaNex.Mws
       private void ReadXml(XmlReader xmlReader)
       {
         var hasLegendDisplayAttribute = true;
-        xmlReader.ReadStartElement("RangeThemeBin", StyleUtility.MWS_NAMESPACE);
+        xmlReader.ReadStartElement("RangeThemeBin", MwsTags.nsMXPString);
         if (xmlReader.IsStartElement() && "NumericRange".Equals(xmlReader.Name))
         {
             // "155268 155269" gives min 155268 and max 155269. Fewer than two parts throws

@@ -29,7 +29,7 @@ namespace TeltaTro.MelsaNex.Mws
       xmlReader.ReadStartElement();
 
       // <StringFilter>
-      if (xmlReader.IsStartElement("StringFilter", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("StringFilter", MwsTags.nsMXPString))
       {
         if (xmlReader.IsEmptyElement)   // <StringFilter />
         {
@@ -67,7 +67,7 @@ namespace TeltaTro.MelsaNex.Mws
       }
 
       // <LabelProperties>
-      if (xmlReader.IsStartElement("LabelProperties", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("LabelProperties", MwsTags.nsMXPString))
       {
         _mLabelPropertiesReaderList.Add(new MwsLabelPropertiesReader(xmlReader, true));
       }

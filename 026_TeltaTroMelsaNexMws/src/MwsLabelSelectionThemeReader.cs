@@ -35,7 +35,7 @@ namespace TeltaTro.MelsaNex.Mws
       xmlReader.ReadStartElement();
 
       // <Visibility
-      if (xmlReader.IsStartElement("Visibility", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("Visibility", MwsTags.nsMXPString))
       {
         _visibility = new MwsVisibilityReader(xmlReader);
       }
@@ -59,7 +59,7 @@ namespace TeltaTro.MelsaNex.Mws
           xmlReader.ReadStartElement(); // <LabelSelectionConditionList>
 
           // <LabelSelectionCondition>
-          while (xmlReader.IsStartElement("LabelSelectionCondition", StyleUtility.MWS_NAMESPACE))
+          while (xmlReader.IsStartElement("LabelSelectionCondition", MwsTags.nsMXPString))
           {
             _mLabelSelectionConditionList.Add(new MwsLabelSelectionConditionReader(xmlReader));
           }

@@ -85,13 +85,13 @@ namespace TeltaTro.MelsaNex.Mws
       xmlReader.ReadStartElement();
 
       // <Visibility
-      if (xmlReader.IsStartElement("Visibility", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("Visibility", MwsTags.nsMXPString))
       {
         _visibility = new MwsVisibilityReader(xmlReader);
       }
 
       // <DataSourceRef
-      if (xmlReader.IsStartElement("DataSourceRef", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("DataSourceRef", MwsTags.nsMXPString))
       {
         if (xmlReader.MoveToAttribute("ref"))
         {
@@ -107,7 +107,7 @@ namespace TeltaTro.MelsaNex.Mws
       }
 
       // <BaseLabelProperties>
-      if (xmlReader.IsStartElement("BaseLabelProperties", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("BaseLabelProperties", MwsTags.nsMXPString))
       {
         if (xmlReader.IsEmptyElement)   // <BaseLabelProperties/>
         {
@@ -117,7 +117,7 @@ namespace TeltaTro.MelsaNex.Mws
         {
           xmlReader.ReadStartElement(); // <BaseLabelProperties>
 
-          if (xmlReader.IsStartElement("LabelProperties", StyleUtility.MWS_NAMESPACE))
+          if (xmlReader.IsStartElement("LabelProperties", MwsTags.nsMXPString))
           {
             _mLabelPropertiesReader = new MwsLabelPropertiesReader(xmlReader, false);
           }
@@ -126,7 +126,7 @@ namespace TeltaTro.MelsaNex.Mws
       }
 
       // < LabelThemeList>
-      if (xmlReader.IsStartElement("LabelThemeList", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("LabelThemeList", MwsTags.nsMXPString))
       {
         if (xmlReader.IsEmptyElement)   // < LabelThemeList/>
         {

@@ -18,7 +18,7 @@ namespace TeltaTro.MelsaNex.Mws
     internal bool ReadXml(XmlReader xmlReader)
     {
       // <DisplayConditions>
-      if (xmlReader.IsStartElement("DisplayConditions", StyleUtility.MWS_NAMESPACE))
+      if (xmlReader.IsStartElement("DisplayConditions", MwsTags.nsMXPString))
       {
         xmlReader.ReadStartElement();   // <DisplayConditions>
 
@@ -26,23 +26,23 @@ namespace TeltaTro.MelsaNex.Mws
         while (xmlReader.IsStartElement())
         {
           // <MapSize>
-          if (xmlReader.IsStartElement("MapSize", StyleUtility.MWS_NAMESPACE))
+          if (xmlReader.IsStartElement("MapSize", MwsTags.nsMXPString))
           {
             _unit = xmlReader.GetAttribute("uom");
             xmlReader.ReadStartElement(); // read start element of <MapSize>
             if ("ImageWidth".Equals(xmlReader.Name))
             {
               // Convert.ToInt32 throws on non-numeric text, which stops the whole read.
-              _width = Convert.ToInt32(xmlReader.ReadElementContentAsString("ImageWidth", StyleUtility.MWS_NAMESPACE));
+              _width = Convert.ToInt32(xmlReader.ReadElementContentAsString("ImageWidth", MwsTags.nsMXPString));
             }
             if ("ImageHeight".Equals(xmlReader.Name))
             {
-              _height = Convert.ToInt32(xmlReader.ReadElementContentAsString("ImageHeight", StyleUtility.MWS_NAMESPACE));
+              _height = Convert.ToInt32(xmlReader.ReadElementContentAsString("ImageHeight", MwsTags.nsMXPString));
             }
             xmlReader.ReadEndElement(); // </MapSize>
           }
             // <ZoomAndCenter>
-          else if (xmlReader.IsStartElement("ZoomAndCenter", StyleUtility.MWS_NAMESPACE))
+          else if (xmlReader.IsStartElement("ZoomAndCenter", MwsTags.nsMXPString))
           {
             xmlReader.ReadStartElement(); // <ZoomAndCenter>
 
@@ -55,21 +55,21 @@ namespace TeltaTro.MelsaNex.Mws
               _mZoomUnit = _mZoomUnit.Trim();
             }
 
-            if (xmlReader.IsStartElement("MapZoom", StyleUtility.MWS_NAMESPACE))
+            if (xmlReader.IsStartElement("MapZoom", MwsTags.nsMXPString))
             {
-              xmlReader.ReadStartElement("MapZoom", StyleUtility.MWS_NAMESPACE);
+              xmlReader.ReadStartElement("MapZoom", MwsTags.nsMXPString);
               xmlReader.MoveToElement();
               // ReadContentAsDouble follows XML number rules, so the decimal separator must be a
               // dot whatever the culture.
               _mZoom = xmlReader.ReadContentAsDouble();
               xmlReader.ReadEndElement();
 
-              if (xmlReader.IsStartElement("Point", StyleUtility.OPENGIS_NAMESPACE))
+              if (xmlReader.IsStartElement("Point", MwsTags.nsGMLString))
               {
-                xmlReader.ReadStartElement("Point", StyleUtility.OPENGIS_NAMESPACE);
-                if (xmlReader.IsStartElement("coordinates", StyleUtility.OPENGIS_NAMESPACE))
+                xmlReader.ReadStartElement("Point", MwsTags.nsGMLString);
+                if (xmlReader.IsStartElement("coordinates", MwsTags.nsGMLString))
                 {
-                  _mCentre = xmlReader.ReadElementString("coordinates", StyleUtility.OPENGIS_NAMESPACE);
+                  _mCentre = xmlReader.ReadElementString("coordinates", MwsTags.nsGMLString);
                 }
                 xmlReader.ReadEndElement();
               }
@@ -77,12 +77,12 @@ namespace TeltaTro.MelsaNex.Mws
             xmlReader.ReadEndElement(); // </ZoomAndCenter>
           }
             // <DisplayCoordSys  uom="teltatro:coordsys">
-          else if (xmlReader.IsStartElement("DisplayCoordSys", StyleUtility.MWS_NAMESPACE))
+          else if (xmlReader.IsStartElement("DisplayCoordSys", MwsTags.nsMXPString))
           {
             xmlReader.ReadStartElement(); // DisplayCoordSys
             if ("SRSName".Equals(xmlReader.Name))
             {
-              _mCoordinateSystem = xmlReader.ReadElementString("SRSName", StyleUtility.MWS_NAMESPACE);
+              _mCoordinateSystem = xmlReader.ReadElementString("SRSName", MwsTags.nsMXPString);
               // The prefix is removed and "Earth Projection " is put in front, so the text can
               // follow CoordSys directly. An empty SRSName stays empty, and then no CoordSys is
               // written.
@@ -94,11 +94,11 @@ namespace TeltaTro.MelsaNex.Mws
             }
             xmlReader.ReadEndElement();
           }
-          else if (xmlReader.IsStartElement("ResizeMethod", StyleUtility.MWS_NAMESPACE))
+          else if (xmlReader.IsStartElement("ResizeMethod", MwsTags.nsMXPString))
           {
-            _mResizeMethod = xmlReader.ReadElementString("ResizeMethod", StyleUtility.MWS_NAMESPACE);
+            _mResizeMethod = xmlReader.ReadElementString("ResizeMethod", MwsTags.nsMXPString);
           }
-          else if (xmlReader.IsStartElement("RasterConditions", StyleUtility.MWS_NAMESPACE))
+          else if (xmlReader.IsStartElement("RasterConditions", MwsTags.nsMXPString))
           {
             _mRasterAttribute = new MwsRasterAttributesReader(xmlReader);
             xmlReader.ReadElementString();

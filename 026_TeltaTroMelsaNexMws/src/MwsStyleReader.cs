@@ -26,6 +26,10 @@ namespace TeltaTro.MelsaNex.Mws
             {
                 _msList.Add(new MwsPointStyle(xmlReader));
             }
+            else if ("FontStyle".Equals(xmlReader.Name))
+            {
+                _msList.Add(new MwsFontStyle(xmlReader));
+            }
             else if ("LineStyle".Equals(xmlReader.Name))
             {
                 _msList.Add(new MwsLineStyle(xmlReader, false));
@@ -160,6 +164,52 @@ namespace TeltaTro.MelsaNex.Mws
             }
 
             return returnVal;
+        }
+
+        /// <summary>
+        /// Reads a colour attribute (rgb(r,g,b), a colour name or a number); absent gives the default.
+        /// </summary>
+        protected uint ReadColor(XmlReader xmlReader, string name, uint defaultColor)
+        {
+            string value = xmlReader.GetAttribute(name);
+            return string.IsNullOrWhiteSpace(value) ? defaultColor : ConvertColorStrToNumber(value.Trim());
+        }
+
+        /// <summary>
+        /// Reads the pattern attribute: a PatternStyle name or a MapBasic pattern number, also after
+        /// the "teltatro:pen " or "teltatro:brush " prefix ("Cross", "7" and "teltatro:brush 7" give 7).
+        /// </summary>
+        protected int ReadPattern(XmlReader xmlReader, int defaultPattern)
+        {
+            string value = xmlReader.GetAttribute("pattern");
+            PatternStyle pattern;
+            if (value != null && System.Enum.TryParse(value.Trim().Substring(value.Trim().LastIndexOf(' ') + 1), true, out pattern))
+            {
+                return (int)pattern;
+            }
+            return defaultPattern;
+        }
+
+        /// <summary>
+        /// Reads the children of the current element; a child that readChild does not consume
+        /// (returns false) is skipped.
+        /// </summary>
+        protected static void ReadChildren(XmlReader xmlReader, System.Func<string, bool> readChild)
+        {
+            if (xmlReader.IsEmptyElement)
+            {
+                xmlReader.Skip();
+                return;
+            }
+            xmlReader.ReadStartElement();
+            while (xmlReader.IsStartElement())
+            {
+                if (!readChild(xmlReader.Name))
+                {
+                    xmlReader.Skip();
+                }
+            }
+            xmlReader.ReadEndElement();
         }
 
         internal void SetOpacityValue(string value)

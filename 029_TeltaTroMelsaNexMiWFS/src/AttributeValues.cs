@@ -7,7 +7,7 @@ namespace TeltaTro.MelsaNex.MiWFS
     /// <summary>
     /// Represents a collection of attributes.
     /// </summary>
-    public class AttributeValues : IAttributeValues
+    public class AttributeValues : IAttributeValues, IEnumerable<IAttributeValue>
     {
         /// <summary>
         /// There is one value per column, in column order, fixed when the collection is built;

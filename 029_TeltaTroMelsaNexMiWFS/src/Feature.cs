@@ -153,7 +153,7 @@ namespace TeltaTro.MelsaNex.MiWFS
         /// <summary>
         /// Gets the geometry within the feature.
         /// </summary>
-        public MiPro.MiGeometry.FeatureGeometry Geometry
+        public FeatureGeometry Geometry
         {
             get
             {

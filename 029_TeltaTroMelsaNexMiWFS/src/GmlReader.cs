@@ -613,7 +613,7 @@ namespace TeltaTro.MelsaNex.MiWFS
 
             // Every LineString becomes one polyline segment that passes through all of its parsed
             // points.
-            return new Curve(csys, CurveSegmentType.CrvSegTypePolyline, points);
+            return new Curve(csys, CurveSegmentType.Linear, points);
         }
 
         /// <summary>
@@ -1419,7 +1419,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             {
                 // isInterior is passed to the Ring, so holes stay marked as holes once the polygon
                 // is assembled.
-                return new Ring(csys, CurveSegmentType.CrvSegTypePolyline, points, isInterior);
+                return new Ring(csys, CurveSegmentType.Linear, points, isInterior);
             }
 
             return null;

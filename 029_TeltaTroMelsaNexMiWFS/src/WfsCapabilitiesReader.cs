@@ -20,7 +20,7 @@ namespace TeltaTro.MelsaNex.MiWFS
     /// <summary>
     /// class to read WFS Capabilities responses.
     /// </summary>
-    public class WfsCapabilitiesReader
+    public class WfsCapabilitiesReader : IWfsCapabilities
     {
         /// <summary>
         /// Class for capabilities exceptions.

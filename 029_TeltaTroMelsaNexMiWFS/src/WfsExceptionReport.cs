@@ -18,8 +18,9 @@ namespace TeltaTro.MelsaNex.MiWFS
             XmlReader reader = null;
             try
             {
-                //start at the beginning of the stream
-                stream.Seek(0, SeekOrigin.Begin);
+                //start at the beginning of the stream (an error response read straight from the network cannot seek)
+                if (stream.CanSeek)
+                    stream.Seek(0, SeekOrigin.Begin);
                 reader = XmlReader.Create(stream);
                 _root = XDocument.Load(reader).Root;
 

@@ -337,12 +337,13 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
             public string Lang { get; private set; }
 
             /// <summary>
-            /// SortedDictionary finds keys through this ordinal address comparison only; Equals and
-            /// GetHashCode are not consulted by it.
+            /// SortedDictionary finds keys through this ordinal comparison of address, then language;
+            /// Equals and GetHashCode are not consulted by it.
             /// </summary>
             int IComparable<RequestAddress>.CompareTo(RequestAddress request)
             {
-                return String.Compare(Address, request.Address, StringComparison.Ordinal);
+                int result = String.Compare(Address, request.Address, StringComparison.Ordinal);
+                return result != 0 ? result : String.Compare(Lang, request.Lang, StringComparison.Ordinal);
             }
 
             /// <summary>
