@@ -9,7 +9,7 @@ namespace TeltaTro.MelsaNex.RensaVio
         /// </summary>
         protected override string GetAccessToken(IntPtr parentWindow)
         {
-            return GetAdminAccessToken(parentWindow);
+            return LiApiAuthenticationHandler.GetAdminAccessToken(parentWindow);
         }
 
         public override string AuthType => "LiApiAdminToken";

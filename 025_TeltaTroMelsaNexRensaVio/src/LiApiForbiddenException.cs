@@ -102,7 +102,7 @@ namespace TeltaTro.MelsaNex.RensaVio
                 {
                     // Both null-conditional steps fall through to null when there are no user
                     // details or no subscription info.
-                    return LiApiUserAuthenticationHandler.LiApiUserDetails?.RefreshSubscriptionInfo()?.TimeUntilNextQuotaPeriod;
+                    return LiApiUserAuthenticationHandler.LiApiUserDetails?.RefreshSubscriptionInfo(IntPtr.Zero)?.TimeUntilNextQuotaPeriod;
                 }
                 catch 
                 {
