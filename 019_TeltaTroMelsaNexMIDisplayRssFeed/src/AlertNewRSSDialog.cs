@@ -222,6 +222,9 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
             this.labelX1.BackColor = System.Drawing.Color.Transparent;
             this.labelX1.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             resources.ApplyResources(this.labelX1, "labelX1");
+            // Layout: the designer kept it in the .resx as typed values, and this build embeds string resources only.
+            this.labelX1.Location = new Point(8, 6);
+            this.labelX1.Size = new Size(290, 22);
             this.labelX1.ForeColor = System.Drawing.Color.DarkBlue;
             this.labelX1.Name = "labelX1";
             // buttonItem3
@@ -238,12 +241,15 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
             this.labelLink.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             this.labelLink.ForeColor = System.Drawing.Color.Black;
             resources.ApplyResources(this.labelLink, "labelLink");
+            this.labelLink.Location = new Point(8, 182);
+            this.labelLink.Size = new Size(314, 22);
             this.labelLink.Name = "labelLink";
             this.labelLink.PaddingLeft = 1;
             this.labelLink.TextAlignment = System.Drawing.StringAlignment.Far;
             this.labelLink.MarkupLinkClick += new DevComponents.DotNetBar.MarkupLinkClickEventHandler(this.labelLink_MarkupLinkClick);
             // labelContent
             resources.ApplyResources(this.labelContent, "labelContent");
+            this.labelContent.Dock = DockStyle.Fill;
             this.labelContent.BackColor = System.Drawing.Color.White;
             this.labelContent.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             this.labelContent.ForeColor = System.Drawing.Color.Black;
@@ -253,6 +259,9 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
             this.labelContent.MarkupLinkClick += new DevComponents.DotNetBar.MarkupLinkClickEventHandler(this.labelContent_MarkupLinkClick);
             // panelScroll
             resources.ApplyResources(this.panelScroll, "panelScroll");
+            this.panelScroll.Location = new Point(8, 32);
+            this.panelScroll.Size = new Size(314, 146);
+            this.panelScroll.AutoScroll = true;
             this.panelScroll.BackColor = System.Drawing.Color.White;
             this.panelScroll.Controls.Add(this.labelContent);
             this.panelScroll.ForeColor = System.Drawing.Color.Black;
@@ -262,6 +271,7 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
             this.AntiAlias = false;
             this.AutoCloseTimeOut = 120;
             resources.ApplyResources(this, "$this");
+            this.ClientSize = new Size(330, 210);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = Color.FromArgb(255, 255, 255);
             BackColor2 = Color.FromArgb(201, 217, 239);

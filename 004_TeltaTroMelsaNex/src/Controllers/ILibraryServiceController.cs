@@ -24,7 +24,7 @@ namespace TeltaTro.MelsaNex.Controllers
     int RequestTimeOut { get; }
     int AuthenticationTimeOut { get; }
 
-    MiPro.LibraryServices.AvailabilityMode LibSvcAvailabilityMode { get; }
+    TeltaTro.MelsaNex.LibraryServices.AvailabilityMode LibSvcAvailabilityMode { get; }
 
     /// <summary>
     /// The dialog closes only when this returns true.

@@ -17,16 +17,16 @@ namespace TeltaTro.MelsaNex.Dialogs
     public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
     {
       // The value must be an AvailabilityMode; anything else throws on the cast.
-      MiPro.LibraryServices.AvailabilityMode avlMode = (MiPro.LibraryServices.AvailabilityMode)value;
+      TeltaTro.MelsaNex.LibraryServices.AvailabilityMode avlMode = (TeltaTro.MelsaNex.LibraryServices.AvailabilityMode)value;
 
       // return the appropriate
       switch (avlMode)
       {
-        case MiPro.LibraryServices.AvailabilityMode.AVAILABLE:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.AVAILABLE:
           return MiInteropManager.Properties.Resources.LS_TxtMsg_ServerStatusAvailable;
-        case MiPro.LibraryServices.AvailabilityMode.UNAVAILABLE:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNAVAILABLE:
           return MiInteropManager.Properties.Resources.LS_TxtMsg_ServerStatusUnavailable;
-        case MiPro.LibraryServices.AvailabilityMode.UNKNOWN:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNKNOWN:
         default:
           return MiInteropManager.Properties.Resources.LS_TxtMsg_ServerStatusUnknown;
       }
@@ -53,22 +53,22 @@ namespace TeltaTro.MelsaNex.Dialogs
 
     public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
     {
-      MiPro.LibraryServices.AvailabilityMode avlMode = (MiPro.LibraryServices.AvailabilityMode)value;
+      TeltaTro.MelsaNex.LibraryServices.AvailabilityMode avlMode = (TeltaTro.MelsaNex.LibraryServices.AvailabilityMode)value;
       // A new brush is created for every conversion, so no brush instance is shared between
       // bindings.
       SolidColorBrush brush = new SolidColorBrush();
       // return the appropriate
       switch (avlMode)
       {
-        case MiPro.LibraryServices.AvailabilityMode.AVAILABLE:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.AVAILABLE:
           brush.Color = System.Windows.Media.Colors.DarkGreen;
           break;
 
-        case MiPro.LibraryServices.AvailabilityMode.UNAVAILABLE:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNAVAILABLE:
           brush.Color = System.Windows.Media.Colors.Red;
           break;
 
-        case MiPro.LibraryServices.AvailabilityMode.UNKNOWN:
+        case TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNKNOWN:
         default:
           brush.Color = Color.FromRgb(244, 168, 61);
           break;

@@ -16,19 +16,19 @@ namespace TeltaTro.MelsaNex.Dialogs
     private static readonly string _txtServerUnknown = MiInteropManager.Properties.Resources.LS_TxtMsg_ServerStatusUnknown;
 
     public static readonly DependencyProperty LibSvcAvailabilityModeProperty =
-        DependencyProperty.Register("LibSvcAvailabilityMode", typeof(MiPro.LibraryServices.AvailabilityMode), typeof(winLibraryServicePreferencesView));
+        DependencyProperty.Register("LibSvcAvailabilityMode", typeof(TeltaTro.MelsaNex.LibraryServices.AvailabilityMode), typeof(winLibraryServicePreferencesView));
 
-    readonly MiPro.Controllers.ILibraryServicePreferencesController _prefController;
+    readonly TeltaTro.MelsaNex.Controllers.ILibraryServicePreferencesController _prefController;
 
     private string _currentServiceUrl = string.Empty;
     private string _prevServiceUrl = string.Empty;
 
-    public winLibraryServicePreferencesView(MiPro.Controllers.ILibraryServicePreferencesController micontroller)
+    public winLibraryServicePreferencesView(TeltaTro.MelsaNex.Controllers.ILibraryServicePreferencesController micontroller)
       : base(micontroller)
     {
       this.InitializeComponent();
       _prefController = micontroller;
-      LibSvcAvailabilityMode = MiPro.LibraryServices.AvailabilityMode.UNKNOWN;
+      LibSvcAvailabilityMode = TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNKNOWN;
     }
 
     private winLibraryServicePreferencesView()
@@ -74,7 +74,7 @@ namespace TeltaTro.MelsaNex.Dialogs
       // Any edit to the URL after the window is active makes the last test result stale, so the
       // status is reset to unknown.
       if (this.IsActive)
-        LibSvcAvailabilityMode = MiPro.LibraryServices.AvailabilityMode.UNKNOWN;
+        LibSvcAvailabilityMode = TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNKNOWN;
       // only enable the test url when there is some text.
       string txt = txtBoxURL.Text;
       TestURL.IsEnabled = txt != string.Empty;
@@ -82,7 +82,7 @@ namespace TeltaTro.MelsaNex.Dialogs
 
     public Exception Exception { get; set; }
 
-    public MiPro.Controllers.ILibraryServicePreferencesController PrefController
+    public TeltaTro.MelsaNex.Controllers.ILibraryServicePreferencesController PrefController
     {
       get { return _prefController; }
     }
@@ -120,9 +120,9 @@ namespace TeltaTro.MelsaNex.Dialogs
     /// <summary>
     /// Gets/Sets LibSvcAvailabilityMode Property
     /// </summary>
-    public MiPro.LibraryServices.AvailabilityMode LibSvcAvailabilityMode
+    public TeltaTro.MelsaNex.LibraryServices.AvailabilityMode LibSvcAvailabilityMode
     {
-      get { return (MiPro.LibraryServices.AvailabilityMode)GetValue(LibSvcAvailabilityModeProperty); }
+      get { return (TeltaTro.MelsaNex.LibraryServices.AvailabilityMode)GetValue(LibSvcAvailabilityModeProperty); }
       set { SetValue(LibSvcAvailabilityModeProperty, value); }
     }
 
@@ -193,7 +193,7 @@ namespace TeltaTro.MelsaNex.Dialogs
     private void PastingHandler(object sender, DataObjectPastingEventArgs e)
     {
       // Pasting can change the URL without typing, so the status is reset here as well.
-      LibSvcAvailabilityMode = MiPro.LibraryServices.AvailabilityMode.UNKNOWN;
+      LibSvcAvailabilityMode = TeltaTro.MelsaNex.LibraryServices.AvailabilityMode.UNKNOWN;
     }
 	}
 
@@ -241,7 +241,7 @@ namespace TeltaTro.MelsaNex.Dialogs
           String.Format(_mbValueLesser, _max));
       else if ((_max == Int32.MaxValue) && (iInput < _min))
         return new ValidationResult(false,
-          String.Format(_mbValueGreater + _min));
+          String.Format(_mbValueGreater, _min));
       else if ((iInput < _min) || (iInput > _max))
         return new ValidationResult(false,
           String.Format(_mbValueBetween, _min, _max));

@@ -39,7 +39,7 @@ namespace TeltaTro.MelsaNex.Dialogs
       get { return this.cbOpenManagedTable.IsChecked == true; }
     }
 
-    public winLibraryView(MiPro.Controllers.ILibraryViewController iLibraryViewController) :
+    public winLibraryView(TeltaTro.MelsaNex.Controllers.ILibraryViewController iLibraryViewController) :
       base(iLibraryViewController)
     {
       this.InitializeComponent();
@@ -54,8 +54,8 @@ namespace TeltaTro.MelsaNex.Dialogs
       m_ILibraryViewController = iLibraryViewController;
       // These are static members of the view model, so the last dialog constructed sets them for
       // every folder view model.
-      MiPro.Dialogs.LibraryFolderViewModel.ILibraryViewController = m_ILibraryViewController;
-      MiPro.Dialogs.LibraryFolderViewModel.LastSelectedFolderPath = m_ILibraryViewController.SelectedFolderPath;
+      TeltaTro.MelsaNex.Dialogs.LibraryFolderViewModel.ILibraryViewController = m_ILibraryViewController;
+      TeltaTro.MelsaNex.Dialogs.LibraryFolderViewModel.LastSelectedFolderPath = m_ILibraryViewController.SelectedFolderPath;
 
       this.cbViewMetadata.IsChecked = m_ILibraryViewController.ViewMetadataOfManagedTable;
       this.cbOpenManagedTable.IsChecked = m_ILibraryViewController.OpenManagedTable;
@@ -93,7 +93,7 @@ namespace TeltaTro.MelsaNex.Dialogs
 
     private void m_ucLibraryView_FolderSelectionChanged(object sender, RoutedPropertyChangedEventArgs<Object> e)
     {
-      m_SelectedLibraryFolderViewModel = e.NewValue as MiPro.Dialogs.LibraryFolderViewModel;
+      m_SelectedLibraryFolderViewModel = e.NewValue as TeltaTro.MelsaNex.Dialogs.LibraryFolderViewModel;
 
       // Enable OK button only if a valid folder... i.e. not root... is selected...
       if (m_SelectedLibraryFolderViewModel == null)

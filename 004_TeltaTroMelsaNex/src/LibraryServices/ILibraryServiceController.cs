@@ -1,20 +1,5 @@
 namespace TeltaTro.MelsaNex.LibraryServices
 	{
-		/// <summary>
-		/// This enum is used to determine the working mode
-		/// </summary>
-		public enum AvailabilityMode
-		{
-			/// <summary>
-			/// Checks for MiCPMetaDataManager.dll in the default plugins directory
-			/// </summary>
-			Local = 0,
-			/// <summary>
-			/// Remote mode activates WCF services. MiConnect.exe is needed.
-			/// </summary>
-			Remote = 1
-        }
-
         /// <summary>
         /// This class is the bucket for all Library Service preferences.
         /// </summary>
@@ -30,7 +15,7 @@ namespace TeltaTro.MelsaNex.LibraryServices
 			private int _LibSvcGetCapabilitiesTimeOut;
 			private int _LibSvcRequestTimeOut;
 			/// <summary>
-			/// Not set in the constructor, so it starts as Local, the enum's zero value.
+			/// Not set in the constructor, so it starts as UNKNOWN, the enum's zero value.
 			/// </summary>
 			private AvailabilityMode _LibSvcAvailabilityMode;
 
@@ -105,7 +90,7 @@ namespace TeltaTro.MelsaNex.LibraryServices
             }
 
             /// <summary>
-            /// Whether Local/Remote mode
+            /// Whether the service is available (see AvailabilityMode)
             /// </summary>
             public AvailabilityMode LibSvcAvailabilityMode
             {

@@ -152,7 +152,9 @@ namespace TeltaTro.MelsaNex.LibraryServices
                 }
                 else
                 {
-                    httpRequestProperty = null;
+                    // No Authorization header. An empty property rather than null: every call
+                    // stores it in OutgoingMessageProperties, and Mono's channel fails on a null one.
+                    httpRequestProperty = new HttpRequestMessageProperty();
                 }
                 return true;
             }
@@ -915,6 +917,10 @@ namespace TeltaTro.MelsaNex.LibraryServices
             return resultCollection;
         }
 
+        // Uploads have no time limit. Mono waits on the channel with a millisecond int, which
+        // TimeSpan.MaxValue overflows, so the longest wait it takes (about 24 days) stands for it.
+        private static readonly TimeSpan UploadTimeOut = TimeSpan.FromMilliseconds(int.MaxValue);
+
         public bool UploadData(string TempZipFilePath, string LibraryUploadPath)
         {
             this.Exception = null;
@@ -926,7 +932,7 @@ namespace TeltaTro.MelsaNex.LibraryServices
                     using (new OperationContextScope(this.LibraryService.InnerChannel))
                     {
                         OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = this.httpRequestProperty;
-                        this.LibraryService.InnerChannel.OperationTimeout = TimeSpan.MaxValue;
+                        this.LibraryService.InnerChannel.OperationTimeout = UploadTimeOut;
                         _InsertedRecords = 0;
                         _UpdatedRecords = 0;
                         _SkippedRecords = 0;
@@ -962,7 +968,7 @@ namespace TeltaTro.MelsaNex.LibraryServices
                     using (new OperationContextScope(this.LibraryService.InnerChannel))
                     {
                         OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = this.httpRequestProperty;
-                        this.LibraryService.InnerChannel.OperationTimeout = TimeSpan.MaxValue;
+                        this.LibraryService.InnerChannel.OperationTimeout = UploadTimeOut;
                         result = this.LibraryService.BeginuploadData(LibraryUploadPath, new FileStream(TempZipFilePath, FileMode.Open), asyncCallback, tableUploadInfo);
                         if (LibraryServicePrefs.LibSvcAvailabilityMode == AvailabilityMode.UNKNOWN)
                         {

@@ -1,11 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using TeltaTro.Controls;
-using TeltaTro.Data;
-using TeltaTro.Engine;
-using TeltaTro.Mapping;
-using TeltaTro.Internal;
-using TeltaTro.Mapping.Rendition;
 using teldalin.Properties;
 
 namespace TeltaTro.MelsaNex.Dialogs

@@ -6,9 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Linq;
 using System.ComponentModel;
-using TeltaTro.Controls;
-using TeltaTro.Data;
-using TeltaTro.Engine;
 using TeltaTro.MelsaNex.Controllers;
 using Properties = teldalin.Properties;
 

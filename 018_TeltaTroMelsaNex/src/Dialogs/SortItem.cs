@@ -29,7 +29,7 @@ namespace TeltaTro.MelsaNex.Dialogs
             NoColumn
         }
 
-        public enum SortOrderType { Ascending, Descending }
+        public enum SortOrderType { Ascending, Descending, AscendingOrder = Ascending }
 
         /// <summary>
         /// Gets a reference to the SortItemRowCollection instance.
