@@ -1,4 +1,4 @@
-using TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
+using static TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
 
 namespace TeltaTro.MelsaNex.Controllers
 {

@@ -1,6 +1,6 @@
 using TeltaTro.MelsaNex.Controllers;
 using TeltaTro.MelsaNex.MiGeometry;
-using TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
+using static TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
 using System.Collections.Generic;
 using System.Windows;
 

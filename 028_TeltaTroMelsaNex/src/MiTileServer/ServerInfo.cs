@@ -1,5 +1,5 @@
 using System;
-using TeltaTro.MelsaNex.MiWFS.WfsRequest;
+using static TeltaTro.MelsaNex.MiWFS.WfsRequest;
 
 namespace TeltaTro.MelsaNex.MiTileServer
 {

@@ -1,6 +1,6 @@
 namespace TeltaTro.MelsaNex.MiTileServer
 {
-    using MiPro;
+    using mibase;
     using Controllers;
     using micm;
     using MiWFS;
@@ -303,11 +303,8 @@ namespace TeltaTro.MelsaNex.MiTileServer
                     }
 
                     tileDef.Response.Close();
-                    Cleanup(tileDef, false);
-
-                    // Exception is assigned after Cleanup has already set Wait, so a waiter woken
-                    // by Cleanup may not see it yet.
                     tileDef.Exception = new TileServerInfo.TileServerLoadException(exceptions);
+                    Cleanup(tileDef, false);
                     return;
                 }
 

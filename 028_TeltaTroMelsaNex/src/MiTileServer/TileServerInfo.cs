@@ -2,6 +2,7 @@
 
 using System;
 using System.IO; // Stream
+using System.Linq;
 using System.Xml; // XmlTextReader
 using System.Xml.Schema; // XmlSchema
 using TeltaTro.MelsaNex.Controllers;
@@ -605,7 +606,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
 				// child of root.
 				XmlNodeList nodelist = root.GetElementsByTagName(sTag);
 				if (nodelist.Count != 0)
-					foreach (XmlNode node in nodelist)
+					foreach (XmlNode node in nodelist.Cast<XmlNode>().ToList())
 						root.RemoveChild(node);
 			}
 		}
@@ -685,7 +686,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
 			XmlNodeList nodelist = root.GetElementsByTagName(sTag);
 			if (nodelist.Count != 0)
 			{
-				foreach (XmlNode node in nodelist)
+				foreach (XmlNode node in nodelist.Cast<XmlNode>().ToList())
 				{
 					// first, verify it is the right attribute
 					XmlAttributeCollection attrlist = node.Attributes;

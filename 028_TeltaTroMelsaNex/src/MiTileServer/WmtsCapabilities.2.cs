@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using TeltaTro.Geometry;
-using TeltaTro.Imaging;
-using TeltaTro.MelsaNex.TileServerLoader;
 
 namespace TeltaTro.MelsaNex.MiTileServer
 {

@@ -7,8 +7,8 @@ namespace TeltaTro.MelsaNex.MiTileServer
     using System.Xml;
     using System.Xml.Linq;
 
-    using TeltaTro.MelsaNex.MiWFS.WfsCapabilitiesReader;
-    using TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
+    using static TeltaTro.MelsaNex.MiWFS.WfsCapabilitiesReader;
+    using static TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
 
     /// <summary>
     /// Wmts capabilities class
@@ -955,7 +955,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
                     if (attr != null)
                     {
                         // Only the EPSG code is taken from the crs attribute.
-                        extentInfo = new BoundsExtentInfo(bBox, attr.Value.GetEpsgCode());
+                        extentInfo = new BoundsExtentInfo(bBox, XmlExtension.GetEpsgCode(attr.Value));
                     }
                 }
             }

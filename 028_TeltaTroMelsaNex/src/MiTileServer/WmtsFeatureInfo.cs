@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
+using static TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
 using Point = System.Drawing.Point;
 
 namespace TeltaTro.MelsaNex.MiTileServer
@@ -122,7 +122,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
                     throw new WmtsException(string.Format(Resources.WMTS_UnsupportedInfoFormats, layer));
                 }
 
-                if (wmtsInfo.ServiceMode == EWmtsServiceMode.Kvp)
+                if (wmtsInfo.ServiceMode == WmtsCapabilities.WmtsServiceMode.Kvp)
                 {
                     // Build GetFeatureInfo request Kvp url
                     string requestParam = "service=WMTS&request=getfeatureinfo" +

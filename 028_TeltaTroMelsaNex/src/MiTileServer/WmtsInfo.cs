@@ -14,7 +14,7 @@ using System.Xml;
 using Size = System.Drawing.Size;
 using TeltaTro;
 using TeltaTro.MelsaNex.Controllers;
-using TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
+using static TeltaTro.MelsaNex.MiWFS.WfsCommunicate;
 
 namespace TeltaTro.MelsaNex.MiTileServer
 {
@@ -40,7 +40,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
         /// </summary>
         public string CapabilitiesUrl
         {
-            get => GetElementValue(_root, _tagCapabilitiesUrl);
+            get => GetElementValue(_root, _tagCapabilitiesUrl, true);
             private set => SetElementValue(_root, _tagCapabilitiesUrl, value);
         }
 
@@ -69,7 +69,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
         /// </summary>
         public string Version
         {
-            get => GetElementValue(_root, _tagVersion);
+            get => GetElementValue(_root, _tagVersion, true);
             private set => SetElementValue(_root, _tagVersion, value);
         }
 
@@ -78,7 +78,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
         /// </summary>
         public override string TileServerUrl
         {
-            get => GetElementValue(_root, _tagGetTilesUrl);
+            get => GetElementValue(_root, _tagGetTilesUrl, true);
             set => SetElementValue(_root, _tagGetTilesUrl, value);
         }
 

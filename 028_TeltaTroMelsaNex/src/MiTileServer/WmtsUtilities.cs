@@ -1,7 +1,7 @@
 using TeltaTro.MelsaNex.Controllers;
-using TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
+using static TeltaTro.MelsaNex.MiTileServer.WmtsCapabilities;
 using TeltaTro.MelsaNex.MiWFS;
-using TeltaTro.MelsaNex.MiWFS.WfsCapabilitiesReader;
+using static TeltaTro.MelsaNex.MiWFS.WfsCapabilitiesReader;
 using System;
 using System.Collections.Generic;
 using System.IO;
