@@ -162,7 +162,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
         /// </param>
         /// <param name="textPointer">TextPointer to evaluate from instead of caretposition</param>
         /// <returns>Returns null if on a boundary (ie on start/end char)</returns>
-        public static char? GetAdjacentChar(this RichTextBox textBox, LogicalDirection direction, TextPointer textPointer)
+        public static char? GetAdjacentChar(this RichTextBox textBox, LogicalDirection direction, TextPointer textPointer = null)
         {
             var point = textBox.CaretPosition;
             if (textPointer != null)
