@@ -67,7 +67,7 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
                     {
                         typeEditor = gridItem.Owner.FindEditor(gridItem.PropertyType);
                     }
-                    if (typeEditor != null && typeEditor.PanelType != CustomTypeEditorPanelType.None)
+                    if (typeEditor != null && typeEditor.PanelType != ItemDisplayPanelType.Default)
                     {
                         // A panel editor takes the full row, so it starts in the first column as a
                         // category does.
@@ -148,7 +148,7 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
                     {
                         typeEditor = item.Owner.FindEditor(item.PropertyType);
                     }
-                    if (typeEditor != null && typeEditor.PanelType != CustomTypeEditorPanelType.None)
+                    if (typeEditor != null && typeEditor.PanelType != ItemDisplayPanelType.Default)
                     {
                         return 4;
                     }
@@ -224,7 +224,7 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
                     {
                         typeEditor = gridItem.Owner.FindEditor(gridItem.PropertyType);
                     }
-                    if (typeEditor != null && typeEditor.PanelType != CustomTypeEditorPanelType.None)
+                    if (typeEditor != null && typeEditor.PanelType != ItemDisplayPanelType.Default)
                     {
                         return Visibility.Collapsed;
                     }

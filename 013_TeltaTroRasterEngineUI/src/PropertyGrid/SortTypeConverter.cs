@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
-using TeltaTro.RasterEngine.UI.Controls.PropertyGrid;
+using static TeltaTro.RasterEngine.UI.Controls.PropertyGrid;
 
 namespace TeltaTro.RasterEngine.UI.PropertyGrid
 {
