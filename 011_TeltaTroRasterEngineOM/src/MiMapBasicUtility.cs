@@ -125,13 +125,13 @@ namespace TeltaTro.RasterEngine.OM
                 switch (mapperPreference)
                 {
                     // Opens the table only and leaves the window choice to the host.
-                    case OpenFileInto.TeltaTroDefault:
+                    case OpenFileInto.NoView:
                         ExecuteMapBasicCommand(openTab);
                         break;
 
                     // The alias lookup must come after Open Table, because the host can give the
                     // opened table an alias that differs from the file name.
-                    case OpenFileInto.SeparateWindow:
+                    case OpenFileInto.NewMapper:
                         ExecuteMapBasicCommand(openTab);
                         layerName = GetTableNameForTabFile(actualTableFile);
                         if (!string.IsNullOrEmpty(layerName))
@@ -143,7 +143,7 @@ namespace TeltaTro.RasterEngine.OM
 
                     // Adds the layer to the current front map window, so one must exist or the
                     // host command fails and the catch below swallows it.
-                    case OpenFileInto.ExistingFrontWindow:
+                    case OpenFileInto.CurrentMapper:
                         ExecuteMapBasicCommand(openTab);
 
                         layerName = GetTableNameForTabFile(actualTableFile);
@@ -155,7 +155,7 @@ namespace TeltaTro.RasterEngine.OM
 
                     // The suffix is joined with no space, so the command ends in a quote followed
                     // directly by View Automatic.
-                    case OpenFileInto.NewFrontWindow:
+                    case OpenFileInto.Automatic:
                         ExecuteMapBasicCommand(openTab + "View Automatic");
                         break;
                 }
@@ -189,11 +189,11 @@ namespace TeltaTro.RasterEngine.OM
                 // Check the preference setting
                 switch (PreferenceManager.GetPreferences().RasterFiles.OpenFileInto)
                 {
-                    case OpenFileInto.TeltaTroDefault:
+                    case OpenFileInto.NoView:
                         ExecuteMapBasicCommand(openTab);
                         break;
 
-                    case OpenFileInto.SeparateWindow:
+                    case OpenFileInto.NewMapper:
                         ExecuteMapBasicCommand(openTab);
                         string layerName = GetTableNameForTabFile(fileName);
                         if (!string.IsNullOrEmpty(layerName))
@@ -203,7 +203,7 @@ namespace TeltaTro.RasterEngine.OM
                         ExecuteMapBasicCommand(mapFrom);
                         break;
 
-                    case OpenFileInto.ExistingFrontWindow:
+                    case OpenFileInto.CurrentMapper:
                         ExecuteMapBasicCommand(openTab);
                         String tableFile = GetTableNameForTabFile(fileName);
                         if (!string.IsNullOrEmpty(tableFile))
@@ -212,7 +212,7 @@ namespace TeltaTro.RasterEngine.OM
                         ExecuteMapBasicCommand("Add Map Auto Layer \"" + tableName + "\"");
                         break;
 
-                    case OpenFileInto.NewFrontWindow:
+                    case OpenFileInto.Automatic:
                         ExecuteMapBasicCommand(openTab + "View Automatic");
                         break;
                 }

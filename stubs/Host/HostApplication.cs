@@ -1,15 +1,18 @@
 // Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
 // that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
-// no MapBasic interpreter, windows or docking: it records and prints what it is asked.
+// no MapBasic interpreter, windows or docking: it records and prints what it is asked. It is
+// also the source of the host events (ITeltaTroEvents) that add-ins subscribe to.
 namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using TeltaTro.Events;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
-    class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost
+    class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost, ITeltaTroEvents
     {
+        readonly WindowCollection _windows = new WindowCollection();
         readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
 
         static void Log(string format, params object[] args)
@@ -77,6 +80,25 @@ namespace TeltaTro.Host
             return mbx;
         }
 
+        public WindowCollection Windows { get { return _windows; } }
+
+        // ITeltaTroEvents
+        public event EventHandler<IWindowInfo> FrontWindowChanged;
+        public event EventHandler<WindowActivatedEventArgs> WindowActivated;
+        public event EventHandler<IWindowInfo> WindowChanged;
+        public event EventHandler<IWindowInfo> WindowClosed;
+        public event EventHandler<TableEventArgs> TableOpened;
+        public event EventHandler<TableEventArgs> TableClosed;
+        public event EventHandler CloseAllExecuted;
+        public event EventHandler<TableRenameEventArgs> TableRenamed;
+        public event EventHandler<LayerSelectionEventArgs> LayerSelectionChanged;
+        public event EventHandler<LayerEventArgs> LayerUpdated;
+        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+        public event EventHandler<WorkSpaceEventArgs> WorkspacesOpened;
+        public event EventHandler<ITeltaTroControl> HelpExecuted;
+        public event EventHandler<KeyBoardEventArgs> KeyPressed;
+        public event EventHandler<MouseMoveEventArgs> MapWindowMouseMove;
+
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }
         public void RegisterAssembly(int domainId, string assemblyName) { Log("loaded {0}", assemblyName); }
@@ -87,5 +109,10 @@ namespace TeltaTro.Host
     {
         public MapBasicApplication(string name) { Name = name; }
         public string Name { get; private set; }
+
+        public void CallMapBasicSubroutine(string subroutine, params string[] arguments)
+        {
+            Console.WriteLine("host: Call {0} {1}({2})", Name, subroutine, string.Join(", ", arguments ?? new string[0]));
+        }
     }
 }

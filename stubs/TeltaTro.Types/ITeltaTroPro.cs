@@ -12,5 +12,8 @@ namespace TeltaTro.Types
 
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
+
+        /// <summary>The host's windows.</summary>
+        WindowCollection Windows { get; }
     }
 }
