@@ -258,15 +258,15 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
       if (cmp < 0)
       {
         nearestNode = Nearest(node.LbTree, point, nearestNode);
-        // Descends the near side first, then visits the far side when the tested region lies
-        // within the best distance found before this node.
-        if (node.LbTree != null && RectIntersectsCircle(node.LbTree.Rect, point, nearestDistanceSquared))
+        // Descends the near side first, then visits the far side when its region lies within the
+        // best distance found before this node.
+        if (node.RtTree != null && RectIntersectsCircle(node.RtTree.Rect, point, nearestDistanceSquared))
           nearestNode = Nearest(node.RtTree, point, nearestNode);
       }
       else if (cmp > 0)
       {
         nearestNode = Nearest(node.RtTree, point, nearestNode);
-        if (node.RtTree != null && RectIntersectsCircle(node.RtTree.Rect, point, nearestDistanceSquared))
+        if (node.LbTree != null && RectIntersectsCircle(node.LbTree.Rect, point, nearestDistanceSquared))
           nearestNode = Nearest(node.LbTree, point, nearestNode);
       }
       else
