@@ -5,6 +5,7 @@ namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
@@ -43,6 +44,10 @@ namespace TeltaTro.Host
             LastErrorCode = 0;
             LastErrorMessage = "";
             Log("Eval {0}", expression);
+            // The user's application-data folder: the TELTATRO_APPDATA setting, else one in the user's app data.
+            if (string.Equals(expression, "GetFolderPath$(-1)", StringComparison.OrdinalIgnoreCase))
+                return Directory.CreateDirectory(Environment.GetEnvironmentVariable("TELTATRO_APPDATA")
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeltaTro")).FullName;
             return "";
         }
 
@@ -65,6 +70,8 @@ namespace TeltaTro.Host
         // ITeltaTroPro
         public string EvalMapBasicCommand(string command) { return Eval(command); }
         public void RunMapBasicCommand(string command, bool flag) { Do(command); }
+        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
+        public void ShowNotification(NotificationObject notification) { Log("Notification {0}: {1}", notification.Title, notification.Message); }
 
         public IMapBasicApplication GetMapBasicApplication(string mbxname)
         {

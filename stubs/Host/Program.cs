@@ -66,7 +66,17 @@ namespace TeltaTro.Host
                         new SimpleArg { ParamType = MbParamType.This, Data = manager.GetTeltaTroApplicationInstance() },
                         new SimpleArg { ParamType = MbParamType.String, Data = Path.ChangeExtension(path, ".mbx") },
                     };
-                    manager.CallMethod(assemblyName, className, "Initialize", initArgs, null, addIn);
+                    try
+                    {
+                        manager.CallMethod(assemblyName, className, "Initialize", initArgs, null, addIn);
+                    }
+                    catch (MiMethodNotFoundException)
+                    {
+                        // A class that its MapBasic program drives itself takes the host object alone.
+                        var result = new SimpleArg { ParamType = MbParamType.Logical };
+                        manager.CallMethod(assemblyName, className, "Initialize", new[] { initArgs[0] }, result, addIn);
+                        Console.WriteLine("host: Initialize returned {0}", result.Data);
+                    }
                     Console.WriteLine("host: {0} from {1} initialized (object {2})", className, assemblyName, addIn.Data);
                 }
                 catch (Exception e)

@@ -12,5 +12,11 @@ namespace TeltaTro.Types
 
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
+
+        /// <summary>The handle of the host's main window, the owner of an add-in's dialogs.</summary>
+        System.IntPtr MainHwnd { get; }
+
+        /// <summary>Shows a short message in a pop-up that closes by itself.</summary>
+        void ShowNotification(NotificationObject notification);
     }
 }
