@@ -77,6 +77,10 @@ namespace TeltaTro.Host
             return mbx;
         }
 
+        // No windows are open in the stand-in.
+        public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
+        public IDockingManager DockingManager { get; } = new HostDockingManager();
+
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }
         public void RegisterAssembly(int domainId, string assemblyName) { Log("loaded {0}", assemblyName); }
@@ -87,5 +91,11 @@ namespace TeltaTro.Host
     {
         public MapBasicApplication(string name) { Name = name; }
         public string Name { get; private set; }
+    }
+
+    /// <summary>The docking system of a host with no windows: nothing is in front.</summary>
+    class HostDockingManager : IDockingManager
+    {
+        public IWindowInfo FrontDocumentWindow { get { return null; } }
     }
 }

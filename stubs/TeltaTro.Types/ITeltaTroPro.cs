@@ -1,6 +1,8 @@
 // Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
 namespace TeltaTro.Types
 {
+    using System.Collections.Generic;
+
     /// <summary>The application object the host hands to an add-in's Initialize.</summary>
     public interface ITeltaTroPro
     {
@@ -12,5 +14,11 @@ namespace TeltaTro.Types
 
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
+
+        /// <summary>The host's open windows.</summary>
+        IEnumerable<IWindowInfo> Windows { get; }
+
+        /// <summary>The host's docking system.</summary>
+        IDockingManager DockingManager { get; }
     }
 }
