@@ -1,6 +1,8 @@
 // Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
 namespace TeltaTro.Types
 {
+    using System.Collections.Generic;
+
     /// <summary>The application object the host hands to an add-in's Initialize.</summary>
     public interface ITeltaTroPro
     {
@@ -18,5 +20,11 @@ namespace TeltaTro.Types
 
         /// <summary>Shows a short message in a pop-up that closes by itself.</summary>
         void ShowNotification(NotificationObject notification);
+
+        /// <summary>The host's open windows.</summary>
+        IEnumerable<IWindowInfo> Windows { get; }
+
+        /// <summary>The host's docking system.</summary>
+        IDockingManager DockingManager { get; }
     }
 }
