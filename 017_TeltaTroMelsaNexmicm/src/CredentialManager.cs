@@ -181,6 +181,8 @@ namespace TeltaTro.MelsaNex.micm
                             throw ex;
                     }
                 }
+                else
+                    throw ex;
             }
             else if (WebExceptionStatus.SecureChannelFailure == ex.Status)
             {

@@ -5,6 +5,7 @@ namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using System.Runtime.InteropServices;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
@@ -76,6 +77,12 @@ namespace TeltaTro.Host
             }
             return mbx;
         }
+
+        [DllImport("user32.dll")]
+        static extern IntPtr GetDesktopWindow();
+
+        // The stand-in has no main window of its own: the desktop's handle stands for it.
+        public IntPtr MainHwnd { get { return GetDesktopWindow(); } }
 
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }

@@ -48,12 +48,23 @@ namespace LibraryService
         public List<string> Catalogs { get; }
         public string Url { get; private set; }
 
-        /// <summary>Listens on a free port of 127.0.0.1 and answers on a background thread.</summary>
-        public LibraryServiceServer Start()
+        /// <summary>Usage: LibraryService.exe PORT FOLDER (PORT 0 takes a free one).</summary>
+        public static void Main(string[] args)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            using (var server = new LibraryServiceServer(Path.GetFullPath(args.Length > 1 ? args[1] : "."), "01.02.0000.0000")
+                       .Start(args.Length > 0 ? int.Parse(args[0]) : 0))
+            {
+                Console.WriteLine($"Listening on {server.Url} (set the library service URL to it)");
+                Console.ReadLine();
+            }
+        }
+
+        /// <summary>Listens on the port (a free one for 0) of 127.0.0.1 and answers on a background thread.</summary>
+        public LibraryServiceServer Start(int port = 0)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = "http://127.0.0.1:" + port + "/LibraryService/";
             _listener.Prefixes.Add(Url);

@@ -12,5 +12,8 @@ namespace TeltaTro.Types
 
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
+
+        /// <summary>The handle of the host's main window, which owns the add-ins' windows.</summary>
+        System.IntPtr MainHwnd { get; }
     }
 }

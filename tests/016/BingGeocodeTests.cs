@@ -113,6 +113,20 @@ namespace Tests.BingGeocodeTests
         }
 
         [Fact]
+        public void EachNewSearchGetsAnAnswer()
+        {
+            using (var server = new FakeLocations { Json = q => @"{""statusCode"":200,""resourceSets"":[{""estimatedTotal"":0,""resources"":[]}]}" })
+            {
+                var geocode = new BingGeocode();
+                bool ok = true;
+                for (var i = 0; i < 3 && ok; i++)
+                    geocode.GetLocation("street " + Guid.NewGuid(), "en-US", 2, 2, 2, out ok);
+                Assert.True(ok, geocode.ErrorMsg);
+                Assert.Equal(3, server.Queries.Count);
+            }
+        }
+
+        [Fact]
         public void RejectedKeyGivesTheInvalidKeyMessage()
         {
             using (new FakeLocations { Status = q => 401 })

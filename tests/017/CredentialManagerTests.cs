@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using TeltaTro.MelsaNex.micm;
 using Xunit;
 
@@ -95,6 +97,45 @@ namespace Tests.Micm
                 var error = Assert.Throws<WebException>(() => new CredentialManager().Get(Window, new Uri(server.Url), 5, 5, Path.GetTempFileName()));
                 Assert.Equal(WebExceptionStatus.ProtocolError, error.Status);
                 Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)error.Response).StatusCode);
+            }
+        }
+
+        [Fact]
+        public void AProxyRefusingTheTunnelEndsTheRequest()
+        {
+            // a proxy that answers 502 to the first CONNECTs and drops the connections after them
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            int connects = 0;
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = proxy.AcceptTcpClient(); } catch { return; }
+                    using (client)
+                    {
+                        var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        if (Interlocked.Increment(ref connects) > 3) continue;
+                        var reply = Encoding.ASCII.GetBytes("HTTP/1.1 502 Bad Gateway\r\nContent-Length: 0\r\n\r\n");
+                        client.GetStream().Write(reply, 0, reply.Length);
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            var manager = new CredentialManager();
+            var oldProxy = manager.Proxy;
+            try
+            {
+                manager.Proxy = new WebProxy("127.0.0.1", ((IPEndPoint)proxy.LocalEndpoint).Port);
+                var error = Assert.Throws<WebException>(() => manager.MakeRequest(Window, new GenericRequestFactory(new Uri("https://tiles.example.org/a"), 5, 5)));
+                Assert.Equal(WebExceptionStatus.ProtocolError, error.Status);
+                Assert.Equal(1, connects);
+            }
+            finally
+            {
+                manager.Proxy = oldProxy;
+                proxy.Stop();
             }
         }
     }

@@ -82,7 +82,12 @@ namespace Tests.RssFeeds
             Assert.False(DisplayFeeds.ShowProductUpdateDlg(false, IntPtr.Zero, _version, 2310));   // the feed's version is not newer
             Assert.Null(Get(DisplayProductUpdateRSSFeed.ProductUpdatePublishDate));
 
-            Assert.True(DisplayFeeds.ShowProductUpdateDlg(false, IntPtr.Zero, _version, 2300));
+            // the start hands the desktop's handle as the main window's: the alert sits at the screen's bottom right
+            Assert.True(DisplayFeeds.ShowProductUpdateDlg(false, new TeltaTro.Host.HostApplication().MainHwnd, _version, 2300));
+            var alert = Application.OpenForms.OfType<AlertNewRSSDialog>().Single();
+            var screen = Screen.PrimaryScreen.Bounds;
+            Assert.True(screen.Contains(alert.Bounds), alert.Bounds + " lies off " + screen);
+            Assert.Equal(new System.Drawing.Point(screen.Right - alert.Width - 6, screen.Bottom - alert.Height - 8), alert.Location);
             Assert.Equal("Tue, 01 Dec 2026 10:00:00 GMT", Get(DisplayProductUpdateRSSFeed.ProductUpdatePublishDate));
             Assert.NotNull(Get(DisplayProductUpdateRSSFeed.LastProductUpdateDate));
 

@@ -29,6 +29,11 @@ namespace Tests.Help
                 for (int i = 0; i < 100 && !(File.Exists(input) && File.ReadAllText(input).Length > 0); i++) Thread.Sleep(50);
                 Assert.Equal("-collectionfile /help/my help.qhc -enableRemoteControl", File.ReadAllText(dir + "args").Trim());
                 Assert.Equal("activateKeyword mapwindow;", File.ReadAllText(input).Trim());
+
+                // a second call while the viewer is open brings it forward and sends the next keyword to it
+                Assert.True(new HelpViewerInvoker(dir).InvokeHelp("/help/my help.qhc", null, "layout"), "second call");
+                for (int i = 0; i < 100 && !File.ReadAllText(input).Contains("layout"); i++) Thread.Sleep(50);
+                Assert.Equal("activateKeyword mapwindow;\nactivateKeyword layout;", File.ReadAllText(input).Trim());
             }
             finally
             {

@@ -162,8 +162,9 @@ namespace Tests.RensaVio
 
         public void SignUpCreatesAStandardAccountOnce()
         {
-            SignUp("new@example.com");
-            Assert.Equal(LiApiStandIn.StandardPlan, Server.Accounts.Last().Plan);
+            var credential = SignUp("new@example.com");
+            Assert.Equal(LiApiSubscriptionPlans.PlanId.Standard,
+                LiApiAdminRequests.ValidateAccount("new@example.com", credential).SubscriptionInfo(IntPtr.Zero).PlanType);
 
             var twice = Assert.Throws<LiApiOnBoardException>(() => SignUp("new@example.com"));
             Assert.True(twice.ContainsErrorCode("SAAS-ERR-510"));

@@ -76,6 +76,27 @@ namespace Tests.TileServer
             }
         }
 
+        // Reads the metadata in a domain whose .config is the test's own, as the application's .config would be.
+        public class ConfiguredDomain : MarshalByRefObject
+        {
+            public string TileServerUrl(string cache) => new BingCapabilities(cache, BingTileServerInfo.TileType.Aerial).TileServerUrl;
+        }
+
+        [Fact]
+        public void TheSettingPointsTheMetadataRequestAtAnotherServer()
+        {
+            using (var server = Serve())
+            {
+                var dir = TsHost.TempDir();
+                File.WriteAllText(dir + "app.config", "<configuration><appSettings><add key=\"BingMetadataBaseUrl\" value=\"" + server.Url + "\"/></appSettings></configuration>");
+                var domain = AppDomain.CreateDomain("Bing", null,
+                    new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = dir + "app.config" });
+                var reader = (ConfiguredDomain)domain.CreateInstanceAndUnwrap(typeof(ConfiguredDomain).Assembly.FullName, typeof(ConfiguredDomain).FullName);
+                Assert.StartsWith(server.Url + "t0/", reader.TileServerUrl(dir + "BingAerial"));
+                Assert.StartsWith("/REST/V1/Imagery/Metadata/Aerial?", server.Requests[0]);
+            }
+        }
+
         [Fact]
         public void RefusedMetadataRequestFailsTheLayer()
         {

@@ -245,6 +245,7 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
                     else
                         throw;
                 }
+                using (response)
                 if (response != null)
                 {
                     // A non-200 status becomes an exception, and its message ends up in ErrorMsg.

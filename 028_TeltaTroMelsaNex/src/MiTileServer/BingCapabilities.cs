@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -23,9 +24,9 @@ namespace TeltaTro.MelsaNex.MiTileServer
         #region Constants
         /// <summary>
         /// The {type}, {culture} and {key} tokens are filled in by _createUri before the request is
-        /// made.
+        /// made. The application setting "BingMetadataBaseUrl" points it at another address.
         /// </summary>
-        private const string _baseUri = "https://dev.virtualearth.net/REST/V1/Imagery/Metadata/{type}?&incl=ImageryProviders&uriScheme=https&output=xml&culture={culture}&key={key}";
+        private static string _baseUri => (ConfigurationManager.AppSettings["BingMetadataBaseUrl"]?.TrimEnd('/') ?? "https://dev.virtualearth.net") + "/REST/V1/Imagery/Metadata/{type}?&incl=ImageryProviders&uriScheme=https&output=xml&culture={culture}&key={key}";
 
         /// <summary>
         /// A file for storing the outputted Bing capabilities document. 
