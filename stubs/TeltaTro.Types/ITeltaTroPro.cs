@@ -1,6 +1,8 @@
 // Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
 namespace TeltaTro.Types
 {
+    using System.Collections.Generic;
+
     /// <summary>The application object the host hands to an add-in's Initialize.</summary>
     public interface ITeltaTroPro
     {
@@ -15,5 +17,11 @@ namespace TeltaTro.Types
 
         /// <summary>The handle of the host's main window, which owns the add-ins' windows.</summary>
         System.IntPtr MainHwnd { get; }
+
+        /// <summary>The host's open windows.</summary>
+        IEnumerable<IWindowInfo> Windows { get; }
+
+        /// <summary>The host's docking system.</summary>
+        IDockingManager DockingManager { get; }
     }
 }
