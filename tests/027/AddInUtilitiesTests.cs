@@ -27,6 +27,7 @@ namespace Tests.AddInHelpers
 
         public void RunMapBasicCommand(string command, bool flag) { Run.Add(command); }
         public IMapBasicApplication GetMapBasicApplication(string mbxname) { return null; }
+        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
         public IEnumerable<IWindowInfo> Windows { get { return OpenWindows; } }
         public IDockingManager DockingManager { get { return this; } }
         public IWindowInfo FrontDocumentWindow { get; set; }
