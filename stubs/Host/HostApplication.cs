@@ -6,6 +6,7 @@ namespace TeltaTro.Host
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Runtime.InteropServices;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
@@ -70,7 +71,6 @@ namespace TeltaTro.Host
         // ITeltaTroPro
         public string EvalMapBasicCommand(string command) { return Eval(command); }
         public void RunMapBasicCommand(string command, bool flag) { Do(command); }
-        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
         public void ShowNotification(NotificationObject notification) { Log("Notification {0}: {1}", notification.Title, notification.Message); }
 
         public IMapBasicApplication GetMapBasicApplication(string mbxname)
@@ -83,6 +83,12 @@ namespace TeltaTro.Host
             }
             return mbx;
         }
+
+        [DllImport("user32.dll")]
+        static extern IntPtr GetDesktopWindow();
+
+        // The stand-in has no main window of its own: the desktop's handle stands for it.
+        public IntPtr MainHwnd { get { return GetDesktopWindow(); } }
 
         // No windows are open in the stand-in.
         public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
