@@ -6,13 +6,14 @@ namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
+    using System.Runtime.InteropServices;
     using TeltaTro.Events;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
     class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost, ITeltaTroEvents
     {
-        readonly WindowCollection _windows = new WindowCollection();
         readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
 
         static void Log(string format, params object[] args)
@@ -46,6 +47,10 @@ namespace TeltaTro.Host
             LastErrorCode = 0;
             LastErrorMessage = "";
             Log("Eval {0}", expression);
+            // The user's application-data folder: the TELTATRO_APPDATA setting, else one in the user's app data.
+            if (string.Equals(expression, "GetFolderPath$(-1)", StringComparison.OrdinalIgnoreCase))
+                return Directory.CreateDirectory(Environment.GetEnvironmentVariable("TELTATRO_APPDATA")
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeltaTro")).FullName;
             return "";
         }
 
@@ -68,6 +73,7 @@ namespace TeltaTro.Host
         // ITeltaTroPro
         public string EvalMapBasicCommand(string command) { return Eval(command); }
         public void RunMapBasicCommand(string command, bool flag) { Do(command); }
+        public void ShowNotification(NotificationObject notification) { Log("Notification {0}: {1}", notification.Title, notification.Message); }
 
         public IMapBasicApplication GetMapBasicApplication(string mbxname)
         {
@@ -80,7 +86,15 @@ namespace TeltaTro.Host
             return mbx;
         }
 
-        public WindowCollection Windows { get { return _windows; } }
+        [DllImport("user32.dll")]
+        static extern IntPtr GetDesktopWindow();
+
+        // The stand-in has no main window of its own: the desktop's handle stands for it.
+        public IntPtr MainHwnd { get { return GetDesktopWindow(); } }
+
+        // No windows are open in the stand-in.
+        public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
+        public IDockingManager DockingManager { get; } = new HostDockingManager();
 
         // ITeltaTroEvents
         public event EventHandler<IWindowInfo> FrontWindowChanged;
@@ -114,5 +128,11 @@ namespace TeltaTro.Host
         {
             Console.WriteLine("host: Call {0} {1}({2})", Name, subroutine, string.Join(", ", arguments ?? new string[0]));
         }
+    }
+
+    /// <summary>The docking system of a host with no windows: nothing is in front.</summary>
+    class HostDockingManager : IDockingManager
+    {
+        public IWindowInfo FrontDocumentWindow { get { return null; } }
     }
 }

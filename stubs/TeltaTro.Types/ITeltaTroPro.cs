@@ -1,6 +1,8 @@
 // Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
 namespace TeltaTro.Types
 {
+    using System.Collections.Generic;
+
     /// <summary>The application object the host hands to an add-in's Initialize.</summary>
     public interface ITeltaTroPro
     {
@@ -13,7 +15,16 @@ namespace TeltaTro.Types
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
 
-        /// <summary>The host's windows.</summary>
-        WindowCollection Windows { get; }
+        /// <summary>The handle of the host's main window, the owner of an add-in's dialogs.</summary>
+        System.IntPtr MainHwnd { get; }
+
+        /// <summary>Shows a short message in a pop-up that closes by itself.</summary>
+        void ShowNotification(NotificationObject notification);
+
+        /// <summary>The host's open windows.</summary>
+        IEnumerable<IWindowInfo> Windows { get; }
+
+        /// <summary>The host's docking system.</summary>
+        IDockingManager DockingManager { get; }
     }
 }

@@ -33,7 +33,11 @@ namespace Tests.RasterOM
         public string EvalMapBasicCommand(string command) => _answers.TryGetValue(Key(command), out var answer) ? answer : "";
         public void RunMapBasicCommand(string command, bool flag) => Run.Add(command);
         public IMapBasicApplication GetMapBasicApplication(string mbxname) => null;
-        public WindowCollection Windows { get; } = new WindowCollection();
+        public readonly List<IWindowInfo> OpenWindows = new List<IWindowInfo>();
+        public IEnumerable<IWindowInfo> Windows => OpenWindows;
+        public IntPtr MainHwnd => IntPtr.Zero;
+        public void ShowNotification(NotificationObject notification) { }
+        public IDockingManager DockingManager => null;
 
         public event EventHandler<IWindowInfo> FrontWindowChanged;
         public event EventHandler<WindowActivatedEventArgs> WindowActivated;

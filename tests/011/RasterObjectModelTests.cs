@@ -29,8 +29,8 @@ namespace Tests.RasterOM
             host["FrontWindow()"] = "7";
             host["MapperInfo(7,9)"] = "1";
             host["LayerInfo(7,1,1)"] = "Roads";
-            host.Windows.Add(new FakeWindow { WindowId = 7, WindowType = WindowType.Mapper });
-            host.Windows.Add(new FakeWindow { WindowId = 8, WindowType = WindowType.RasterTaskProgressWindow });
+            host.OpenWindows.Add(new FakeWindow { WindowId = 7, WindowType = WindowType.Mapper });
+            host.OpenWindows.Add(new FakeWindow { WindowId = 8, WindowType = WindowType.RasterTaskProgressWindow });
 
             new TableUtility().FindAndAddAllTables();
             new MapperUtility().FindAlreadyOpenedWindows();
