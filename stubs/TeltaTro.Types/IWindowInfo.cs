@@ -3,20 +3,26 @@ namespace TeltaTro.Types
 {
     using System;
 
-    /// <summary>A window of the host, as its window list and events hand it out.</summary>
+    /// <summary>A window of the host (map, layout, browser, docked add-in window ...).</summary>
     public interface IWindowInfo
     {
+        /// <summary>The kind of window.</summary>
+        WindowType WindowType { get; }
+
+        /// <summary>The MapBasic window id.</summary>
         int WindowId { get; }
 
-        WindowType WindowType { get; }
+        /// <summary>True for a document window (map, layout, browser), false for a tool window.</summary>
+        bool IsDocumentWindow { get; }
+
+        /// <summary>The control the document window shows (a layout window's is its ILayoutDesigner).</summary>
+        object GetDocumentControl();
 
         string Name { get; }
 
         string Caption { get; }
 
         string WindowGroup { get; }
-
-        bool IsDocumentWindow { get; }
 
         bool Visible { get; }
 
@@ -42,8 +48,5 @@ namespace TeltaTro.Types
 
         /// <summary>Closes the window; false bypasses the host's dialog and takes its default action.</summary>
         void Close(bool interactive);
-
-        /// <summary>The control the window shows, for windows of the add-ins' own making.</summary>
-        object GetDocumentControl();
     }
 }
