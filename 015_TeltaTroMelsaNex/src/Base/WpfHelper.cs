@@ -27,7 +27,7 @@ namespace TeltaTro.MelsaNex.Base
         /// </summary>
         /// <param name="val1"></param>
         /// <param name="val2"></param>
-        public static bool DoublesEqual(double val1, double val2)
+        public static bool DoublesEqual(this double val1, double val2)
         {
             // double.Epsilon is the smallest positive double, so this holds only when the
             // difference is exactly zero. The overload below takes an explicit tolerance.

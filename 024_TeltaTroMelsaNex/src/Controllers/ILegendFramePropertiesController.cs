@@ -24,10 +24,10 @@ namespace TeltaTro.MelsaNex.Controllers
         IEnumerable<string> GetPaperUnitsList();
         string GetUnitAbbreviaton(int selUnit, bool isDialog);
         /// <summary>
-        /// The value is converted from paperUnitTypeFrom to paperUnitTypeTo; note the target comes
-        /// before the source.
+        /// The value is converted from paperUnitTypeFrom (by default points) to paperUnitTypeTo;
+        /// note the target comes before the source.
         /// </summary>
-        double ConvertDlgUnits(double unitNum, short paperUnitTypeTo, short paperUnitTypeFrom);
+        double ConvertDlgUnits(double unitNum, short paperUnitTypeTo, short paperUnitTypeFrom = (short)BorderUnits.points);
         string DoubleToUiString(double newNum);
         double UiStringToDouble(string newNum);
         /// <summary>

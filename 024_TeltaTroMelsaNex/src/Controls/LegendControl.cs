@@ -8,8 +8,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using TeltaTro.MelsaNex.Base;
 using TeltaTro.MelsaNex.Interop;
-using TeltaTro.MelsaNex.Interop.Runtime;
-using TeltaTro.MelsaNex.Interop.Windows;
 using System.Linq;
 using TeltaTro.MelsaNex.Controllers;
 using System.Collections.Generic;

@@ -43,8 +43,8 @@ namespace TeltaTro.MelsaNex.Controls
                 // Set the max swatch width or height to 100x40 without changing its proportions.
 				if (origRow.SwatchWidth > 100.0 || origRow.SwatchHeight > 40.0)
 				{
-					var columnWidth = origRow.StyleSwatch.Width;
-					var columnHeight = origRow.StyleSwatch.Height;
+					double columnWidth = origRow.StyleSwatch.Width;
+					double columnHeight = origRow.StyleSwatch.Height;
 					WpfHelper.ResizeToWpfPixels(ref columnWidth, ref columnHeight, origRow.StyleSwatch.VerticalResolution, origRow.StyleSwatch.HorizontalResolution);
 					// If the bitmap, measured in WPF units, already fits the 100x40 button, it is
 					// copied without scaling.
