@@ -11,6 +11,7 @@ namespace TeltaTro.Host
     class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost
     {
         readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
+        internal readonly HostRibbon HostRibbon = new HostRibbon();
 
         static void Log(string format, params object[] args)
         {
@@ -76,6 +77,10 @@ namespace TeltaTro.Host
             }
             return mbx;
         }
+
+        // No main window: add-in windows are shown without an owner.
+        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
+        public IRibbon Ribbon { get { return HostRibbon; } }
 
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }

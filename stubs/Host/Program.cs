@@ -5,18 +5,27 @@ namespace TeltaTro.Host
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Reflection;
     using System.Runtime.InteropServices;
+    using System.Windows.Forms;
     using TeltaTro.MelsaNex.Interop;
 
     static class Program
     {
-        /// <summary>Usage: Host.exe &lt;add-in.dll&gt; &lt;class&gt; [&lt;add-in.dll&gt; &lt;class&gt; ...]</summary>
+        /// <summary>Usage: Host.exe [--click &lt;tab&gt;/&lt;group&gt;/&lt;button&gt;] &lt;add-in.dll&gt; &lt;class&gt; [&lt;add-in.dll&gt; &lt;class&gt; ...]</summary>
         static int Main(string[] args)
         {
+            // --click: after the add-ins are loaded, click that ribbon button as a user would.
+            string click = null;
+            if (args.Length > 1 && args[0] == "--click")
+            {
+                click = args[1];
+                args = args.Skip(2).ToArray();
+            }
             if (args.Length == 0 || args.Length % 2 != 0)
             {
-                Console.Error.WriteLine("usage: Host.exe <add-in.dll> <class> [<add-in.dll> <class> ...]");
+                Console.Error.WriteLine("usage: Host.exe [--click <tab>/<group>/<button>] <add-in.dll> <class> [<add-in.dll> <class> ...]");
                 return 2;
             }
 
@@ -74,6 +83,19 @@ namespace TeltaTro.Host
                     failed++;
                     Console.WriteLine("host: {0} from {1} failed: {2}", className, assemblyName, e.Message);
                 }
+            }
+            if (click != null)
+            {
+                if (!app.HostRibbon.Click(click))
+                {
+                    failed++;
+                    Console.WriteLine("host: no button {0}", click);
+                }
+                // The native host's message loop: runs while the first window the click opened is open.
+                foreach (Form form in Application.OpenForms)
+                    Console.WriteLine("host: window \"{0}\"", form.Text);
+                if (Application.OpenForms.Count > 0)
+                    Application.Run(new ApplicationContext(Application.OpenForms[0]));
             }
             return failed == 0 ? 0 : 1;
         }

@@ -12,5 +12,11 @@ namespace TeltaTro.Types
 
         /// <summary>The running MapBasic application (.mbx) that loaded the add-in.</summary>
         IMapBasicApplication GetMapBasicApplication(string mbxname);
+
+        /// <summary>The handle of the host's main window, the owner of add-in windows.</summary>
+        System.IntPtr MainHwnd { get; }
+
+        /// <summary>The host's ribbon, where add-ins add their tabs, groups and controls.</summary>
+        IRibbon Ribbon { get; }
     }
 }

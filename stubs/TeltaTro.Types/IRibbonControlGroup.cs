@@ -1,0 +1,13 @@
+// Stand-in for the host's add-in API (TeltaTro.Types): only the members the tree calls.
+namespace TeltaTro.Types
+{
+    /// <summary>A group of controls on a ribbon tab.</summary>
+    public interface IRibbonControlGroup
+    {
+        /// <summary>Whether the group shows its dialog launcher button.</summary>
+        bool IsLauncherVisible { get; set; }
+
+        /// <summary>The group's controls.</summary>
+        IRibbonControlCollection Controls { get; }
+    }
+}
