@@ -78,8 +78,14 @@ namespace TeltaTro.Host
             return mbx;
         }
 
-        // No main window: add-in windows are shown without an owner.
-        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
+        // No windows are open in the stand-in.
+        public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
+        public IDockingManager DockingManager { get; } = new HostDockingManager();
+
+        // The main window owns the add-ins' windows; WinForms under Mono takes only a window of
+        // this process as owner. It stays hidden: the stand-in draws no ribbon.
+        System.Windows.Forms.Form _mainWindow;
+        public IntPtr MainHwnd { get { return (_mainWindow ?? (_mainWindow = new System.Windows.Forms.Form { Text = "Host" })).Handle; } }
         public IRibbon Ribbon { get { return HostRibbon; } }
 
         // IUnmanagedHost
@@ -92,5 +98,11 @@ namespace TeltaTro.Host
     {
         public MapBasicApplication(string name) { Name = name; }
         public string Name { get; private set; }
+    }
+
+    /// <summary>The docking system of a host with no windows: nothing is in front.</summary>
+    class HostDockingManager : IDockingManager
+    {
+        public IWindowInfo FrontDocumentWindow { get { return null; } }
     }
 }

@@ -91,11 +91,16 @@ namespace TeltaTro.Host
                     failed++;
                     Console.WriteLine("host: no button {0}", click);
                 }
-                // The native host's message loop: runs while the first window the click opened is open.
-                foreach (Form form in Application.OpenForms)
-                    Console.WriteLine("host: window \"{0}\"", form.Text);
-                if (Application.OpenForms.Count > 0)
-                    Application.Run(new ApplicationContext(Application.OpenForms[0]));
+                // The native host's message loop: runs while a window the click opened is open.
+                var windows = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                var loop = new ApplicationContext();
+                foreach (var window in windows)
+                {
+                    Console.WriteLine("host: window \"{0}\"", window.Text);
+                    window.FormClosed += (sender, e) => { if (windows.Remove((Form)sender) && windows.Count == 0) loop.ExitThread(); };
+                }
+                if (windows.Count > 0)
+                    Application.Run(loop);
             }
             return failed == 0 ? 0 : 1;
         }
