@@ -1,6 +1,6 @@
 // Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
 // that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
-// no MapBasic interpreter, windows or docking: it records and prints what it is asked.
+// no MapBasic interpreter or docking, and only a hidden main window: it records and prints what it is asked.
 namespace TeltaTro.Host
 {
     using System;

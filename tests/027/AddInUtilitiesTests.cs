@@ -30,6 +30,8 @@ namespace Tests.AddInHelpers
         public IEnumerable<IWindowInfo> Windows { get { return OpenWindows; } }
         public IDockingManager DockingManager { get { return this; } }
         public IWindowInfo FrontDocumentWindow { get; set; }
+        public IntPtr MainHwnd { get { return IntPtr.Zero; } }
+        public IRibbon Ribbon { get { return null; } }
     }
 
     class Window : IWindowInfo

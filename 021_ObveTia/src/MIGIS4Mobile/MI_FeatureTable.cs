@@ -208,7 +208,7 @@ namespace MIGIS4Mobile
                                 this.ErrorMsg = _teltaTroApp.LastErrorMessage;
                                 return 0;
                             }
-                            cmd = "obj=b";
+                            lst = "obj=b";
                             lstName = "obj";
                             lstValue = "b";
                         }
@@ -321,7 +321,7 @@ namespace MIGIS4Mobile
                     }
                 }
                 // An id of 0 takes the update branch here although its values were gathered into
-                // the insert lists, so the "set" list is empty; only negative ids insert.
+                // the insert lists, so the "set" list holds at most "obj=b"; only negative ids insert.
                 if (id >= 0)
                     cmd ="update " + this.Name + " set " + lst + " where rowid=" + id;
                 else
