@@ -1,10 +1,12 @@
 // Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
 // that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
-// no MapBasic interpreter or docking, and only a hidden main window: it records and prints what it is asked.
+// no MapBasic interpreter, windows or docking: it records and prints what it is asked.
 namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
+    using System.Runtime.InteropServices;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
@@ -44,6 +46,10 @@ namespace TeltaTro.Host
             LastErrorCode = 0;
             LastErrorMessage = "";
             Log("Eval {0}", expression);
+            // The user's application-data folder: the TELTATRO_APPDATA setting, else one in the user's app data.
+            if (string.Equals(expression, "GetFolderPath$(-1)", StringComparison.OrdinalIgnoreCase))
+                return Directory.CreateDirectory(Environment.GetEnvironmentVariable("TELTATRO_APPDATA")
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeltaTro")).FullName;
             return "";
         }
 
@@ -66,6 +72,7 @@ namespace TeltaTro.Host
         // ITeltaTroPro
         public string EvalMapBasicCommand(string command) { return Eval(command); }
         public void RunMapBasicCommand(string command, bool flag) { Do(command); }
+        public void ShowNotification(NotificationObject notification) { Log("Notification {0}: {1}", notification.Title, notification.Message); }
 
         public IMapBasicApplication GetMapBasicApplication(string mbxname)
         {
@@ -78,14 +85,19 @@ namespace TeltaTro.Host
             return mbx;
         }
 
+        [DllImport("user32.dll")]
+        static extern IntPtr GetDesktopWindow();
+
+        // The stand-in has no main window of its own: the desktop's handle stands for it, unless
+        // the host runs the add-ins' windows (--click): WinForms under Mono takes only a window of
+        // this process as their owner, so the host then has a hidden one.
+        internal System.Windows.Forms.Form MainWindow;
+        public IntPtr MainHwnd { get { return MainWindow != null ? MainWindow.Handle : GetDesktopWindow(); } }
+
         // No windows are open in the stand-in.
         public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
         public IDockingManager DockingManager { get; } = new HostDockingManager();
 
-        // The main window owns the add-ins' windows; WinForms under Mono takes only a window of
-        // this process as owner. It stays hidden: the stand-in draws no ribbon.
-        System.Windows.Forms.Form _mainWindow;
-        public IntPtr MainHwnd { get { return (_mainWindow ?? (_mainWindow = new System.Windows.Forms.Form { Text = "Host" })).Handle; } }
         public IRibbon Ribbon { get { return HostRibbon; } }
 
         // IUnmanagedHost

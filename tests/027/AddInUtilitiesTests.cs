@@ -31,6 +31,7 @@ namespace Tests.AddInHelpers
         public IDockingManager DockingManager { get { return this; } }
         public IWindowInfo FrontDocumentWindow { get; set; }
         public IntPtr MainHwnd { get { return IntPtr.Zero; } }
+        public void ShowNotification(NotificationObject notification) { }
         public IRibbon Ribbon { get { return null; } }
     }
 
