@@ -5,5 +5,7 @@ namespace TeltaTro.Types
     public enum WindowType
     {
         Layout,
+        Mapper,
+        RasterTaskProgressWindow,
     }
 }

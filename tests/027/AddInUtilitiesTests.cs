@@ -42,6 +42,21 @@ namespace Tests.AddInHelpers
         public bool IsDocumentWindow { get; set; }
         public object Control { get; set; }
         public object GetDocumentControl() { return Control; }
+        public string Name { get { return null; } }
+        public string Caption { get { return null; } }
+        public string WindowGroup { get { return null; } }
+        public bool Visible { get { return true; } }
+        public bool IsReparented { get { return false; } }
+        public bool IsEmbedded { get { return false; } }
+        public bool IsEmbeddedActivatable { get { return false; } }
+        public int EmbeddedParentWindowId { get { return 0; } }
+        public bool IsPrismWindow { get { return false; } }
+        public DateTime CreationTime { get { return DateTime.MinValue; } }
+        public DateTime ActivatedTime { get { return DateTime.MinValue; } }
+        public void ActivateEmbeddedWindow() { }
+        public void Clone() { }
+        public void ToggleHide() { }
+        public void Close(bool interactive) { }
     }
 
     class LayoutDesigner : ILayoutDesigner { }
