@@ -15,6 +15,7 @@ namespace TeltaTro.Host
     class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost, ITeltaTroEvents
     {
         readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
+        internal readonly HostRibbon HostRibbon = new HostRibbon();
 
         static void Log(string format, params object[] args)
         {
@@ -89,12 +90,17 @@ namespace TeltaTro.Host
         [DllImport("user32.dll")]
         static extern IntPtr GetDesktopWindow();
 
-        // The stand-in has no main window of its own: the desktop's handle stands for it.
-        public IntPtr MainHwnd { get { return GetDesktopWindow(); } }
+        // The stand-in has no main window of its own: the desktop's handle stands for it, unless
+        // the host runs the add-ins' windows (--click): WinForms under Mono takes only a window of
+        // this process as their owner, so the host then has a hidden one.
+        internal System.Windows.Forms.Form MainWindow;
+        public IntPtr MainHwnd { get { return MainWindow != null ? MainWindow.Handle : GetDesktopWindow(); } }
 
         // No windows are open in the stand-in.
         public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
         public IDockingManager DockingManager { get; } = new HostDockingManager();
+
+        public IRibbon Ribbon { get { return HostRibbon; } }
 
         // ITeltaTroEvents
         public event EventHandler<IWindowInfo> FrontWindowChanged;

@@ -26,5 +26,8 @@ namespace TeltaTro.Types
 
         /// <summary>The host's docking system.</summary>
         IDockingManager DockingManager { get; }
+
+        /// <summary>The host's ribbon, where add-ins add their tabs, groups and controls.</summary>
+        IRibbon Ribbon { get; }
     }
 }

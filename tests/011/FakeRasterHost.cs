@@ -38,6 +38,7 @@ namespace Tests.RasterOM
         public IntPtr MainHwnd => IntPtr.Zero;
         public void ShowNotification(NotificationObject notification) { }
         public IDockingManager DockingManager => null;
+        public IRibbon Ribbon => null;
 
         public event EventHandler<IWindowInfo> FrontWindowChanged;
         public event EventHandler<WindowActivatedEventArgs> WindowActivated;

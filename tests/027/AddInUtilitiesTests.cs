@@ -32,6 +32,7 @@ namespace Tests.AddInHelpers
         public IWindowInfo FrontDocumentWindow { get; set; }
         public IntPtr MainHwnd { get { return IntPtr.Zero; } }
         public void ShowNotification(NotificationObject notification) { }
+        public IRibbon Ribbon { get { return null; } }
     }
 
     class Window : IWindowInfo
