@@ -14,15 +14,21 @@ namespace TeltaTro.MelsaNex.Controls
     /// <summary>
     /// The canvas of the legend and layout designers. Its children are DesignerItems placed at
     /// Canvas.Left/Top (WPF pixels, before Scale); it keeps the selection, the grid and the
-    /// guidelines, and reports changes through DesignerCanvasChanged.
+    /// guidelines, and reports changes through DesignerCanvasChanged. With the pan and zoom tools
+    /// a drag or click is reported (Panning, Zooming, ZoomingOnClick) for the page to act on; with
+    /// the pointer a drag on the empty canvas selects the items it touches; in draw mode the mouse
+    /// draws CanvasShape, reported as ShapeAdded when done.
     /// </summary>
     public class DesignerCanvas : Canvas, IDisposable
     {
+        /// <summary>
+        /// The mouse tool. The plain pointer (also called Select) is None.
+        /// </summary>
         public enum Tool
         {
             None,
-            Pointer,
-            Select,
+            Pointer = None,
+            Select = None,
             Pan,
             ZoomIn,
             ZoomOut
@@ -63,6 +69,11 @@ namespace TeltaTro.MelsaNex.Controls
         public void RaiseDesignerCanvasChangedEvent(DesignerCanvasEventType eventType, object source)
         {
             DesignerCanvasChanged?.Invoke(this, new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, source, eventType));
+        }
+
+        private void RaiseDesignerCanvasChangedEvent(DesignerCanvasEventArgs args)
+        {
+            DesignerCanvasChanged?.Invoke(this, args);
         }
 
         private void OnDesignerItemChanged(object sender, RoutedEventArgs e)
@@ -116,6 +127,71 @@ namespace TeltaTro.MelsaNex.Controls
             }
             RemoveDesignerItemFromSelection(item);
             Children.Remove(item);
+        }
+
+        /// <summary>
+        /// Takes the item off the canvas (it is not destroyed).
+        /// </summary>
+        public void RemoveItem(DesignerItem item)
+        {
+            RemoveDesignerItem(item);
+        }
+
+        /// <summary>
+        /// Whether an item can be inserted at index: -1 (at the end) or 0 to the number of items.
+        /// </summary>
+        public bool ValidItemInsertionIndex(int index)
+        {
+            return index == -1 || (index >= 0 && index <= Children.Count);
+        }
+
+        /// <summary>
+        /// The item element belongs to (element itself when it is one); null when none.
+        /// </summary>
+        public DesignerItem FindDesignerItem(DependencyObject element)
+        {
+            return element as DesignerItem ?? MiVisualTreeHelper.FindParent<DesignerItem>(element);
+        }
+
+        /// <summary>
+        /// The selected items that match predicate, in selection order.
+        /// </summary>
+        public List<DesignerItem> GetSelectedItems(Func<DesignerItem, bool> predicate)
+        {
+            return SelectedItems.OfType<DesignerItem>().Where(predicate ?? (i => true)).ToList();
+        }
+
+        /// <summary>
+        /// The box the item covers on the canvas, rotation included; false for a null item.
+        /// </summary>
+        public bool GetDesignerItemMBR(DesignerItem item, out Rect mbr)
+        {
+            mbr = Rect.Empty;
+            if (item == null || !item.GetItemPixelSize(out double width, out double height))
+            {
+                return false;
+            }
+            GetItemPosition(item, out double x, out double y);
+            mbr = new Rect(x, y, width, height);
+            if (item.RotationAngle != 0)
+            {
+                var origin = item.RenderTransformOrigin;
+                var rotation = new RotateTransform(item.RotationAngle, x + width * origin.X, y + height * origin.Y);
+                mbr = rotation.TransformBounds(mbr);
+            }
+            return true;
+        }
+
+        public void SetItemLeft(DesignerItem item, double x)
+        {
+            GetItemPosition(item, out _, out double y);
+            SetItemPosition(item, x, y);
+        }
+
+        public void SetItemTop(DesignerItem item, double y)
+        {
+            GetItemPosition(item, out double x, out _);
+            SetItemPosition(item, x, y);
         }
 
         public void SetInitialPosition(DesignerItem item, Point position)
@@ -202,6 +278,7 @@ namespace TeltaTro.MelsaNex.Controls
             {
                 return false;
             }
+            RaisePropertyChangingEventsForSelection(DesignerCanvasPropertyChangingType.Move, true);
             foreach (var item in items)
             {
                 GetItemPosition(item, out var x, out var y);
@@ -253,7 +330,8 @@ namespace TeltaTro.MelsaNex.Controls
         }
 
         /// <summary>
-        /// A click on the canvas itself, outside any item, clears the selection.
+        /// A click on the canvas itself, outside any item, clears the selection; with the pointer
+        /// tool a drag from there selects the items it touches (marquee).
         /// </summary>
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
@@ -261,6 +339,503 @@ namespace TeltaTro.MelsaNex.Controls
             if (e.OriginalSource == this)
             {
                 ClearDesignerItemSelection();
+                if (CurrentTool == Tool.None && !DrawModeOn && CaptureMouse())
+                {
+                    _dragStart = e.GetPosition(this);
+                    _marqueeing = true;
+                    MarqueeSelectTool?.Invoke(this, true);
+                }
+            }
+        }
+        #endregion
+
+
+        #region Undo announcements
+        /// <summary>
+        /// Announces that the selected items' properties are about to change (for undo): a
+        /// FramePropertiesChanged per item, which the view answers by keeping the item's current
+        /// properties, and with raiseCommittedEvents a FramePropertiesChangedBegin before and a
+        /// FramePropertiesChangedEnd after, so they make one undo step.
+        /// </summary>
+        public void RaisePropertyChangingEventsForSelection(DesignerCanvasPropertyChangingType propertyChangingType, bool raiseCommittedEvents = false)
+        {
+            RaisePropertyChangingEvents(SelectedDesignerItems, propertyChangingType, raiseCommittedEvents);
+        }
+
+        public void RaisePropertyChangingEvents(IEnumerable<DesignerItem> items, DesignerCanvasPropertyChangingType propertyChangingType, bool raiseCommittedEvents)
+        {
+            var changing = items.Where(i => i != null).ToList();
+            if (changing.Count == 0)
+            {
+                return;
+            }
+            if (raiseCommittedEvents)
+            {
+                RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this, DesignerCanvasEventType.FramePropertiesChangedBegin) { PropertyChangingType = propertyChangingType });
+            }
+            foreach (var item in changing)
+            {
+                RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, item, DesignerCanvasEventType.FramePropertiesChanged) { PropertyChangingType = propertyChangingType });
+            }
+            if (raiseCommittedEvents)
+            {
+                RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this, DesignerCanvasEventType.FramePropertiesChangedEnd) { PropertyChangingType = propertyChangingType });
+            }
+        }
+        #endregion
+
+        #region Alignment
+        private static double ItemWidth(DesignerItem item)
+        {
+            item.GetItemPixelSize(out double width, out _);
+            return width;
+        }
+
+        private static double ItemHeight(DesignerItem item)
+        {
+            item.GetItemPixelSize(out _, out double height);
+            return height;
+        }
+
+        /// <summary>
+        /// Where the item's left edge goes to put its left edge (Align*X) or top edge (Align*Y),
+        /// right or bottom edge, or middle on line.
+        /// </summary>
+        public double AlignLeftItemXPosition(DesignerItem item, double line)
+        {
+            return line;
+        }
+
+        public double AlignRightItemXPosition(DesignerItem item, double line)
+        {
+            return line - ItemWidth(item);
+        }
+
+        public double AlignCenterItemXPosition(DesignerItem item, double line)
+        {
+            return line - ItemWidth(item) / 2;
+        }
+
+        public double AlignTopItemYPosition(DesignerItem item, double line)
+        {
+            return line;
+        }
+
+        public double AlignBottomItemYPosition(DesignerItem item, double line)
+        {
+            return line - ItemHeight(item);
+        }
+
+        public double AlignMiddleItemYPosition(DesignerItem item, double line)
+        {
+            return line - ItemHeight(item) / 2;
+        }
+
+        private List<Rect> SelectedItemBoxes(List<DesignerItem> items)
+        {
+            return items.Select(item =>
+            {
+                GetItemPosition(item, out double x, out double y);
+                return new Rect(x, y, ItemWidth(item), ItemHeight(item));
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Lines up the selected items (two or more) on each other: their left, right, top or
+        /// bottom edges on the outermost one, their middles on the middle of the box round them.
+        /// </summary>
+        private void AlignSelection(SnapDirection direction)
+        {
+            var items = SelectedDesignerItems.ToList();
+            if (items.Count < 2)
+            {
+                return;
+            }
+            double line = SnapRules.AlignmentLine(SelectedItemBoxes(items), direction);
+            RaisePropertyChangingEventsForSelection(DesignerCanvasPropertyChangingType.Frame, true);
+            foreach (var item in items)
+            {
+                switch (direction)
+                {
+                    case SnapDirection.Left:
+                        SetItemLeft(item, AlignLeftItemXPosition(item, line));
+                        break;
+                    case SnapDirection.Right:
+                        SetItemLeft(item, AlignRightItemXPosition(item, line));
+                        break;
+                    case SnapDirection.Center:
+                        SetItemLeft(item, AlignCenterItemXPosition(item, line));
+                        break;
+                    case SnapDirection.Top:
+                        SetItemTop(item, AlignTopItemYPosition(item, line));
+                        break;
+                    case SnapDirection.Bottom:
+                        SetItemTop(item, AlignBottomItemYPosition(item, line));
+                        break;
+                    case SnapDirection.Middle:
+                        SetItemTop(item, AlignMiddleItemYPosition(item, line));
+                        break;
+                }
+            }
+        }
+
+        public void SnapToLeftDesignerItem()
+        {
+            AlignSelection(SnapDirection.Left);
+        }
+
+        public void SnapToRightDesignerItem()
+        {
+            AlignSelection(SnapDirection.Right);
+        }
+
+        public void SnapToTopDesignerItem()
+        {
+            AlignSelection(SnapDirection.Top);
+        }
+
+        public void SnapToBottomDesignerItem()
+        {
+            AlignSelection(SnapDirection.Bottom);
+        }
+
+        /// <summary>
+        /// Centres the selected items horizontally on a common vertical line.
+        /// </summary>
+        public void CenterAlongVertical()
+        {
+            AlignSelection(SnapDirection.Center);
+        }
+
+        /// <summary>
+        /// Centres the selected items vertically on a common horizontal line.
+        /// </summary>
+        public void CenterAlongMiddle()
+        {
+            AlignSelection(SnapDirection.Middle);
+        }
+
+        /// <summary>
+        /// The box round the selected items; empty when nothing is selected.
+        /// </summary>
+        public Rect GetSelectionBounds()
+        {
+            var bounds = Rect.Empty;
+            foreach (var box in SelectedItemBoxes(SelectedDesignerItems.ToList()))
+            {
+                bounds.Union(box);
+            }
+            return bounds;
+        }
+
+        /// <summary>
+        /// Spreads the selected items (two or more) evenly from from to to, left to right
+        /// (horizontally) or top to bottom, with equal gaps between them.
+        /// </summary>
+        public void DistributeSelection(bool horizontally, double from, double to)
+        {
+            var items = SelectedDesignerItems.ToList();
+            if (items.Count < 2)
+            {
+                return;
+            }
+            var boxes = SelectedItemBoxes(items);
+            var starts = SnapRules.DistributeEvenly(
+                boxes.Select(b => horizontally ? b.Left : b.Top).ToList(),
+                boxes.Select(b => horizontally ? b.Width : b.Height).ToList(), from, to);
+            RaisePropertyChangingEventsForSelection(DesignerCanvasPropertyChangingType.Frame, true);
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (horizontally)
+                {
+                    SetItemLeft(items[i], starts[i]);
+                }
+                else
+                {
+                    SetItemTop(items[i], starts[i]);
+                }
+            }
+        }
+        #endregion
+
+        #region Tools and drawing
+        private RubberbandAdorner _rubberband;
+        private ShapeDrawAdorner _shapePreview;
+        private Point _dragStart;
+        private bool _toolDragging;
+        private bool _marqueeing;
+
+        public Tool CurrentTool { get; set; }
+
+        public bool IsPanMode => CurrentTool == Tool.Pan;
+
+        public bool IsZoomMode => CurrentTool == Tool.ZoomIn || CurrentTool == Tool.ZoomOut;
+
+        public Cursor PanCursor { get; set; }
+
+        public Cursor ZoomInCursor { get; set; }
+
+        public Cursor ZoomOutCursor { get; set; }
+
+        /// <summary>
+        /// Where the pan drag began (canvas coordinates).
+        /// </summary>
+        public Point PanStartPoint { get; private set; }
+
+        /// <summary>
+        /// Raised with true when a marquee selection begins and false when it ends.
+        /// </summary>
+        public event EventHandler<bool> MarqueeSelectTool;
+
+        /// <summary>
+        /// Raised when a shape drawn with the mouse is complete.
+        /// </summary>
+        public event ShapeAddedEventHandler ShapeAdded;
+
+        /// <summary>
+        /// The mouse draws CanvasShape.
+        /// </summary>
+        public bool DrawModeOn { get; set; }
+
+        /// <summary>
+        /// A shape is being drawn.
+        /// </summary>
+        public bool IsDrawing { get; set; }
+
+        /// <summary>
+        /// In draw mode a click places a symbol (the view does that) instead of drawing.
+        /// </summary>
+        public bool SymbolMode { get; set; }
+
+        /// <summary>
+        /// The shape the mouse draws in draw mode.
+        /// </summary>
+        public CanvasShape CanvasShape { get; set; }
+
+        public bool IsCanvasPolylineDrawOperation()
+        {
+            return CanvasShape is CanvasPolylineShape;
+        }
+
+        /// <summary>
+        /// Drops a polyline or polygon that is being drawn.
+        /// </summary>
+        public void RemovePolylineShapeBeingDrawn()
+        {
+            if (IsCanvasPolylineDrawOperation() && CanvasShape.IsDrawInProgress)
+            {
+                CancelDrawing();
+            }
+        }
+
+        /// <summary>
+        /// Drops the shape being drawn and ends a tool drag.
+        /// </summary>
+        public void CancelDrawing()
+        {
+            CanvasShape?.CancelDraw();
+            RemoveAdorner(ref _shapePreview);
+            RemoveAdorner(ref _rubberband);
+            IsDrawing = false;
+            _toolDragging = false;
+            _marqueeing = false;
+            if (IsMouseCaptured)
+            {
+                ReleaseMouseCapture();
+            }
+        }
+
+        private bool DrawsShape => DrawModeOn && !SymbolMode && CanvasShape != null && CanvasShape.ShapeDrawOption == ShapeDrawOptions.DrawAndListen;
+
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseLeftButtonDown(e);
+            var point = e.GetPosition(this);
+            if (DrawsShape)
+            {
+                CanvasShape.OnDrawMouseDown(point, e.ClickCount);
+                IsDrawing = true;
+                if (_shapePreview == null)
+                {
+                    _shapePreview = new ShapeDrawAdorner(this);
+                    AdornerLayer.GetAdornerLayer(this)?.Add(_shapePreview);
+                }
+                _shapePreview.InvalidateVisual();
+                CaptureMouse();
+                e.Handled = true;
+            }
+            else if (IsPanMode || IsZoomMode)
+            {
+                PanStartPoint = point;
+                _dragStart = point;
+                _toolDragging = true;
+                CaptureMouse();
+                e.Handled = true;
+            }
+        }
+
+        protected override void OnPreviewMouseMove(MouseEventArgs e)
+        {
+            base.OnPreviewMouseMove(e);
+            var point = e.GetPosition(this);
+            if (IsDrawing && CanvasShape != null)
+            {
+                CanvasShape.OnDrawMouseMove(point);
+                _shapePreview?.InvalidateVisual();
+                e.Handled = true;
+            }
+            else if (_toolDragging && IsMouseCaptured)
+            {
+                if (IsPanMode)
+                {
+                    RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this, DesignerCanvasEventType.Panning) { ClickedPoint = point });
+                }
+                else if (IsZoomMode)
+                {
+                    ShowRubberband(new Rect(_dragStart, point));
+                }
+                e.Handled = true;
+            }
+        }
+
+        protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseLeftButtonUp(e);
+            var point = e.GetPosition(this);
+            if (IsDrawing && CanvasShape != null)
+            {
+                if (CanvasShape.OnDrawMouseUp(point))
+                {
+                    var shape = CanvasShape;
+                    CancelDrawing();
+                    ShapeAdded?.Invoke(shape, EventArgs.Empty);
+                }
+                else if (!CanvasShape.IsDrawInProgress)
+                {
+                    CancelDrawing();
+                }
+                e.Handled = true;
+            }
+            else if (_toolDragging)
+            {
+                _toolDragging = false;
+                ReleaseMouseCapture();
+                RemoveAdorner(ref _rubberband);
+                if (IsZoomMode)
+                {
+                    var rect = new Rect(_dragStart, point);
+                    bool click = rect.Width < SystemParameters.MinimumHorizontalDragDistance && rect.Height < SystemParameters.MinimumVerticalDragDistance;
+                    RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this,
+                        click ? DesignerCanvasEventType.ZoomingOnClick : DesignerCanvasEventType.Zooming) { ClickedPoint = point, ZoomRect = rect });
+                }
+                e.Handled = true;
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (_marqueeing && IsMouseCaptured)
+            {
+                ShowRubberband(new Rect(_dragStart, e.GetPosition(this)));
+            }
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (!_marqueeing)
+            {
+                return;
+            }
+            _marqueeing = false;
+            ReleaseMouseCapture();
+            RemoveAdorner(ref _rubberband);
+            var rect = new Rect(_dragStart, e.GetPosition(this));
+            if (rect.Width >= SystemParameters.MinimumHorizontalDragDistance || rect.Height >= SystemParameters.MinimumVerticalDragDistance)
+            {
+                foreach (var item in Children.OfType<DesignerItem>().Where(i => i.IsVisible))
+                {
+                    if (GetDesignerItemMBR(item, out Rect box) && box.IntersectsWith(rect))
+                    {
+                        AddDesignerItemToSelection(item);
+                    }
+                }
+            }
+            MarqueeSelectTool?.Invoke(this, false);
+        }
+
+        private void ShowRubberband(Rect rect)
+        {
+            if (_rubberband == null)
+            {
+                _rubberband = new RubberbandAdorner(this);
+                AdornerLayer.GetAdornerLayer(this)?.Add(_rubberband);
+            }
+            _rubberband.Rect = rect;
+        }
+
+        private void RemoveAdorner<T>(ref T adorner) where T : Adorner
+        {
+            if (adorner != null)
+            {
+                AdornerLayer.GetAdornerLayer(this)?.Remove(adorner);
+                adorner = null;
+            }
+        }
+
+        /// <summary>
+        /// The dashed rectangle of a zoom or marquee drag.
+        /// </summary>
+        private class RubberbandAdorner : Adorner
+        {
+            private static readonly Pen RubberbandPen = new Pen(Brushes.Gray, 1) { DashStyle = DashStyles.Dash };
+            private Rect _rect;
+
+            public RubberbandAdorner(UIElement canvas)
+                : base(canvas)
+            {
+                IsHitTestVisible = false;
+            }
+
+            public Rect Rect
+            {
+                set
+                {
+                    _rect = value;
+                    InvalidateVisual();
+                }
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                drawingContext.DrawRectangle(null, RubberbandPen, _rect);
+            }
+        }
+
+        /// <summary>
+        /// The outline of the shape being drawn.
+        /// </summary>
+        private class ShapeDrawAdorner : Adorner
+        {
+            private readonly DesignerCanvas _canvas;
+
+            public ShapeDrawAdorner(DesignerCanvas canvas)
+                : base(canvas)
+            {
+                _canvas = canvas;
+                IsHitTestVisible = false;
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                var shape = _canvas.CanvasShape;
+                if (shape == null || !shape.IsDrawInProgress)
+                {
+                    return;
+                }
+                var pen = new Pen(shape.Shape.Stroke ?? Brushes.Black, Math.Max(1, shape.Shape.StrokeThickness));
+                drawingContext.DrawGeometry(null, pen, shape.GetDrawingGeometry());
             }
         }
         #endregion
@@ -441,7 +1016,17 @@ namespace TeltaTro.MelsaNex.Controls
             }
         }
 
-        public void RemoveAllGuideLines()
+        /// <summary>
+        /// The canvas's guidelines.
+        /// </summary>
+        public GuidelineSet GuidelineSet => new GuidelineSet(_guidelines);
+
+        public void ShowHideGuideLines(bool show)
+        {
+            ShowOrHideGuideLinesCommand.Execute(show);
+        }
+
+        public void RemoveAllGuideLines(object parameter = null)
         {
             var layer = AdornerLayer.GetAdornerLayer(this);
             foreach (var guideline in _guidelines)

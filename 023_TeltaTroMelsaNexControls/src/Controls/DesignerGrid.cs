@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 
 namespace TeltaTro.MelsaNex.Controls
@@ -83,6 +84,63 @@ namespace TeltaTro.MelsaNex.Controls
                 }
             }
             return double.IsNaN(best) ? double.NaN : best - offset;
+        }
+
+        /// <summary>
+        /// The line boxes are aligned on in direction: the leftmost left edge (Left), the
+        /// rightmost right edge (Right), the topmost top, the lowest bottom, or the middle of the
+        /// box round them all (Center across, Middle down); NaN when there are no boxes.
+        /// </summary>
+        public static double AlignmentLine(IList<Rect> boxes, SnapDirection direction)
+        {
+            if (boxes == null || boxes.Count == 0)
+            {
+                return double.NaN;
+            }
+            var bounds = Rect.Empty;
+            foreach (var box in boxes)
+            {
+                bounds.Union(box);
+            }
+            switch (direction)
+            {
+                case SnapDirection.Right:
+                    return bounds.Right;
+                case SnapDirection.Top:
+                    return bounds.Top;
+                case SnapDirection.Bottom:
+                    return bounds.Bottom;
+                case SnapDirection.Center:
+                    return bounds.Left + bounds.Width / 2;
+                case SnapDirection.Middle:
+                    return bounds.Top + bounds.Height / 2;
+                default:
+                    return bounds.Left;
+            }
+        }
+
+        /// <summary>
+        /// New starts that spread items (their starts and extents along one axis) evenly from
+        /// from to to: in the order of their starts, the first begins at from, the last ends at
+        /// to, and the gaps between them are equal (negative when they do not fit: they overlap
+        /// evenly). The result is in the order of the input.
+        /// </summary>
+        public static List<double> DistributeEvenly(IList<double> starts, IList<double> extents, double from, double to)
+        {
+            var result = new List<double>(starts);
+            if (starts.Count < 2)
+            {
+                return result;
+            }
+            var order = Enumerable.Range(0, starts.Count).OrderBy(i => starts[i]).ToList();
+            double gap = (to - from - extents.Sum()) / (starts.Count - 1);
+            double next = from;
+            foreach (int i in order)
+            {
+                result[i] = next;
+                next += extents[i] + gap;
+            }
+            return result;
         }
     }
 }

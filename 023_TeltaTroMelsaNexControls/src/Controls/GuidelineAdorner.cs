@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
@@ -6,6 +9,35 @@ using System.Windows.Media;
 
 namespace TeltaTro.MelsaNex.Controls
 {
+    /// <summary>
+    /// The guidelines of a designer canvas, in the order they were added.
+    /// </summary>
+    public class GuidelineSet : IEnumerable<GuidelineAdorner>
+    {
+        private readonly List<GuidelineAdorner> _guidelines;
+
+        public GuidelineSet(IEnumerable<GuidelineAdorner> guidelines)
+        {
+            _guidelines = new List<GuidelineAdorner>(guidelines);
+        }
+
+        public bool IsEmpty => _guidelines.Count == 0;
+
+        public bool HasHorizontalGuidelines => _guidelines.Any(g => g.Orientation == GuidelineOrientation.Horizontal);
+
+        public bool HasVerticalGuidelines => _guidelines.Any(g => g.Orientation == GuidelineOrientation.Vertical);
+
+        public IEnumerator<GuidelineAdorner> GetEnumerator()
+        {
+            return _guidelines.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
     /// <summary>
     /// A guideline across a designer canvas: a horizontal line at Y = ReferencePosition or a
     /// vertical one at X = ReferencePosition (canvas coordinates). It can be dragged to another

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 
 namespace TeltaTro.MelsaNex.Controls
@@ -8,6 +9,16 @@ namespace TeltaTro.MelsaNex.Controls
     public interface ISelectable
     {
         bool IsSelected { get; set; }
+    }
+
+    /// <summary>
+    /// The point a frame turns about when rotated: its centre, or its top left corner (lines and
+    /// polygons, whose arrows would be scaled wrongly about the centre).
+    /// </summary>
+    public enum RotationAxisType
+    {
+        Center,
+        TopLeft
     }
 
     /// <summary>
@@ -33,6 +44,8 @@ namespace TeltaTro.MelsaNex.Controls
 
         bool CanRotate { get; }
 
+        RotationAxisType RotationAxis { get; }
+
         bool CanRemoveContent { get; }
 
         void NotifyContentRemoved();
@@ -43,5 +56,56 @@ namespace TeltaTro.MelsaNex.Controls
         void Resize(double width, double height);
 
         void OnFrameControlPreviewMouseLeftButtonDown(MouseButtonEventArgs e);
+
+        /// <summary>
+        /// The MapBasic statement that recreates the frame (see BasicFrameControl.GetMbString).
+        /// </summary>
+        string GetMbString(LayoutFrameProperties layoutFrameProperties);
+
+        /// <summary>
+        /// Records in the properties the workspace version the frame needs.
+        /// </summary>
+        void UpdateWorkspaceVersion(LayoutFrameProperties layoutFrameProperties);
+    }
+
+    /// <summary>
+    /// A frame that can be activated in place (a map window, an add-in frame): while active it
+    /// takes the mouse and keyboard itself and the canvas does not drag it.
+    /// </summary>
+    public interface IActivatableFrame : IFrame
+    {
+        bool Active { get; set; }
+
+        /// <summary>
+        /// Raised before Active changes; Active still holds the old value.
+        /// </summary>
+        event FrameActivatingEventHandler Activating;
+
+        /// <summary>
+        /// Raised after Active was set.
+        /// </summary>
+        event EventHandler Activated;
+
+        /// <summary>
+        /// The host window the frame shows; IntPtr.Zero when it hosts none.
+        /// </summary>
+        IntPtr FrameWin { get; }
+
+        void OnFrameControlPreviewMouseWheel(MouseWheelEventArgs e);
+    }
+
+    public delegate void FrameActivatingEventHandler(object sender, FrameActivatingEventArgs e);
+
+    public class FrameActivatingEventArgs : EventArgs
+    {
+        public FrameActivatingEventArgs(bool activating)
+        {
+            Activating = activating;
+        }
+
+        /// <summary>
+        /// True when the frame is becoming active, false when it is becoming inactive.
+        /// </summary>
+        public bool Activating { get; }
     }
 }

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Documents;
 using TeltaTro.MelsaNex.Base;
 using TeltaTro.MelsaNex.Controllers;
-using TeltaTro.MelsaNex.Interfaces.Controls;
 
 namespace TeltaTro.MelsaNex.Controls.Layout
 {

@@ -190,7 +190,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             return CurrentPage != null && CurrentPage.HasSelectedTextFrames();
         }
 
-        public void AddFrameToUndoRedoStack(string actionName, int frameIndex)
+        public void AddFrameToUndoRedoStack(string actionName, int frameIndex = -1)
         {
             // Nothing is recorded when the stack is missing or disabled, for example while
             // replaying undo or opening a workspace.
@@ -208,7 +208,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             AddFramePropertiesActionToUndoRedoStack(item, propertyChangingType, currentLayoutFrameProperties, currentSymbolProperties);
         }
 
-        public void AddFramePropertiesActionToUndoRedoStack(DesignerItem item, DesignerCanvasPropertyChangingType propertyChangingType, LayoutFrameProperties currentLayoutFrameProperties, SymbolProperties currentSymbolProperties)
+        public void AddFramePropertiesActionToUndoRedoStack(DesignerItem item, DesignerCanvasPropertyChangingType propertyChangingType, LayoutFrameProperties currentLayoutFrameProperties = null, SymbolProperties currentSymbolProperties = null)
         {
             if (UndoRedoStack != null && item != null)
             {

@@ -1,17 +1,7 @@
 using TeltaTro.MelsaNex.Base;
-using TeltaTro.MelsaNex.Controls.Layout.DataItemUndoRedoLayers;
-using TeltaTro.MelsaNex.Controls.Layout.Paper;
 using TeltaTro.MelsaNex.Controls.Layout.Properties;
 using TeltaTro.MelsaNex.Controls.Layout.UndoRedo;
-using TeltaTro.MelsaNex.Data;
-using TeltaTro.MelsaNex.LegendDesigner;
-using TeltaTro.MelsaNex.LegendDesigner.UndoRedoStyles;
-using TeltaTro.MelsaNex.LegendDesigner.UndoRedoStyles.UndoRedoLayers;
-using TeltaTro.MelsaNex.Runtime;
 using TeltaTro.MelsaNex.UndoRedo;
-using TeltaTro.MelsaNex.Windsor;
-using TeltaTro.MelsaNex.Windsor.ExtensionPoint;
-using TeltaTro.MelsaNex.Windsor.ViewModels;
 using mibase;
 using System;
 using System.Collections.Generic;
@@ -20,6 +10,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -353,7 +344,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
 		public event PropertyChangedEventHandler PropertyChanged;
 
 
-		private void OnPropertyChanged(string name)
+		private void OnPropertyChanged([CallerMemberName] string name = null)
 		{
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 		}

@@ -1,6 +1,5 @@
 using TeltaTro.MelsaNex.Base;
 using TeltaTro.MelsaNex.Controllers;
-using TeltaTro.MelsaNex.Interfaces;
 using TeltaTro.MelsaNex.UndoRedo;
 using mibase;
 using System;
@@ -441,7 +440,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             UndoRedoStack?.BeginActionGroup(GetPropertyChangingName(propertyChangingType));
         }
 
-        public void EndFramePropertiesChangeGroup(bool cancel)
+        public void EndFramePropertiesChangeGroup(bool cancel = false)
         {
             if (cancel)
             {
@@ -926,7 +925,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             return false;
         }
 
-        public bool UpdateSymbolItem(DesignerItem item, SymbolProperties? oldSymbolProperties, SymbolProperties? newSymbolProperties, bool addToUndoRedoStack)
+        public bool UpdateSymbolItem(DesignerItem item, SymbolProperties? oldSymbolProperties, SymbolProperties? newSymbolProperties, bool addToUndoRedoStack = true)
         {
             bool rc = false;
             double centerX;

@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using TeltaTro.MelsaNex.Controls;
-using TeltaTro.MelsaNex.Loader.Api.Custom;
-using TeltaTro.MelsaNex.Loader.Api.Extension;
 using TeltaTro.MelsaNex.Base;
 using TeltaTro.MelsaNex.Controls.Layout.Properties;
 using TeltaTro.MelsaNex.Dialogs;
-using TeltaTro.MelsaNex.Application;
-using TeltaTro.MelsaNex.Events;
-using TeltaTro.MelsaNex.Loader.Api;
-using TeltaTro.MelsaNex.Utilities;
-using TeltaTro.MelsaNex.Exceptions;
 using TeltaTro.MelsaNex.UndoRedo;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,7 +16,6 @@ using ToolBar = System.Windows.Controls.ToolBar;
 using System.Windows.Threading;
 using System.Drawing;
 using Rectangle = System.Windows.Shapes.Rectangle;
-using TeltaTro.MelsaNex.Layout;
 using Point = System.Windows.Point;
 
 namespace TeltaTro.MelsaNex.Controls.Layout

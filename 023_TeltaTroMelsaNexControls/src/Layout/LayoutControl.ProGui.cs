@@ -889,7 +889,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         {
             PaperUnits paperUnit = OnScreenUnit.FindUnitTypeByCoreEnumValue((short)gridUnit);
 
-            double newWpfPixelSize = WpfHelper.InchesToWpfPixels(UnitConversion.ConvertUnits(value, paperUnit, PaperUnits.Inch));
+            double newWpfPixelSize = WpfHelper.InchesToWpfPixels(UnitConversion.ConvertUnits(value, paperUnit, PaperUnits.Inches));
 
             // The grid changes only for a positive value that differs from the current canvas size
             // by more than 0.01 WPF pixel. Zero, negative or near-identical sizes leave the page
@@ -901,7 +901,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                 // custom-size check use the value the page actually stored, not the value
                 // requested.
                 newWpfPixelSize = CurrentPage.CanvasGridSize;
-                double newValue = UnitConversion.ConvertUnits(WpfHelper.WpfPixelsToInches(newWpfPixelSize), PaperUnits.Inch, paperUnit);
+                double newValue = UnitConversion.ConvertUnits(WpfHelper.WpfPixelsToInches(newWpfPixelSize), PaperUnits.Inches, paperUnit);
 
                 // Determine if standard size selected)
                 _gridSizeIndex = FindGridSizeIndex();

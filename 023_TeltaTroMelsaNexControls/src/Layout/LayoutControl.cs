@@ -1,40 +1,17 @@
 using System;
 using System.Xml.Serialization;
-using TeltaTro.Windows;
-using TeltaTro.Geometry;
-using TeltaTro.Data;
-using TeltaTro.Styles;
 using TeltaTro.MelsaNex.Base;
 using TeltaTro.MelsaNex.Controllers;
-using TeltaTro.MelsaNex.MapControlMessaging;
 using TeltaTro.MelsaNex.Interop;
-using TeltaTro.MelsaNex.Api;
-using TeltaTro.MelsaNex.ObjectClasses.Serialization;
-using TeltaTro.MelsaNex.ObjectClasses.SerializationEasy;
-using TeltaTro.MelsaNex.ObjectClasses.Serialization.DotNet;
-using TeltaTro.Mapping;
-using TeltaTro.SplashScreen;
-using TeltaTro.MelsaNex.Print;
 using System.Printing;
 using System.IO.Packaging;
 using System.Windows.Xps.Packaging;
-using AxProj2;
-using TeltaTro.MelsaNex.Controls.Layout.Tools;
-using TeltaTro.MelsaNex.UiCommon;
-using TeltaTro.Json;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TeltaTro.MelsaNex.Controls.Toolbar;
-using TeltaTro.MelsaNex.Design;
-using TeltaTro.MelsaNex.Utilities;
-using TeltaTro.MiApp.Api;
 using TeltaTro.MelsaNex.Controls.Layout.Properties;
 using System.Collections;
 using System.Collections.Generic;
-using TeltaTro.MelsaNex.Data;
-using TeltaTro.MelsaNex.UiCommon.Display;
-using Client = TeltaTro.Client.Interop;
 
 
 namespace TeltaTro.MelsaNex.Controls.Layout

@@ -2,14 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TeltaTro.MelsaNex.Application;
-using TeltaTro.MelsaNex.Exceptions;
-using TeltaTro.MelsaNex.Reflection;
-using TeltaTro.MelsaNex.Utilities;
-using TeltaTro.WindowsInterop;
 using System.Drawing;
 using Rectangle = System.Windows.Shapes.Rectangle;
-using TeltaTro.MelsaNex.Layout;
 
 namespace TeltaTro.MelsaNex.Controls.Layout
 {

@@ -1655,7 +1655,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         /// <summary>
         /// Returns an empty list, never null, when there is no canvas.
         /// </summary>
-        public List<DesignerItem> GetSelectedItems(Func<DesignerItem, bool> p)
+        public List<DesignerItem> GetSelectedItems(Func<DesignerItem, bool> p = null)
         {
             return LayoutCanvas != null ? LayoutCanvas.GetSelectedItems(p) : new List<DesignerItem>();
         }
@@ -2852,12 +2852,12 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             }
         }
 
-        public bool CanSnapToVertGuideline(object o)
+        public bool CanSnapToVertGuideline(object o = null)
         {
             return LayoutCanvas != null ? LayoutCanvas.CanSnapToVertGuideline(o) : false;
         }
 
-        public bool CanSnapToHorizGuideline(object o)
+        public bool CanSnapToHorizGuideline(object o = null)
         {
             return LayoutCanvas != null ? LayoutCanvas.CanSnapToHorizGuideline(o) : false;
         }

@@ -1437,7 +1437,7 @@ namespace TeltaTro.MelsaNex.Controls
       /// 'bRefreshView' should typically be set to false, until the caller figures out how to
       /// schedule/drive the calling this method to happen on the UI thread.
       /// </summary>
-      public void UpdateControl(bool bUpdateRowDisplay)
+      public void UpdateControl(bool bUpdateRowDisplay = false)
       {
          if (bUpdateRowDisplay)
             RefreshView();

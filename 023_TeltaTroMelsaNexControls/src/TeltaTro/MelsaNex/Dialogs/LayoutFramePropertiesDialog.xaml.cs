@@ -11,7 +11,6 @@ using TeltaTro.MelsaNex.Controllers;
 using TeltaTro.MelsaNex.Controls;
 using TeltaTro.MelsaNex.Controls.Layout;
 using TeltaTro.MelsaNex.Controls.Layout.Properties;
-using TeltaTro.MelsaNex.Styles;
 using TeltaTro.MelsaNex.Base;
 
 namespace TeltaTro.MelsaNex.Dialogs

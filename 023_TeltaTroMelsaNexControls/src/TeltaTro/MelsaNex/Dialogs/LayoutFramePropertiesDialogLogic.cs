@@ -1,6 +1,5 @@
 using System;
 using TeltaTro.MelsaNex.Controls;
-using TeltaTro.MelsaNex.Templates;
 using System.Drawing.Drawing2D;
 using System.Windows.Controls;
 using TeltaTro.MelsaNex.Controls.Layout;
