@@ -647,13 +647,28 @@ namespace TeltaTro.MelsaNex.Controls
 
         private bool DrawsShape => DrawModeOn && !SymbolMode && CanvasShape != null && CanvasShape.ShapeDrawOption == ShapeDrawOptions.DrawAndListen;
 
+        /// <summary>
+        /// A pan drag takes the left or the middle button, a zoom drag or click the left one.
+        /// </summary>
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseDown(e);
+            bool panButton = e.ChangedButton == MouseButton.Left || e.ChangedButton == MouseButton.Middle;
+            if (!DrawsShape && ((IsPanMode && panButton) || (IsZoomMode && e.ChangedButton == MouseButton.Left)))
+            {
+                PanStartPoint = e.GetPosition(this);
+                _dragStart = PanStartPoint;
+                _toolDragging = true;
+                CaptureMouse();
+            }
+        }
+
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseLeftButtonDown(e);
-            var point = e.GetPosition(this);
             if (DrawsShape)
             {
-                CanvasShape.OnDrawMouseDown(point, e.ClickCount);
+                CanvasShape.OnDrawMouseDown(e.GetPosition(this), e.ClickCount);
                 IsDrawing = true;
                 if (_shapePreview == null)
                 {
@@ -664,12 +679,8 @@ namespace TeltaTro.MelsaNex.Controls
                 CaptureMouse();
                 e.Handled = true;
             }
-            else if (IsPanMode || IsZoomMode)
+            else if (_toolDragging)
             {
-                PanStartPoint = point;
-                _dragStart = point;
-                _toolDragging = true;
-                CaptureMouse();
                 e.Handled = true;
             }
         }
@@ -701,10 +712,9 @@ namespace TeltaTro.MelsaNex.Controls
         protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseLeftButtonUp(e);
-            var point = e.GetPosition(this);
             if (IsDrawing && CanvasShape != null)
             {
-                if (CanvasShape.OnDrawMouseUp(point))
+                if (CanvasShape.OnDrawMouseUp(e.GetPosition(this)))
                 {
                     var shape = CanvasShape;
                     CancelDrawing();
@@ -716,20 +726,31 @@ namespace TeltaTro.MelsaNex.Controls
                 }
                 e.Handled = true;
             }
-            else if (_toolDragging)
+        }
+
+        /// <summary>
+        /// Ends a pan or zoom drag; a zoom drag is reported with its rectangle (Zooming), a zoom
+        /// click with its point (ZoomingOnClick).
+        /// </summary>
+        protected override void OnPreviewMouseUp(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseUp(e);
+            if (!_toolDragging)
             {
-                _toolDragging = false;
-                ReleaseMouseCapture();
-                RemoveAdorner(ref _rubberband);
-                if (IsZoomMode)
-                {
-                    var rect = new Rect(_dragStart, point);
-                    bool click = rect.Width < SystemParameters.MinimumHorizontalDragDistance && rect.Height < SystemParameters.MinimumVerticalDragDistance;
-                    RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this,
-                        click ? DesignerCanvasEventType.ZoomingOnClick : DesignerCanvasEventType.Zooming) { ClickedPoint = point, ZoomRect = rect });
-                }
-                e.Handled = true;
+                return;
             }
+            var point = e.GetPosition(this);
+            _toolDragging = false;
+            ReleaseMouseCapture();
+            RemoveAdorner(ref _rubberband);
+            if (IsZoomMode)
+            {
+                var rect = new Rect(_dragStart, point);
+                bool click = rect.Width < SystemParameters.MinimumHorizontalDragDistance && rect.Height < SystemParameters.MinimumVerticalDragDistance;
+                RaiseDesignerCanvasChangedEvent(new DesignerCanvasEventArgs(DesignerItem.DesignerItemChangedEvent, this,
+                    click ? DesignerCanvasEventType.ZoomingOnClick : DesignerCanvasEventType.Zooming) { ClickedPoint = point, ZoomRect = rect });
+            }
+            e.Handled = true;
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

@@ -97,25 +97,24 @@ namespace TeltaTro.MelsaNex.Controls
             {
                 return double.NaN;
             }
-            var bounds = Rect.Empty;
-            foreach (var box in boxes)
-            {
-                bounds.Union(box);
-            }
+            double left = boxes.Min(b => b.Left);
+            double right = boxes.Max(b => b.Right);
+            double top = boxes.Min(b => b.Top);
+            double bottom = boxes.Max(b => b.Bottom);
             switch (direction)
             {
                 case SnapDirection.Right:
-                    return bounds.Right;
+                    return right;
                 case SnapDirection.Top:
-                    return bounds.Top;
+                    return top;
                 case SnapDirection.Bottom:
-                    return bounds.Bottom;
+                    return bottom;
                 case SnapDirection.Center:
-                    return bounds.Left + bounds.Width / 2;
+                    return (left + right) / 2;
                 case SnapDirection.Middle:
-                    return bounds.Top + bounds.Height / 2;
+                    return (top + bottom) / 2;
                 default:
-                    return bounds.Left;
+                    return left;
             }
         }
 

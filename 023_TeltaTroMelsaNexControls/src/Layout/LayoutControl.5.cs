@@ -782,6 +782,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         public void InitializeComponent()
         {
             Layout = this;
+            InitializeResources();
 
             // Status bar: messages, paging and zooming
             StatusBarMessageText = new TextBlock();
@@ -1044,7 +1045,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         /// </summary>
         private MenuItem AddGridSizeMenuItem()
         {
-            var item = new MenuItem();
+            var item = new MenuItem { Tag = GridSizeSubMenu.Items.Count.ToString() };
             item.Click += GridSizeSubmenuClick;
             GridSizeSubMenu.Items.Add(item);
             return item;

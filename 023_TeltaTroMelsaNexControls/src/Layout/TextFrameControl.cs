@@ -13,8 +13,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
     /// A text frame: its text in the frame's font style, alignment and line spacing. A double
     /// click (or IsInEditMode) lets the text be typed in place; while typing, undo and redo act on
     /// the typing, and when typing ends a changed text is one undo step of the layout (not for a
-    /// frame just added with the text tool, IsAdding, whose adding is the step). Mouse and key
-    /// input go to the controller like any frame's.
+    /// frame just added with the text tool, IsAdding, whose adding is the step).
     /// </summary>
     public class TextFrameControl : FrameControl, ITextFrameControl
     {
@@ -58,10 +57,6 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             Content = grid;
 
             MouseDoubleClick += (s, e) => IsInEditMode = true;
-            PreviewMouseDown += FrameControl_OnMouseDown;
-            PreviewMouseUp += FrameControl_OnMouseUp;
-            KeyDown += FrameControl_OnKeyDown;
-            KeyUp += FrameControl_OnKeyUp;
 
             Text = text ?? string.Empty;
             ApplyTextStyle();
