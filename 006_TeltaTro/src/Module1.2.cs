@@ -1,19 +1,5 @@
 internal partial class Module1
 {
-    [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [global::System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void delete(void* p0, ulong p1);
-
-    [global::System.Runtime.InteropServices.DllImport("", SetLastError = true, CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "")]
-    [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
-    [global::System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe HWND__* obtain_dialog_owner(e_win_type p0);
-
-    [global::System.Runtime.InteropServices.DllImport("", SetLastError = true, CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "")]
-    [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
-    [global::System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern long get_value(long p0, int p1);
-
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static global::System.Boolean PrintFrameworkElement(global::System.Windows.FrameworkElement frameworkElement, long outputWin, global::System.Double resX, global::System.Double resY, global::System.Double dFrameX, global::System.Double dFrameY, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean smoothImages, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean printTransparenciesAsPng, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean imageBrushFills, global::System.Printing.PrintTicket pt, global::System.Double rotationAngle, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean isRotationAxisCenter)
     {

@@ -18,15 +18,6 @@ using TeltaTro.MelsaNex.Controls.Index.Preview;
 
 partial class Module1
 {
-    [DllImport("", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern Int64 get_value(  Int64 p0,  Int32 p1  );
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern void mc_export_time_series(  Int64 p0  );
-
     /// <summary>
     /// Maps native menu ids to layout commands. The command set is looked up afresh, and each
     /// listed command runs only when its CanExecute allows it.

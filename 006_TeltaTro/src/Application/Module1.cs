@@ -13,8 +13,6 @@ using System.Data;
 using System.Reflection;
 using System.Windows;
 
-namespace TeltaTro.Application
-{
     /// <summary>
     /// Handles common APIs used in both WPF mode and Legacy mode for Quake.
     /// </summary>
@@ -1252,4 +1250,3 @@ namespace TeltaTro.Application
         #endregion Wpf view
         #endregion extern method call implementation
     }
-}

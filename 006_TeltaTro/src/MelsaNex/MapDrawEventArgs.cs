@@ -1,5 +1,4 @@
 using System;
-using TeltaTro.MelsaNex.Spatial;
 using TeltaTro.MelsaNex.Interop;
 using TeltaTro.MelsaNex;
 

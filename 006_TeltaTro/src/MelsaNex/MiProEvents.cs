@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using TeltaTro.Mapping;
 using Microsoft.Win32;
 using System.Security;
 using System.Collections;
-using TeltaTro.Services;
-using TeltaTro.Binding;
 namespace TeltaTro.MelsaNex
 {
     /// <summary>

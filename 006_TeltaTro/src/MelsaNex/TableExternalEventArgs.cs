@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using TeltaTro.MelsaNex.Data;
 using TeltaTro.MelsaNex;
 
 namespace TeltaTro.MelsaNex

@@ -1,5 +1,4 @@
 using System;
-using TeltaTro.MelsaNex.Data;
 
 namespace TeltaTro.MelsaNex
 {

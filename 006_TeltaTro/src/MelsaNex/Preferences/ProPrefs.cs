@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TeltaTro.MiBingGeocode.UI;
 
 namespace TeltaTro.MelsaNex.Preferences
 {

@@ -10,7 +10,7 @@ namespace TeltaTro.MelsaNex.Registry
 /// Static helper for reading values from the registry; the private constructor stops it from being
 /// created.
 /// </summary>
-public class MIProRegistry
+public partial class MIProRegistry
 {
 	//
 	// Function:
@@ -38,9 +38,7 @@ public class MIProRegistry
 
 	
 	
-		// The arguments go as (Value, SubKey), which is the reverse of this method's own parameter
-		// order.
-		if ( GetIntCommonValue( Value, SubKey, ref intData ))
+		if ( GetIntCommonValue( SubKey, Value, ref intData ))
 		{
 			// Any nonzero DWORD counts as true. Data is left unchanged when the read fails.
 			Data = ( intData != 0);
@@ -76,7 +74,7 @@ public class MIProRegistry
 	
 	
 		// A null subkey means the value is read from the base key.
-		if ( GetIntCommonValue( Value, null, ref intData ))
+		if ( GetIntCommonValue( null, Value, ref intData ))
 		{
 			Data = ( intData != 0);
 			returnValue = true;
@@ -115,7 +113,7 @@ public class MIProRegistry
 	
 	
 		// Same steps as the common variant, but the value is read from the version key.
-		if ( GetIntVersionValue( Value, SubKey, ref intData ))
+		if ( GetIntVersionValue( SubKey, Value, ref intData ))
 		{
 			Data = ( intData != 0);
 			returnValue = true;
@@ -152,7 +150,7 @@ public class MIProRegistry
 	
 	
 		// A null subkey means the value is read from the version key itself.
-		if ( GetIntVersionValue( Value, null, ref intData ))
+		if ( GetIntVersionValue( null, Value, ref intData ))
 		{
 			Data = ( intData != 0);
 			returnValue = true;

@@ -1,0 +1,45 @@
+// Stand-in for the native core of the application (not in the tree): the C structs, handles
+// and enums of the core that 006 passes around. They are only ever handed back to the core, so
+// the structs stay empty; the enums hold the members 006 names.
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct HWND__ { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct HINSTANCE__ { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct ALLTYPE { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct TOOL_SETTINGS { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct table { }
+
+/// <summary>The kind of a core window.</summary>
+public enum e_win_type
+{
+    WIN_APPLICATION,
+    MI_WIN_MAP_WINDOW,
+}
+
+/// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>
+public enum enTableType
+{
+}
+
+/// <summary>The type of a core value (ALLTYPE).</summary>
+public enum ALLTYPE_TYPE
+{
+}
+
+/// <summary>Core settings flags asked for with wsb_prfs.</summary>
+public enum WsFlags
+{
+    T_RunningInWow64,
+}
+
+/// <summary>Which managed preferences changed (EventBroker.OnManagedSessionPreferencesChanged).</summary>
+public enum eManagedPreferenceType
+{
+    WorkspaceOptions,
+}
+
+/// <summary>How the library service is used.</summary>
+public enum eLibServiceMode
+{
+    eLibServiceConnectAndBrowse,
+}
