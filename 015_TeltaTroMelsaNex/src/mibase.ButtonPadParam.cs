@@ -39,7 +39,32 @@ namespace TeltaTro.MelsaNex
 		/// <summary>
 		/// The minimized float window state.
 		/// </summary>
-		MinFloat
+		MinFloat,
+
+		/// <summary>
+		/// Docked at one side of the main window, or floating.
+		/// </summary>
+		DockableLeft,
+		DockableRight,
+		DockableTop,
+		DockableBottom,
+		Floating,
+		FloatingChildWindow,
+		ChildWindow,
+
+		/// <summary>
+		/// Auto-hidden at one side of the main window.
+		/// </summary>
+		DockedLeftAutoHide,
+		DockedRightAutoHide,
+		DockedTopAutoHide,
+		DockedBottomAutoHide,
+
+		/// <summary>
+		/// The states of the search result window.
+		/// </summary>
+		SearchResultDockableBottom,
+		SearchResultFloating
 	}
 
 

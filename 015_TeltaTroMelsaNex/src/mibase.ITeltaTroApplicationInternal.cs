@@ -47,7 +47,7 @@ namespace TeltaTro.MelsaNex
         /// <param name="tlControl">Hte Workspace Explorer.</param>
         /// <param name="hwnd">The parent native window.</param>
         void CreateWorkspaceExplorer(int winType, int windowId, DockingWindowState state, System.Drawing.Rectangle position,
-            out System.Windows.FrameworkElement lcControl, out System.Windows.FrameworkElement tlControl, IntPtr hwnd = default(IntPtr));
+            ref System.Windows.FrameworkElement lcControl, ref System.Windows.FrameworkElement tlControl, IntPtr hwnd = default(IntPtr));
 
         /// <summary>
         /// Called when an embedded window is created.
@@ -289,7 +289,8 @@ namespace TeltaTro.MelsaNex
         /// Notifies that a MapBasic application is terminating.
         /// </summary>
         /// <param name="handle">The application handle.</param>
-        void NotifyMbApplicationTerminating(UIntPtr handle);
+        /// <param name="controls">The application's named controls, or null.</param>
+        void NotifyMbApplicationTerminating(UIntPtr handle, System.Collections.Generic.IDictionary<string, Tuple<object, object>> controls);
 
         /// <summary>
         /// Shows a notification bubble message based on WPF point coordinates..
@@ -478,6 +479,194 @@ namespace TeltaTro.MelsaNex
         /// <param name="toolId">The tool id.</param>
         /// <param name="drawMode">The draw mode.</param>
         void NotifyToolChanged(int toolId, int drawMode);
+
+        /// <summary>
+        /// Sets the window that the next document window search skips.
+        /// </summary>
+        /// <param name="windowId">The window identifier, or 0.</param>
+        void SetNextDocumentWindowId(int windowId);
+
+        /// <summary>
+        /// Whether the window stays on top of the application.
+        /// </summary>
+        /// <param name="windowId">The window identifier.</param>
+        /// <returns>True if the window is topmost.</returns>
+        bool IsWindowTopmost(int windowId);
+
+        /// <summary>
+        /// Turns the topmost behaviour of floating windows on or off.
+        /// </summary>
+        /// <param name="toggleTopmost">Whether to toggle.</param>
+        void ToggleWindowTopmostBehavior(bool toggleTopmost);
+
+        /// <summary>
+        /// Whether the window is the selected tab of its tab group.
+        /// </summary>
+        /// <param name="windowId">The window identifier.</param>
+        /// <returns>True if the window is the selected tab.</returns>
+        bool IsWindowSelectedTab(int windowId);
+
+        /// <summary>
+        /// Gets the title the UI shows for a window.
+        /// </summary>
+        /// <param name="windowId">The window identifier.</param>
+        /// <returns>The window's name.</returns>
+        string GetWpfWinName(int windowId);
+
+        /// <summary>
+        /// Gets the MapBasic application (.mbx) that owns a window.
+        /// </summary>
+        /// <param name="windowId">The window identifier.</param>
+        /// <returns>The application name, or null.</returns>
+        string GetWinMbxName(int windowId);
+
+        /// <summary>
+        /// Whether the given event is suspended in the UI.
+        /// </summary>
+        /// <param name="whichEvent">The event.</param>
+        /// <returns>True if suspended.</returns>
+        bool IfEventSuspended(int whichEvent);
+
+        /// <summary>
+        /// Creates the content (layer control and table list) of the Workspace Explorer.
+        /// </summary>
+        /// <param name="lcControl">The layer control.</param>
+        /// <param name="tlControl">The table list.</param>
+        void CreateWorkspaceExplorerContent(ref System.Windows.FrameworkElement lcControl, ref System.Windows.FrameworkElement tlControl);
+
+        /// <summary>
+        /// Releases the content of the Workspace Explorer.
+        /// </summary>
+        void DestroyWorkspaceExplorerContent();
+
+        /// <summary>
+        /// Marks the workspace as saved.
+        /// </summary>
+        void SetWorkspaceClean();
+
+        /// <summary>
+        /// Opens the preferences dialog at the page of a menu command.
+        /// </summary>
+        /// <param name="commandId">The menu command identifier.</param>
+        void OpenPreferenceManagedDialog(int commandId);
+
+        /// <summary>
+        /// Shows the preferred view dialog of the find-address panel.
+        /// </summary>
+        /// <returns>The view chosen.</returns>
+        short ShowPreferredViewDialog();
+
+        /// <summary>
+        /// Shows the select by attribute dialog.
+        /// </summary>
+        /// <param name="owner">The owner window.</param>
+        /// <param name="initWithSelection">Whether to start from the selection.</param>
+        /// <returns>Whether the dialog returns OK.</returns>
+        bool ShowSelectByAttributeDialog(IntPtr owner, bool initWithSelection);
+
+        /// <summary>
+        /// Called when the select by attribute dialog is to close.
+        /// </summary>
+        /// <returns>True if it may close.</returns>
+        bool NotifyCloseSelectByAttributeDlg();
+
+        /// <summary>
+        /// Shows the time settings dialog of a layer.
+        /// </summary>
+        /// <param name="owner">The owner window.</param>
+        /// <param name="windowId">The map window identifier.</param>
+        /// <param name="mapBasic">The MapBasic statement for the settings.</param>
+        /// <param name="layerId">The layer identifier.</param>
+        /// <param name="returnMapBasicOnly">True to return the statement without applying it.</param>
+        /// <returns>Whether the dialog returns OK.</returns>
+        bool ShowLayerTimeDialog(IntPtr owner, int windowId, ref string mapBasic, int layerId, bool returnMapBasicOnly);
+
+        /// <summary>
+        /// Shows the export time series dialog.
+        /// </summary>
+        /// <param name="owner">The owner window.</param>
+        /// <param name="timeSeriesWindow">The time series window.</param>
+        /// <returns>Whether the dialog returns OK.</returns>
+        bool ShowExportTimeSeriesDialog(IntPtr owner, IntPtr timeSeriesWindow);
+
+        /// <summary>
+        /// Whether the time series of a map window is playing.
+        /// </summary>
+        /// <param name="windowId">The map window identifier.</param>
+        /// <returns>True if playing.</returns>
+        bool IsTimeSeriesPlaying(int windowId);
+
+        /// <summary>
+        /// Prints the time slider of a map window to an image file.
+        /// </summary>
+        /// <param name="windowId">The map window identifier.</param>
+        /// <param name="hRes">The horizontal resolution.</param>
+        /// <param name="vRes">The vertical resolution.</param>
+        /// <param name="path">The image file.</param>
+        /// <param name="imageFormat">The image format.</param>
+        void PrintTimeSlider(int windowId, double hRes, double vRes, string path, int imageFormat);
+
+        /// <summary>
+        /// Shows the smart text dialog.
+        /// </summary>
+        /// <returns>Whether the dialog returns OK.</returns>
+        bool ShowSmartTextDialog(ref string smartText, ref int relativePos, ref bool positionedRelatively, ref bool border, ref string font);
+
+        /// <summary>
+        /// Shows the aggregation query dialog for a DBMS table.
+        /// </summary>
+        /// <param name="connection">The connection.</param>
+        /// <param name="tableDef">The table.</param>
+        /// <param name="columns">The table's columns.</param>
+        /// <param name="controller">The calling controller.</param>
+        /// <param name="aggregation">True for an aggregation query.</param>
+        /// <returns>Whether the dialog returns OK.</returns>
+        bool BuildDbmsAggregationQueryDialog(object connection, object tableDef, object columns, object controller, bool aggregation);
+
+        /// <summary>
+        /// Whether tables of an OGR driver always open as TAB files.
+        /// </summary>
+        /// <param name="driverName">The driver name.</param>
+        /// <returns>True if they do.</returns>
+        bool OgrDriverAlwaysOpenAsMITab(string driverName);
+
+        /// <summary>
+        /// Adds a SQL script to the SQL window.
+        /// </summary>
+        void AddScript(string sql, string application, bool browse, bool map, bool find, bool run);
+
+        /// <summary>
+        /// Runs a script file.
+        /// </summary>
+        /// <param name="file">The script file.</param>
+        /// <returns>True if it ran.</returns>
+        bool RunScript(string file);
+
+        /// <summary>
+        /// Prepares a Python file to run.
+        /// </summary>
+        /// <param name="file">The Python file.</param>
+        /// <returns>True if it is ready.</returns>
+        bool PreProcessPyFile(string file);
+
+        /// <summary>
+        /// Runs a Python script file.
+        /// </summary>
+        /// <param name="file">The Python file.</param>
+        /// <returns>True if it ran.</returns>
+        bool RunPythonScript(string file);
+
+        /// <summary>
+        /// Asks the user for a value.
+        /// </summary>
+        /// <param name="caption">The dialog caption.</param>
+        /// <param name="prompt">The prompt.</param>
+        /// <param name="value">The default value in, the user's value out.</param>
+        /// <param name="type">The value's type.</param>
+        /// <param name="properties">Extra properties, or null.</param>
+        /// <param name="valuesExpression">An expression listing the allowed values, or null.</param>
+        /// <returns>True if the user accepted.</returns>
+        bool InputDialog(string caption, string prompt, ref string value, string type, string properties, string valuesExpression);
 
         #region Properties
 

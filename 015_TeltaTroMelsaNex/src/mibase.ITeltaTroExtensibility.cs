@@ -63,44 +63,50 @@ namespace TeltaTro.MelsaNex
         /// <param name="name">The name.</param>
         /// <param name="id">The identifier.</param>
         /// <param name="bResetAll">if set to <c>true</c> reset all buttons.</param>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <returns>True if the default button pad was created.</returns>
-        bool CreateDefaultButtonPad(string name, int id, bool bResetAll);
+        bool CreateDefaultButtonPad(string name, int id, bool bResetAll, string tabName);
 
         /// <summary>
         /// Alters the buttonpad's visibility.
         /// </summary>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <param name="name">The name.</param>
         /// <param name="bShow">Whether to show or hide the button pad.</param>
-        void AlterButtonPadShow(string name, bool bShow);
+        void AlterButtonPadShow(string tabName, string name, bool bShow);
 
         /// <summary>
         /// Alters the buttonpad's caption.
         /// </summary>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <param name="name">The name.</param>
         /// <param name="caption">The caption.</param>
-        void AlterButtonPadModify(string name, string caption);
+        void AlterButtonPadModify(string tabName, string name, string caption);
 
         /// <summary>
         /// Destroys the specified button pad.
         /// </summary>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <param name="name">The name.</param>
         /// <returns>True if success otherwise false.</returns>
-        bool AlterButtonPadDestroy(string name);
+        bool AlterButtonPadDestroy(string tabName, string name);
 
         /// <summary>
         /// Alters the button pad by adding a button.
         /// </summary>
         /// <param name="handle">The native window handle.</param>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <param name="name">The name.</param>
         /// <param name="btn">The button definition.</param>
-        void AlterButtonPadAdd(UIntPtr handle, string name, ButtonDefinition btn);
+        void AlterButtonPadAdd(UIntPtr handle, string tabName, string name, ButtonDefinition btn);
 
         /// <summary>
         /// Alters the button pad by removing a button by its' id.
         /// </summary>
+        /// <param name="tabName">The ribbon tab of the button pad, or null for the default tab.</param>
         /// <param name="name">The name.</param>
         /// <param name="id">The identifier.</param>
-        void AlterButtonPadRemove(string name, int id);
+        void AlterButtonPadRemove(string tabName, string name, int id);
 
         /// <summary>
         /// Creates a menu bar.
@@ -179,5 +185,47 @@ namespace TeltaTro.MelsaNex
         /// <param name="id">The command id.</param>
         /// <returns>The button pad id or 0 if none is associated with the command.</returns>
         int GetButtonPadId(int id);
+
+        /// <summary>
+        /// Creates (or, with create false, alters) the ribbon tab that a MapBasic program
+        /// describes as a dictionary of its properties, groups and controls.
+        /// </summary>
+        /// <param name="ribbon">The tab's description.</param>
+        /// <param name="create">True to create the tab, false to alter an existing one.</param>
+        /// <param name="names">The program's control names and their controls.</param>
+        /// <returns>True if the tab was created or altered.</returns>
+        bool CreateRibbonTab(IDictionary<string, object> ribbon, bool create, IDictionary<string, Tuple<object, object>> names);
+
+        /// <summary>
+        /// Creates (or alters) a contextual tab group described as a dictionary.
+        /// </summary>
+        /// <param name="group">The group's description.</param>
+        /// <param name="create">True to create the group, false to alter an existing one.</param>
+        /// <param name="names">The program's control names and their controls.</param>
+        /// <returns>True if the group was created or altered.</returns>
+        bool CreateRibbonContextualTabGroup(IDictionary<string, object> group, bool create, IDictionary<string, Tuple<object, object>> names);
+
+        /// <summary>
+        /// Removes from the ribbon what the dictionary names.
+        /// </summary>
+        /// <param name="ribbon">What to remove.</param>
+        /// <param name="names">The program's control names and their controls.</param>
+        /// <returns>True if something was removed.</returns>
+        bool ClearRibbon(IDictionary<string, object> ribbon, IDictionary<string, Tuple<object, object>> names);
+
+        /// <summary>
+        /// Fills the dictionary with the built-in controls of a window's ribbon, by name.
+        /// </summary>
+        /// <param name="controls">The dictionary to fill.</param>
+        /// <param name="windowId">The window id, or 0 for the application's ribbon.</param>
+        void InitBuiltInControls(IDictionary<string, object> controls, int windowId);
+
+        /// <summary>
+        /// Performs an operation (such as cancel) on a task of the task manager.
+        /// </summary>
+        /// <param name="taskId">The task identifier.</param>
+        /// <param name="operation">The operation.</param>
+        /// <returns>True if the task exists and the operation was performed.</returns>
+        bool ExecuteTaskOperation(int taskId, string operation);
     }
 }
