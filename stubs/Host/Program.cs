@@ -36,6 +36,8 @@ namespace TeltaTro.Host
             manager.TeltaTroApplicationInstance = app;
             manager.IsNewUx = true;
             mibase.RunTimeConditionalCodeInfo.NewUx = true;
+            // The application's managed half: the shell to MelmeMex, then the init hooks (no main window here).
+            ManagedHalf.Start(IntPtr.Zero);
 
             // Each add-in domain of the native host has the add-in's folder as its base.
             var folders = new List<string>();
@@ -60,13 +62,13 @@ namespace TeltaTro.Host
                 try
                 {
                     var addIn = new SimpleArg { ParamType = MbParamType.This };
-                    manager.CallMethod(assemblyName, className, "Ctor_CreateInstance", null, addIn, null);
+                    ManagedHalf.CallMethod(manager, path, assemblyName, className, "Ctor_CreateInstance", null, addIn, null);
                     var initArgs = new Arg[]
                     {
-                        new SimpleArg { ParamType = MbParamType.This, Data = manager.GetTeltaTroApplicationInstance() },
+                        new SimpleArg { ParamType = MbParamType.This, Data = ManagedHalf.GetTeltaTroApplicationProxy(path) },
                         new SimpleArg { ParamType = MbParamType.String, Data = Path.ChangeExtension(path, ".mbx") },
                     };
-                    manager.CallMethod(assemblyName, className, "Initialize", initArgs, null, addIn);
+                    ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", initArgs, null, addIn);
                     Console.WriteLine("host: {0} from {1} initialized (object {2})", className, assemblyName, addIn.Data);
                 }
                 catch (Exception e)
@@ -75,6 +77,7 @@ namespace TeltaTro.Host
                     Console.WriteLine("host: {0} from {1} failed: {2}", className, assemblyName, e.Message);
                 }
             }
+            ManagedHalf.Stop();
             return failed == 0 ? 0 : 1;
         }
     }

@@ -39,6 +39,9 @@ namespace Tests.Start
                 Assert.Equal(0, process.ExitCode);
                 Assert.Contains($"SampleAddIn.Initialize {Path.ChangeExtension(addIn, ".mbx")} True", output);
                 Assert.Contains("host: Do Note \"started\"", output);
+                // The start's init hooks of the application's managed half (006) ran before the add-in,
+                // which 006's AddInManager loaded.
+                Assert.Contains("host: preferences loaded from", output);
             }
         }
     }
