@@ -1,16 +1,21 @@
 // Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
 // that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
-// no MapBasic interpreter, windows or docking: it records and prints what it is asked.
+// no MapBasic interpreter, windows or docking: it records and prints what it is asked. It is
+// also the source of the host events (ITeltaTroEvents) that add-ins subscribe to.
 namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
+    using System.Runtime.InteropServices;
+    using TeltaTro.Events;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.Types;
 
-    class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost
+    class HostApplication : ITeltaTro3, ITeltaTroPro, IUnmanagedHost, ITeltaTroEvents
     {
         readonly Dictionary<string, MapBasicApplication> _mapBasicApplications = new Dictionary<string, MapBasicApplication>(StringComparer.OrdinalIgnoreCase);
+        internal readonly HostRibbon HostRibbon = new HostRibbon();
 
         static void Log(string format, params object[] args)
         {
@@ -43,6 +48,10 @@ namespace TeltaTro.Host
             LastErrorCode = 0;
             LastErrorMessage = "";
             Log("Eval {0}", expression);
+            // The user's application-data folder: the TELTATRO_APPDATA setting, else one in the user's app data.
+            if (string.Equals(expression, "GetFolderPath$(-1)", StringComparison.OrdinalIgnoreCase))
+                return Directory.CreateDirectory(Environment.GetEnvironmentVariable("TELTATRO_APPDATA")
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TeltaTro")).FullName;
             return "";
         }
 
@@ -65,6 +74,7 @@ namespace TeltaTro.Host
         // ITeltaTroPro
         public string EvalMapBasicCommand(string command) { return Eval(command); }
         public void RunMapBasicCommand(string command, bool flag) { Do(command); }
+        public void ShowNotification(NotificationObject notification) { Log("Notification {0}: {1}", notification.Title, notification.Message); }
 
         public IMapBasicApplication GetMapBasicApplication(string mbxname)
         {
@@ -77,6 +87,38 @@ namespace TeltaTro.Host
             return mbx;
         }
 
+        [DllImport("user32.dll")]
+        static extern IntPtr GetDesktopWindow();
+
+        // The stand-in has no main window of its own: the desktop's handle stands for it, unless
+        // the host runs the add-ins' windows (--click): WinForms under Mono takes only a window of
+        // this process as their owner, so the host then has a hidden one.
+        internal System.Windows.Forms.Form MainWindow;
+        public IntPtr MainHwnd { get { return MainWindow != null ? MainWindow.Handle : GetDesktopWindow(); } }
+
+        // No windows are open in the stand-in.
+        public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
+        public IDockingManager DockingManager { get; } = new HostDockingManager();
+
+        public IRibbon Ribbon { get { return HostRibbon; } }
+
+        // ITeltaTroEvents
+        public event EventHandler<IWindowInfo> FrontWindowChanged;
+        public event EventHandler<WindowActivatedEventArgs> WindowActivated;
+        public event EventHandler<IWindowInfo> WindowChanged;
+        public event EventHandler<IWindowInfo> WindowClosed;
+        public event EventHandler<TableEventArgs> TableOpened;
+        public event EventHandler<TableEventArgs> TableClosed;
+        public event EventHandler CloseAllExecuted;
+        public event EventHandler<TableRenameEventArgs> TableRenamed;
+        public event EventHandler<LayerSelectionEventArgs> LayerSelectionChanged;
+        public event EventHandler<LayerEventArgs> LayerUpdated;
+        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+        public event EventHandler<WorkSpaceEventArgs> WorkspacesOpened;
+        public event EventHandler<ITeltaTroControl> HelpExecuted;
+        public event EventHandler<KeyBoardEventArgs> KeyPressed;
+        public event EventHandler<MouseMoveEventArgs> MapWindowMouseMove;
+
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }
         public void RegisterAssembly(int domainId, string assemblyName) { Log("loaded {0}", assemblyName); }
@@ -87,5 +129,16 @@ namespace TeltaTro.Host
     {
         public MapBasicApplication(string name) { Name = name; }
         public string Name { get; private set; }
+
+        public void CallMapBasicSubroutine(string subroutine, params string[] arguments)
+        {
+            Console.WriteLine("host: Call {0} {1}({2})", Name, subroutine, string.Join(", ", arguments ?? new string[0]));
+        }
+    }
+
+    /// <summary>The docking system of a host with no windows: nothing is in front.</summary>
+    class HostDockingManager : IDockingManager
+    {
+        public IWindowInfo FrontDocumentWindow { get { return null; } }
     }
 }

@@ -5,22 +5,33 @@ namespace TeltaTro.Host
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Reflection;
     using System.Runtime.InteropServices;
+    using System.Windows.Forms;
     using TeltaTro.MelsaNex.Interop;
 
     static class Program
     {
-        /// <summary>Usage: Host.exe &lt;add-in.dll&gt; &lt;class&gt; [&lt;add-in.dll&gt; &lt;class&gt; ...]</summary>
+        /// <summary>Usage: Host.exe [--click &lt;tab&gt;/&lt;group&gt;/&lt;button&gt;] &lt;add-in.dll&gt; &lt;class&gt; [&lt;add-in.dll&gt; &lt;class&gt; ...]</summary>
         static int Main(string[] args)
         {
+            // --click: after the add-ins are loaded, click that ribbon button as a user would.
+            string click = null;
+            if (args.Length > 1 && args[0] == "--click")
+            {
+                click = args[1];
+                args = args.Skip(2).ToArray();
+            }
             if (args.Length == 0 || args.Length % 2 != 0)
             {
-                Console.Error.WriteLine("usage: Host.exe <add-in.dll> <class> [<add-in.dll> <class> ...]");
+                Console.Error.WriteLine("usage: Host.exe [--click <tab>/<group>/<button>] <add-in.dll> <class> [<add-in.dll> <class> ...]");
                 return 2;
             }
 
             var app = new HostApplication();
+            if (click != null)
+                app.MainWindow = new Form { Text = "Host" };
             var manager = new ProAppDomainManager();
             // A CLR host installs the domain manager before any managed code runs; Mono never
             // does, but keeps the slot, so the stand-in fills it.
@@ -36,8 +47,8 @@ namespace TeltaTro.Host
             manager.TeltaTroApplicationInstance = app;
             manager.IsNewUx = true;
             mibase.RunTimeConditionalCodeInfo.NewUx = true;
-            // The application's managed half: the shell to MelmeMex, then the init hooks (no main window here).
-            ManagedHalf.Start(IntPtr.Zero);
+            // The application's managed half: the shell to MelmeMex with the main window, then the init hooks.
+            ManagedHalf.Start(app.MainHwnd);
 
             // Each add-in domain of the native host has the add-in's folder as its base.
             var folders = new List<string>();
@@ -68,7 +79,17 @@ namespace TeltaTro.Host
                         new SimpleArg { ParamType = MbParamType.This, Data = ManagedHalf.GetTeltaTroApplicationProxy(path) },
                         new SimpleArg { ParamType = MbParamType.String, Data = Path.ChangeExtension(path, ".mbx") },
                     };
-                    ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", initArgs, null, addIn);
+                    try
+                    {
+                        ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", initArgs, null, addIn);
+                    }
+                    catch (MiMethodNotFoundException)
+                    {
+                        // A class that its MapBasic program drives itself takes the host object alone.
+                        var result = new SimpleArg { ParamType = MbParamType.Logical };
+                        ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", new[] { initArgs[0] }, result, addIn);
+                        Console.WriteLine("host: Initialize returned {0}", result.Data);
+                    }
                     Console.WriteLine("host: {0} from {1} initialized (object {2})", className, assemblyName, addIn.Data);
                 }
                 catch (Exception e)
@@ -76,6 +97,24 @@ namespace TeltaTro.Host
                     failed++;
                     Console.WriteLine("host: {0} from {1} failed: {2}", className, assemblyName, e.Message);
                 }
+            }
+            if (click != null)
+            {
+                if (!app.HostRibbon.Click(click))
+                {
+                    failed++;
+                    Console.WriteLine("host: no button {0}", click);
+                }
+                // The native host's message loop: runs while a window the click opened is open.
+                var windows = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                var loop = new ApplicationContext();
+                foreach (var window in windows)
+                {
+                    Console.WriteLine("host: window \"{0}\"", window.Text);
+                    window.FormClosed += (sender, e) => { if (windows.Remove((Form)sender) && windows.Count == 0) loop.ExitThread(); };
+                }
+                if (windows.Count > 0)
+                    Application.Run(loop);
             }
             ManagedHalf.Stop();
             return failed == 0 ? 0 : 1;
