@@ -782,7 +782,6 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         public void InitializeComponent()
         {
             Layout = this;
-            InitializeResources();
 
             // Status bar: messages, paging and zooming
             StatusBarMessageText = new TextBlock();
@@ -1025,6 +1024,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             DockPanel.Children.Add(DockPanelPage);
 
             Content = DockPanel;
+            InitializeResources();
         }
 
         /// <summary>
