@@ -30,3 +30,12 @@ internal partial class Module1
             }
         }
 }
+
+// A copy of Module1.GetDataGridController (Module1.cs), which SortFilterController calls; it goes
+// when Module1.cs comes into the build.
+internal partial class Module1
+{
+	internal static TeltaTro.MelsaNex.Controllers.DataGridController GetDataGridController(long win) {
+		return TeltaTro.MelsaNex.Controllers.DataGridController.GetDataGridController(win);
+	}
+}

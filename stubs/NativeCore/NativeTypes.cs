@@ -14,6 +14,9 @@ public enum e_win_type
 {
     WIN_APPLICATION,
     MI_WIN_MAP_WINDOW,
+    WIN_BASE,
+    WIN_BROWSER,
+    WIN_TOOLBAR,
 }
 
 /// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>

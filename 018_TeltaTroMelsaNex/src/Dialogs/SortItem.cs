@@ -26,7 +26,12 @@ namespace TeltaTro.MelsaNex.Dialogs
             /// Marks the empty placeholder column. A row with it counts as having no column, and
             /// its sort order is disabled.
             /// </summary>
-            NoColumn
+            NoColumn,
+            // the names 006's browser uses
+            CHARACTER = StringColumn,
+            NUMERIC = NumericColumn,
+            DATE = DateTimeColumn,
+            LOGICAL = LogicalColumn
         }
 
         public enum SortOrderType { Ascending, Descending, AscendingOrder = Ascending }

@@ -81,6 +81,18 @@ namespace TeltaTro.MelsaNex.Interop
         SortFilter,
         UnFilterAll,
         ReapplySortFilters,
-        UnSortUnFilterAll
+        UnSortUnFilterAll,
+        // the names 006's browser uses: the same queries, and the edits it runs through the browser
+        QueryType_Sort = Sort,
+        QueryType_Unsort = UnSort,
+        QueryType_Filter = Filter,
+        QueryType_UnFilter = UnFilterAll,
+        QueryType_SortFilter = SortFilter,
+        QueryType_ReApply = ReapplySortFilters,
+        QueryType_ClearSortFilter = UnSortUnFilterAll,
+        QueryType_AlteringFilter,
+        SQLUpdate,
+        SQLUpdateInPlace,
+        SQLInsert
     }
 }

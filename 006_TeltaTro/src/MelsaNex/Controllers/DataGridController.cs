@@ -11,9 +11,7 @@ using TeltaTro.MelsaNex.Controls;
 using TeltaTro.MelsaNex.DataAccess;
 using TeltaTro.MelsaNex.Dialogs;
 using TeltaTro.MelsaNex.Interop;
-using TeltaTro.MelsaNex.RunTime;
-using TeltaTro.MelsaNex.Windows;
-using TeltaTro.Tools;
+using MIProTool = TeltaTro.MelsaNex.Utilities.MelsaNexTool;
 
 namespace TeltaTro.MelsaNex.Controllers
 {
@@ -123,9 +121,18 @@ namespace TeltaTro.MelsaNex.Controllers
 
         public abstract void CleanUpSubscriptions();
 
-        public abstract void UpdateRows(int id, bool bInsert, bool bUnsort);
+        public virtual void UpdateRows(int id, bool bInsert, bool bUnsort)
+        {
+            if (bInsert)
+                _dataProvider.InsertRow();
+            else
+                _dataProvider.UpdateRow(id);
+        }
 
-        public abstract bool NewRecord();
+        public virtual bool NewRecord()
+        {
+            return _dataProvider.NewRow();
+        }
 
         public void FinishSetUpView()
         {
@@ -253,7 +260,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
             if (_dataGridView.GetFontInfo(out fontName, out fontSize, out isBold, out isItalic, out fontColor))
             {
-                _dataProvider.NotifyFontInfo(fontName, fontSize, isBold, isItalic, fontColor);
+                _dataProvider.NotifyFontInfo(fontName, fontSize, isItalic, isBold, fontColor);
             }
         }
 
@@ -824,7 +831,7 @@ namespace TeltaTro.MelsaNex.Controllers
             return _dataProvider.DeferUpdates;
         }
 
-        public virtual void ColumnHeaderFilterMenuClicked()
+        public virtual unsafe void ColumnHeaderFilterMenuClicked()
         {
             // A value of -1 means no header was clicked. In that case the current cell's column is
             // used.

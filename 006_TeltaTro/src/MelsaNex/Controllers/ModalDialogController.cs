@@ -52,6 +52,15 @@ namespace TeltaTro.MelsaNex.Controllers
 			Module1.clean_up_dialog(0L, 1);
 		}
 
+		/// <summary>
+		/// No owner rectangle of its own: the dialog is placed over its owner window.
+		/// </summary>
+		public virtual bool OwnerRect(System.IntPtr owner, out Rect ownerRect)
+		{
+			ownerRect = Rect.Empty;
+			return false;
+		}
+
 		#endregion IModalDialogController methods
 
 		/// <summary>

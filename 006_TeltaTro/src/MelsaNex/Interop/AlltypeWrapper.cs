@@ -7,7 +7,7 @@ namespace TeltaTro.MelsaNex.Interop
     /// <summary>
     /// AlltypeWrapper is a managed wrapper around the native C++ Alltype union.
     /// </summary>
-    public class AlltypeWrapper : IDisposable
+    public partial class AlltypeWrapper : IDisposable
     {
         /// <summary>
         /// Owns a native container that is freed in DisposeUnmanagedObject. Null means none is held

@@ -14,7 +14,6 @@ using TeltaTro;
 using TeltaTro.MelsaNex;
 using TeltaTro.MelsaNex.DataAccess;
 using TeltaTro.MelsaNex.Interop;
-using TeltaTro.Types;
 using __miretain = System.Collections;
 using __mbretain = System.Collections.Generic;
 using __mcretain = System.ComponentModel;

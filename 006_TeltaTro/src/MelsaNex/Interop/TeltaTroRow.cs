@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using TeltaTro.MelsaNex.Interop;
-using TeltaTro.MelsaNex.Spatial;
+using TeltaTro.MelsaNex.Data;
 
 namespace TeltaTro.MelsaNex.Interop
 {
