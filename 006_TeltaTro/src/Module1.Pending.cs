@@ -1,4 +1,4 @@
-// Copies of the three Module1 members that the built files call while the files that hold them
+// Copies of Module1 members that the built files call while the files that hold them
 // are not built yet: SetChecked (Application/Module1.cs), OpenContextMenuOrRePositionContextMenu
 // and SetIsRemainOffline (Module1.5.cs). Delete each when its file comes into the build.
 using System.Runtime.InteropServices;

@@ -338,12 +338,15 @@ namespace TeltaTro.MelsaNex.Controls
             DisableSelection();
             try
             {
-                foreach (object item in _grid.Items)
+                ScrollViewer viewer = Viewer;
+                int first = (viewer == null) ? 0 : (int)viewer.VerticalOffset;
+                int last = (viewer == null) ? -1 : Math.Min(_grid.Items.Count - 1, first + (int)Math.Ceiling(viewer.ViewportHeight));
+                for (int i = first; i <= last; i++)
                 {
-                    DataGridRow row = (DataGridRow)_grid.ItemContainerGenerator.ContainerFromItem(item);
+                    DataGridRow row = (DataGridRow)_grid.ItemContainerGenerator.ContainerFromIndex(i);
                     if (row != null)
                     {
-                        row.IsSelected = Controller.IsSelected(item);
+                        row.IsSelected = Controller.IsSelected(row.Item);
                     }
                 }
             }
