@@ -1,4 +1,4 @@
-// Copies of the three Module1 members that the built files call while the files that hold them
+// Copies of Module1 members that the built files call while the files that hold them
 // are not built yet: SetChecked (Application/Module1.cs), OpenContextMenuOrRePositionContextMenu
 // and SetIsRemainOffline (Module1.5.cs). Delete each when its file comes into the build.
 using System.Runtime.InteropServices;
@@ -29,4 +29,13 @@ internal partial class Module1
                 TeltaTro.MelsaNex.RensaVio.CommerceCloudUserInfo.RemainOffline = bRemainOffline;
             }
         }
+}
+
+// A copy of Module1.GetDataGridController (Module1.cs), which SortFilterController calls; it goes
+// when Module1.cs comes into the build.
+internal partial class Module1
+{
+	internal static TeltaTro.MelsaNex.Controllers.DataGridController GetDataGridController(long win) {
+		return TeltaTro.MelsaNex.Controllers.DataGridController.GetDataGridController(win);
+	}
 }
