@@ -28,5 +28,9 @@ namespace TeltaTro.MelsaNex.Interop
     /// <summary>The kind of style swatch the core draws (InteropUtility.GetStyleSwatch).</summary>
     public enum StyleSwatchType
     {
+        None,
+        Symbol,
+        Line,
+        Rectangle,
     }
 }

@@ -166,6 +166,22 @@ namespace TeltaTro.MelsaNex.Controls
             }
         }
 
+        /// <summary>
+        /// The border as a MapBasic pen: the border brush at the border's thickness.
+        /// </summary>
+        public WpfPen BorderPen
+        {
+            get { return new WpfPen((short)BorderThickness.Left, BorderBrush, BorderThickness.Left); }
+        }
+
+        /// <summary>
+        /// The fill as a MapBasic brush (Foreground on Background).
+        /// </summary>
+        public WpfBrush BackgroundBrush
+        {
+            get { return new WpfBrush(Foreground, Background); }
+        }
+
         public bool GetBackgroundBrush(out SolidColorBrush brush)
         {
             brush = Background as SolidColorBrush;

@@ -124,6 +124,22 @@ namespace TeltaTro.MelsaNex.Controls
 
         public short BorderPenWidth { get; set; }
 
+        /// <summary>
+        /// The border as a MapBasic pen (BorderPenWidth in BorderColor).
+        /// </summary>
+        public WpfPen BorderPen
+        {
+            get { return new WpfPen(BorderPenWidth, BorderColor, BorderPenWidth); }
+        }
+
+        /// <summary>
+        /// The fill as a MapBasic brush (ForegroundColor on BackgroundColor).
+        /// </summary>
+        public WpfBrush BackgroundBrush
+        {
+            get { return new WpfBrush(ForegroundColor, BackgroundColor); }
+        }
+
         public BasicLineType LineType { get; set; }
 
         /// <summary>

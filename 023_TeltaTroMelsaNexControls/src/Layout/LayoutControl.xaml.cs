@@ -33,6 +33,14 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         private bool _bNeedToInitializeGridMenu = true;
         private readonly DispatcherTimer _focusTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(0.25) };
 
+        /// <summary>
+        /// A layout view whose pages show thumbnails or not (the mapping server may turn them off).
+        /// </summary>
+        public LayoutControl(bool enableThumbnails) : this()
+        {
+            EnableThumbnails(enableThumbnails);
+        }
+
         public LayoutControl()
         {
             InitializeComponent();

@@ -157,6 +157,7 @@ namespace TeltaTro.MelsaNex.Controls
       private bool _showRecordCount;
       private int _columnsRequested;
       private double _containerHeightRequested;
+      private double _containerWidthRequested;
       private TextAlignment _titleTextAlignment;
       private Orientation _colorBarOrientation = Orientation.Vertical;
 
@@ -584,6 +585,15 @@ namespace TeltaTro.MelsaNex.Controls
             // and in MeasureItemsPanelDesiredSize.
             _columnsRequested = valueToUse;
          }
+      }
+
+      /// <summary>
+      /// The width asked for the legend's frame (negative asks for none, as 0).
+      /// </summary>
+      public double ContainerWidthRequested
+      {
+         get { return _containerWidthRequested; }
+         set { _containerWidthRequested = (value > 0.0) ? value : 0.0; }
       }
 
       public double ContainerHeightRequested

@@ -40,6 +40,15 @@ namespace TeltaTro.MelsaNex.Dialogs
       set;
     }
 
+    /// <summary>
+    /// The frame's properties differ from what they were when the dialog opened (the style
+    /// picker changes them in place, even when the dialog is then cancelled).
+    /// </summary>
+    public bool PropertiesModified
+    {
+      get { return _oldFrameProperties != FrameProperties; }
+    }
+
     private SymbolProperties SymbolProperties
     {
       get;
