@@ -1,4 +1,4 @@
-using TeltaTro.MelsaNex.RensaVio.LiApi;
+using TeltaTro.MelsaNex.RensaVio;
 using TeltaTro.MelsaNex.Interop;
 
 /// <summary>

@@ -1,7 +1,9 @@
-// Copies of the three Module1 members that the built files call while the files that hold them
-// are not built yet: SetChecked (Application/Module1.cs), OpenContextMenuOrRePositionContextMenu
-// and SetIsRemainOffline (Module1.5.cs). Delete each when its file comes into the build.
+// Copies of the Module1 members that the built files call while the files that hold them are
+// not built yet: SetChecked (Application/Module1.cs), OpenContextMenuOrRePositionContextMenu and
+// SetIsRemainOffline (Module1.5.cs), RaiseLibraryServiceEvent (Module1.6.cs). Delete each when
+// its file comes into the build.
 using System.Runtime.InteropServices;
+using TeltaTro.MelsaNex.Controllers;
 
 internal partial class Module1
 {
@@ -29,4 +31,12 @@ internal partial class Module1
                 TeltaTro.MelsaNex.RensaVio.CommerceCloudUserInfo.RemainOffline = bRemainOffline;
             }
         }
+
+	internal static void RaiseLibraryServiceEvent()
+	{
+		if (DialogControllers.LibraryServiceController != null)
+		{
+			DialogControllers.LibraryServiceController.OnLibraryServiceChanged();
+		}
+	}
 }

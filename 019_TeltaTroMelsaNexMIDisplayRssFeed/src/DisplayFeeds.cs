@@ -40,5 +40,15 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
 
             return displayFeed;
         }
+
+        /// <summary>
+        /// The news alert as the application asks for it, with whether the user's licence has
+        /// the territory option; the news feed offers no territory content, so the same news is
+        /// shown either way.
+        /// </summary>
+        public static Boolean ShowNewsDlg(Boolean forceDisplay, IntPtr hMainWnd, string miVer, bool showTerritory)
+        {
+            return ShowNewsDlg(forceDisplay, hMainWnd, miVer);
+        }
     }
 }

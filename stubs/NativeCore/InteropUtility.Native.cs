@@ -29,9 +29,14 @@ namespace TeltaTro.MelsaNex.Interop
             RunMapBasicCommand(command, true, false);
         }
 
-        public static void RunMapBasicCommand(string command, bool reportErrors, bool noPost)
+        /// <summary>Runs MapBasic text in the host; true when the host reports no error.</summary>
+        public static bool RunMapBasicCommand(string command, bool reportErrors, bool noPost)
         {
-            Host?.Do(command);
+            var host = Host;
+            if (host == null)
+                return false;
+            host.Do(command);
+            return host.LastErrorCode == 0;
         }
 
         public static string EvalMapBasicCommand(string expression, bool clearErrors)

@@ -68,7 +68,11 @@ internal partial class Module1
     internal static void SetUseOldCsysDlg(bool value) { _useOldCsysDlg = value; }
     internal static void SetCurDefBlockSize(int tableType, short blockSize) { _defaultBlockSizes[tableType] = blockSize; }
     internal static short dwe(short blockSize, int unit) { return blockSize; }
-    internal static void CredentialInitializePreferences() { }
+    /// <summary>After the preferences load: the signed-in user's preferences become 025's user info.</summary>
+    internal static void CredentialInitializePreferences()
+    {
+        TeltaTro.MelsaNex.RensaVio.LiApiUserAuthenticationHandler.LiApiUserInfo = new InteropWebServices.LiApiPreferences();
+    }
 
     internal static void EnableMenu(int menuItem, short enable) { _enabledMenus[menuItem] = enable; }
     internal static unsafe void ChangeMenuText(int menuItem, char* text) { _menuTexts[menuItem] = new string(text); }

@@ -26,6 +26,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
     /// <summary>
     /// PreserveScale zooms to a place at the current scale; BestView zooms to its best view.
+    /// ExactView is 006's name for PreserveScale.
     /// </summary>
-    public enum ViewType { PreserveScale, BestView };
+    public enum ViewType { PreserveScale, BestView, ExactView = PreserveScale };
 }

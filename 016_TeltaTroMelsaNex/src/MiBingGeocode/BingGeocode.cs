@@ -151,6 +151,20 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
         public string ErrorMsg { get; set; }
 
         /// <summary>
+        /// Whether requests may be pipelined on the connection (a feature of the caller's licence).
+        /// </summary>
+        private readonly bool _isPipelined;
+
+        public BingGeocode() : this(true)
+        {
+        }
+
+        public BingGeocode(bool isPipelined)
+        {
+            _isPipelined = isPipelined;
+        }
+
+        /// <summary>
         /// Copies the locations into a new BgViewInfo, so the caller's collection is separate from
         /// the cached one.
         /// </summary>
@@ -199,6 +213,7 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
             webrequest.Timeout = timeout * _maximumCacheRequestCount;
             webrequest.ReadWriteTimeout = readWriteTimeOut * _maximumCacheRequestCount;
             webrequest.Proxy = CredentialManager.DefaultCredentialManager.Proxy;
+            webrequest.Pipelined = _isPipelined;
             return webrequest;
         }
 

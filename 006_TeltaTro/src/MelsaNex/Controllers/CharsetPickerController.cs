@@ -23,7 +23,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// <para>This is the default controller class for the 
     /// CharsetPickerDialog.</para>
     /// </remarks>
-    public class CharsetPickerController : ModalDialogController, ICharsetPickerController
+    public partial class CharsetPickerController : ModalDialogController, ICharsetPickerController
     {
         /// <summary>
         /// This member variable contains an int indicating whether we are selecting a 'Character set' or a 'Language Driver'

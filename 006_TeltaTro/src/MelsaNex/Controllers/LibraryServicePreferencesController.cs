@@ -16,7 +16,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// This class is responsible for invoking the Library Service Prefereces view object. Furthermore, it has functionalities to set and reset
     /// the library service URL, test URL, ok and cancel button actions.
     /// </summary>
-    public class LibraryServicePreferencesController : ModalDialogController, ILibraryServicePreferencesController
+    public partial class LibraryServicePreferencesController : ModalDialogController, ILibraryServicePreferencesController
     {
         #region Private members
         /// <summary>

@@ -7,7 +7,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// <summary>
     /// Controller for MapBasic windows.
     /// </summary>
-    public class MapBasicController : IMapBasicController
+    public partial class MapBasicController : IMapBasicController
     {
         #region Constructor
 

@@ -15,6 +15,12 @@ namespace TeltaTro.MelsaNex.Controllers
     private LibraryServiceController m_libraryServiceController = null;
     private TableUpdateInfo m_TableUpdateInfo = null;
 
+    public MetadataUpdateWork(LibraryServiceController libraryServiceController, TableUpdateInfo tableUpdateInfo)
+    {
+      m_libraryServiceController = libraryServiceController;
+      m_TableUpdateInfo = tableUpdateInfo;
+    }
+
     #region IBackgroundworkerbase methods
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace TeltaTro.MelsaNex.Controllers
 	/// <summary>
 	/// Implementation for a controller to support invoking a dialog.
 	/// </summary>
-	public class ModalDialogController : IModalDialogController
+	public partial class ModalDialogController : IModalDialogController
 	{
 		#region Constructors
 

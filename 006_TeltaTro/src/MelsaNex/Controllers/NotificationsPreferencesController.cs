@@ -4,7 +4,7 @@ namespace TeltaTro.MelsaNex.Controllers
     using System;
     using System.Runtime.InteropServices;
 
-    public class NotificationsPreferencesController : ModalDialogController, INotificationsPreferencesController
+    public partial class NotificationsPreferencesController : ModalDialogController, INotificationsPreferencesController
     {
         private NotificationsPreferencesDialog _notificationsPreferencesDialog;
 

@@ -14,7 +14,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// <para>This is the default controller class for the 
     /// TileServerUtilityDialog.</para>
     /// </remarks>
-    public class TsUtilityController : ModalDialogController, ITsUtilityController
+    public partial class TsUtilityController : ModalDialogController, ITsUtilityController
     {
         /// <summary>
         /// Read timeout reported by the native side; WMTS overrides it with its own sum.

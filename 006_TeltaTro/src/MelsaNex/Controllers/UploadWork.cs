@@ -15,6 +15,12 @@ namespace TeltaTro.MelsaNex.Controllers
     private LibraryViewController m_libraryViewController = null;
     private TableUploadInfo m_TableUploadInfo = null;
 
+    public UploadWork(LibraryViewController libraryViewController, TableUploadInfo tableUploadInfo)
+    {
+      m_libraryViewController = libraryViewController;
+      m_TableUploadInfo = tableUploadInfo;
+    }
+
     #region IBackgroundworkerbase methods
 
     /// <summary>

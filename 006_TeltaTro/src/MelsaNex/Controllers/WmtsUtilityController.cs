@@ -13,7 +13,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// <para>This is the default controller class for the 
     /// WmtsUtilityDialog.</para>
     /// </remarks>
-    public class WmtsUtilityController : TsUtilityController, IWmtsUtilityController
+    public partial class WmtsUtilityController : TsUtilityController, IWmtsUtilityController
     {
         /// <summary>
         /// One-byte bool return so native callers see a single byte.

@@ -9,7 +9,7 @@ namespace TeltaTro.MelsaNex.Controllers
   /// <summary>
   /// Responsible for managing the WorkspaceErrorDialog
   /// </summary>
-  public class WorkspaceErrorController : ModalDialogController, IWorkspaceErrorController
+  public partial class WorkspaceErrorController : ModalDialogController, IWorkspaceErrorController
   {
     private const uint MB_ICONEXCLAMATION = 0x00000030;
 

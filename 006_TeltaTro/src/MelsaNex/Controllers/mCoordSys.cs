@@ -5,7 +5,7 @@ namespace TeltaTro.MelsaNex.Controllers {
  /// Wraps a native CSYS pointer and doubles as the factory that allocates new ones. Every factory
  /// method returns null when the native allocation of 912 bytes fails.
  /// </summary>
- public class mCoordSys : ICoordSysFactory, ICoordSys, IDisposable {
+ public partial class mCoordSys : ICoordSysFactory, ICoordSys, IDisposable {
 
   public static int CoordMin = -1000000000;
   public static int CoordMax = 1000000000;

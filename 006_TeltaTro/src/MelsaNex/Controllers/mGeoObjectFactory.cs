@@ -1,8 +1,9 @@
+using Interfaces = TeltaTro.MelsaNex.Controllers;
 namespace TeltaTro.MelsaNex.Controllers
 {
     using System.Runtime.InteropServices;
 
-    public class mGeoObjectFactory : Interfaces.IGeoObjectFactory
+    public partial class mGeoObjectFactory : Interfaces.IGeoObjectFactory
     {
         private static mGeoObjectFactory _factory;
 

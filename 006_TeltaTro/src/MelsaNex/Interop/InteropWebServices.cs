@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using TeltaTro.MelsaNex.RensaVio;
-using TeltaTro.MelsaNex.RensaVio.LiApi;
 
 namespace TeltaTro.MelsaNex.Interop
 {
@@ -12,7 +11,7 @@ namespace TeltaTro.MelsaNex.Interop
     /// Liapi Preferences class; Contains information that LiApi may need to query information
     /// about the current user.  Caution: These methods are called from native code
     /// </summary>
-    public partial class LiApiPreferences : ICommerceCloudUserPreferences
+    public partial class LiApiPreferences : ILiApiUserInfo
     {
       /// <summary>
       /// stores the account serial number
@@ -100,7 +99,7 @@ namespace TeltaTro.MelsaNex.Interop
       /// </summary>
       public static void ResetCachedCredentials(LiApiNetworkCredential newCredentials)
       {
-          LiApiAuthenticationHandler.SetCachedCredentials(newCredentials);
+          LiApiUserAuthenticationHandler.CacheCredentials(newCredentials);
       }
 
         public static void ResetCachedOktaTokensCredentials(micm.Oauth2NetworkCredential newCredentials)

@@ -10,7 +10,7 @@ namespace TeltaTro.MelsaNex.Mws
     /// <summary>
     /// Workspace reader controller that maps the logic of the MwsWorkSpaceReader and calls to the TeltaTro/Pro yours and MapBasic.
     /// </summary>
-    public class MwsController : IMwsController
+    public partial class MwsController : IMwsController
     {
         #region Constructors
 
