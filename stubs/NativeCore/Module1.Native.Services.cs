@@ -56,7 +56,13 @@ internal partial class Module1
     {
         if (font == null)
             return 0;
-        TeltaTro.MelsaNex.Interop.InteropUtility.StringToChar(font->Face, face, (ulong)faceLength, true);
+        int length = 0;
+        while (length < faceLength - 1 && length < 32 && font->Face[length] != '\0')
+        {
+            face[length] = font->Face[length];
+            length++;
+        }
+        face[length] = '\0';
         *points = font->Points;
         *bold = font->Bold;
         *italic = font->Italic;
@@ -112,9 +118,9 @@ internal partial class Module1
 }
 
 /// <summary>A font as the core describes it.</summary>
-public struct XFONT
+public unsafe struct XFONT
 {
-    public string Face;
+    public fixed char Face[32];
     public double Points;
     public short Bold;
     public short Italic;

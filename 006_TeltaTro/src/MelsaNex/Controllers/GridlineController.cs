@@ -1,3 +1,4 @@
+using Interfaces = TeltaTro.MelsaNex.Controllers;
 namespace TeltaTro.MelsaNex.Controllers
 {
     using TeltaTro.MelsaNex.Dialogs;
