@@ -5,6 +5,8 @@ namespace TeltaTro.Host
     using System;
     using System.Reflection;
     using TeltaTro.Application;
+    using TeltaTro.MelsaNex.Controllers;
+    using TeltaTro.MelsaNex.MiGeometry;
     using TeltaTro.MelsaNex.Interop;
     using TeltaTro.MelsaNex.Preferences;
 
@@ -35,6 +37,8 @@ namespace TeltaTro.Host
         {
             if (Step("the shell to MelmeMex.SetMainWindowHandle", () => SetMainWindowHandle(mainWindow)))
                 Log("shell handed to MelmeMex (window {0})", mainWindow);
+            if (Step("geometry", StartGeometry))
+                Log("geometry (005) made through 006's factories");
             if (Step("preferences", () => PreferenceController.GetPreferenceController().Load()))
                 Log("preferences loaded from {0}", InteropUtility.GetSpecialProFolder(SpecialFolders.Preferences));
         }
@@ -44,6 +48,15 @@ namespace TeltaTro.Host
         static void SetMainWindowHandle(IntPtr mainWindow)
         {
             MelmeMex.Instance.SetMainWindowHandle(mainWindow, new MiWPFApplication());
+        }
+
+        // The core hands 005's geometry model the factories of its objects and coordinate systems.
+        static void StartGeometry()
+        {
+            IGeoObjectFactory geometry = mGeoObjectFactory.Instance();
+            ICoordSysFactory coordSys = mCoordSys.InitAsFactory();
+            GeometryFactory.Initialize(ref geometry);
+            CoordSysFactory.Initialize(ref coordSys);
         }
 
         /// <summary>

@@ -127,5 +127,23 @@ namespace Tests.RssFeeds
             Assert.False(DisplayFeeds.ShowNewsDlg(false, IntPtr.Zero, _version));                  // failed today: no new try yet
             Assert.Equal(2, _requests);
         }
+
+        // The notifications preferences dialog (006's NotificationsPreferencesController) saves what
+        // the news alert then reads; the alert as Module1.ShowNewsDialog asks for it (territory option refused).
+        [Fact]
+        public void NotificationPreferencesSavedInTheDialogDecideWhetherNewsIsShown()
+        {
+            Set("RssUrlForNewsUpdate", _url + "news.xml");
+            new TeltaTro.MelsaNex.MIDisplayRssFeed.Dialogs.NotificationsPreferences(_version) { ShowNews = false, NewsFrequency = 0 }.Save();
+            Assert.False(DisplayFeeds.ShowNewsDlg(false, IntPtr.Zero, _version, false));
+            Assert.Equal(0, _requests);
+
+            var preferences = new TeltaTro.MelsaNex.MIDisplayRssFeed.Dialogs.NotificationsPreferences(_version);
+            Assert.False(preferences.ShowNews);
+            Assert.Equal(0, preferences.NewsFrequency);
+            preferences.ShowNews = true;
+            preferences.Save();
+            Assert.True(DisplayFeeds.ShowNewsDlg(false, IntPtr.Zero, _version, false));
+        }
     }
 }
