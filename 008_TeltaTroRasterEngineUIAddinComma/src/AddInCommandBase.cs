@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.OM;
-using TeltaTro.RasterEngine.UI.Addin.Interfaces;
 using TeltaTro.RasterEngine.UI.Controls;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Models;
@@ -39,6 +38,7 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
     private ViewModelBase _userControlDataContext;
     private readonly RasterAddInWindowType _addInWindowType;
     private BaseVm _controlDataContext;
+    protected static IDictionary<RasterAddInWindowType, UserControl> RasterUserControlList { get { return MiProAddInBase.RasterUserControlList; } }
 
     #endregion
 

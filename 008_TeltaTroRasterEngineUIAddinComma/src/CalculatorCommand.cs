@@ -27,6 +27,11 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
     public class CalculatorCommand<T> : AddInCommandBase<T>, ICommand
         where T : TeltaTro.Types.IRibbonGalleryItem
     {
+        public CalculatorCommand(RasterAddIn addIn, ITeltaTroPro teltaTroApplication, T ribbonButton)
+            : base(addIn, teltaTroApplication, ribbonButton, RasterAddInWindowType.CMD_CALCULATOR)
+        {
+        }
+
         public override bool CanExecute(object parameter)
         {
             // Always enabled; the calculator does not need an active raster.

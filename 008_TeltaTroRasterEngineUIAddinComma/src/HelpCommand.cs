@@ -1,4 +1,5 @@
 using TeltaTro.RasterEngine.OM;
+using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.Types;
 
 namespace TeltaTro.RasterEngine.UI.Addin.Commands

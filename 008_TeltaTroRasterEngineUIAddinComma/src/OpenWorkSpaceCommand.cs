@@ -1,4 +1,5 @@
 using TeltaTro.RasterEngine.OM;
+using TeltaTro.RasterEngine.UI.Helpers;
 
 namespace TeltaTro.RasterEngine.UI.Addin.Commands
 {

@@ -13,6 +13,15 @@ namespace TeltaTro.RasterEngine.OM
             OBJ_TYPE_NULL = 0,
             OBJ_TYPE_POINT = 5,
             OBJ_TYPE_REGION = 7,
+
+            /// <summary>A marker: the point object (the add-in's commands' name).</summary>
+            OBJ_INFO_MARKER = OBJ_TYPE_POINT,
+
+            // The kinds of the raster MBX's own selection callbacks (OnObjSelChange): a rectangle
+            // drawn on the map, a grid's and a grid image's selection. The MBX is not in the tree.
+            OBJ_INFO_RECT = 100,
+            GRIDINFO,
+            GRIDIMGINFO,
         }
 
         /// <summary>MapperInfo attributes.</summary>

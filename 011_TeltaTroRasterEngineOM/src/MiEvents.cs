@@ -196,6 +196,36 @@ namespace TeltaTro.RasterEngine.OM
         public string PointY { get; set; }
     }
     /// <summary>
+    /// Rectangle Selection Event
+    /// </summary>
+    public class MiRectangleObjectSelectionChangeEventArgs : MiObjectSelectionChangeEventArgs
+    {
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="filename"> Raster FileName </param>
+        /// <param name="windowId"> Opened raster file's window id </param>
+        /// <param name="rowId"> rowId in window's associated layer </param>
+        public MiRectangleObjectSelectionChangeEventArgs(string filename, string windowId, string rowId)
+            : base(filename, windowId, rowId)
+        {
+            SelectedObjectType = MapBasicEnums.OBJ_INFO_TYPE.OBJ_INFO_RECT;
+        }
+
+        /// <summary>Left (as MapBasic text)</summary>
+        public string MinX { get; set; }
+
+        /// <summary>Bottom</summary>
+        public string MinY { get; set; }
+
+        /// <summary>Right</summary>
+        public string MaxX { get; set; }
+
+        /// <summary>Top</summary>
+        public string MaxY { get; set; }
+    }
+
+    /// <summary>
     /// Region Selection Event
     /// </summary>
     public class MiRegionObjectSelectionChangeEventArgs : MiObjectSelectionChangeEventArgs

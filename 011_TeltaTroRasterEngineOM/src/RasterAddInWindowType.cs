@@ -84,6 +84,39 @@ namespace TeltaTro.RasterEngine.OM
         RasterAddInGridding,
 
         /// <summary>Raster AddIn Combine (ReClass) grids</summary>
-        RasterAddInCombine
+        RasterAddInCombine,
+
+        // The names the add-in's commands (008) use for the same windows.
+        None = RasterAddInOthers,
+        Info = RasterAddInInfo,
+        StatisticsWindow = RasterAddInStatistics,
+        ConvertWindow = RasterAddInConvert,
+        Reproject = RasterAddInReproject,
+        ReSample = RasterAddInResample,
+        CMD_CLIP = RasterAddInClip,
+        PointInspection = RasterAddInPointInspection,
+        RegionInspection = RasterAddInRegionInspection,
+        CMD_CLASSIFY = RasterAddInClassify,
+        CMD_COLOR = RasterAddInColor,
+        CMD_CALCULATOR = RasterAddInCalculator,
+        Hillshade = RasterAddInHillShade,
+        Merge = RasterAddInMerge,
+        Rasterize = RasterAddInRasterize,
+        LineInspection = RasterAddInLineInspection,
+        CMD_CELLVALUE = RasterAddInCellValue,
+        ContoursWindow = RasterAddInContours,
+        Filter = RasterAddinFilter,
+        SlopeAspect = RasterAddinSlopeAspect,
+        CrossSection = RasterAddinCrossSection,
+        Import = RasterAddInImport,
+        ExportWindow = RasterAddInExport,
+        Gridding = RasterAddInGridding,
+        CombineWindow = RasterAddInCombine,
+
+        /// <summary>A command with no window of its own (the ribbon's proxy buttons, rename)</summary>
+        Invalid = RasterAddInCombine + 1,
+
+        /// <summary>The copy and delete dialogs</summary>
+        CommonDialogueForms
     }
 }

@@ -10,6 +10,13 @@ namespace TeltaTro.RasterEngine.OM
         TableAdded,
 
         /// <summary>Table associated with event was updated. </summary>
-        TableUpdated
+        TableUpdated,
+
+        // The names the add-in's commands (008) use: a table opened or closed, and the kinds of
+        // an object selection (MiObjSelChangeEventArgs.SelectionType): a new one, one added to.
+        Open = TableAdded,
+        Close = TableRemoved,
+        Select = TableAdded,
+        AppendSelect = TableUpdated
     }
 }

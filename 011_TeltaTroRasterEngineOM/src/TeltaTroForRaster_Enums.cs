@@ -87,6 +87,10 @@ namespace TeltaTro.RasterEngine.OM
         /// Tile server raster images. This type is returned only by the miConnection.Type
         /// function, not by TableInfo.
         /// </summary>
-        TileServerRasterImage
+        TileServerRasterImage,
+
+        // The names the add-in's commands (008) use.
+        Standard = Table,
+        Raster = RasterImage
     }
 }

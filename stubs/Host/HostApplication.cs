@@ -1,12 +1,14 @@
 // Stand-in for the native host's application object: it answers the COM interface ITeltaTro3
 // that 014 wraps, the add-in API object ITeltaTroPro, and the IUnmanagedHost callbacks. It has
-// no MapBasic interpreter, windows or docking: it records and prints what it is asked. It is
-// also the source of the host events (ITeltaTroEvents) that add-ins subscribe to.
+// no MapBasic interpreter, map windows or task runner: it records and prints what it is asked, and
+// keeps the windows that add-ins dock. It is also the source of the host events (ITeltaTroEvents)
+// that add-ins subscribe to.
 namespace TeltaTro.Host
 {
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Runtime.InteropServices;
     using TeltaTro.Events;
     using TeltaTro.MelsaNex.Interop;
@@ -96,11 +98,14 @@ namespace TeltaTro.Host
         internal System.Windows.Forms.Form MainWindow;
         public IntPtr MainHwnd { get { return MainWindow != null ? MainWindow.Handle : GetDesktopWindow(); } }
 
-        // No windows are open in the stand-in.
-        public IEnumerable<IWindowInfo> Windows { get { return new IWindowInfo[0]; } }
-        public IDockingManager DockingManager { get; } = new HostDockingManager();
+        // No document windows are open in the stand-in: its windows are those the add-ins docked.
+        public IEnumerable<IWindowInfo> Windows { get { return _dockingManager.Windows; } }
+        readonly HostDockingManager _dockingManager = new HostDockingManager();
+        public IDockingManager DockingManager { get { return _dockingManager; } }
 
         public IRibbon Ribbon { get { return HostRibbon; } }
+        public IBackStage BackStage { get; } = new HostBackStage();
+        public IBackgroundTasks BackgroundTasks { get; } = new HostBackgroundTasks();
 
         // ITeltaTroEvents
         public event EventHandler<IWindowInfo> FrontWindowChanged;
@@ -118,6 +123,7 @@ namespace TeltaTro.Host
         public event EventHandler<ITeltaTroControl> HelpExecuted;
         public event EventHandler<KeyBoardEventArgs> KeyPressed;
         public event EventHandler<MouseMoveEventArgs> MapWindowMouseMove;
+        public event EventHandler<WindowStateChangedEventArgs> WindowStateChanged;
 
         // IUnmanagedHost
         public void RegisterDomain(int primaryDomainId, int domainId) { Log("domain {0} of {1}", domainId, primaryDomainId); }
@@ -136,9 +142,66 @@ namespace TeltaTro.Host
         }
     }
 
-    /// <summary>The docking system of a host with no windows: nothing is in front.</summary>
+    /// <summary>The docking system of a host with no document windows: nothing is in front; it keeps the windows add-ins dock.</summary>
     class HostDockingManager : IDockingManager
     {
+        internal readonly List<IWindowInfo> Windows = new List<IWindowInfo>();
+        IWindowInfo _activeWindow;
+        int _docked;
+
         public IWindowInfo FrontDocumentWindow { get { return null; } }
+
+        public IWindowInfo DockUserControl(NativeHandleContractInsulator control, string caption, List<KeyValuePair<string, string>> properties)
+        {
+            var window = new DockWindow { WindowId = 1000 + _docked++, Name = control.Name, Caption = caption, Host = Windows };
+            Windows.Add(window);
+            Console.WriteLine("host: dock window {0} \"{1}\" ({2})", window.WindowId, caption,
+                string.Join(", ", properties.Select(p => p.Key + "=" + p.Value)));
+            return window;
+        }
+
+        public IWindowInfo ActiveWindow
+        {
+            get { return _activeWindow; }
+            set { _activeWindow = value; Console.WriteLine("host: active window {0}", value == null ? "none" : value.WindowId.ToString()); }
+        }
+    }
+
+    /// <summary>A dockable window showing an add-in's content.</summary>
+    class DockWindow : IWindowInfo
+    {
+        internal List<IWindowInfo> Host;
+        public WindowType WindowType { get { return WindowType.AddInDockWindow; } }
+        public int WindowId { get; set; }
+        public bool IsDocumentWindow { get { return false; } }
+        public object GetDocumentControl() { return null; }
+        public string Name { get; set; }
+        public string Caption { get; set; }
+        public string WindowGroup { get { return null; } }
+        public bool Visible { get; private set; } = true;
+        public bool IsReparented { get { return false; } }
+        public bool IsEmbedded { get { return false; } }
+        public bool IsEmbeddedActivatable { get { return false; } }
+        public int EmbeddedParentWindowId { get { return 0; } }
+        public bool IsPrismWindow { get { return false; } }
+        public DateTime CreationTime { get; } = DateTime.Now;
+        public DateTime ActivatedTime { get { return CreationTime; } }
+        public void ActivateEmbeddedWindow() { }
+        public void Clone() { }
+        public void ToggleHide() { Visible = !Visible; }
+        public void Close(bool interactive) { Host.Remove(this); }
+    }
+
+    /// <summary>The task manager of a host that runs no tasks: it numbers and keeps the tasks it is given.</summary>
+    class HostBackgroundTasks : IBackgroundTasks
+    {
+        readonly List<object> _tasks = new List<object>();
+
+        public int AddTask(object task, bool flag)
+        {
+            _tasks.Add(task);
+            Console.WriteLine("host: task {0} {1}", _tasks.Count, task);
+            return _tasks.Count;
+        }
     }
 }

@@ -9,6 +9,16 @@ namespace TeltaTro.RasterEngine.Common
         Classified,
         Image,
         ImagePalette,
+        Color,
+        Mixed,
+        R32,
+    }
+
+    /// <summary>The kind of values a raster band holds.</summary>
+    public enum RasterBandType
+    {
+        Undefined,
+        Numeric,
     }
 
     /// <summary>How the fields and bands of an output are chosen.</summary>

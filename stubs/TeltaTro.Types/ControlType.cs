@@ -5,5 +5,12 @@ namespace TeltaTro.Types
     public enum ControlType
     {
         Button,
+        ToolButton,
+        SplitButton,
+        DropDownButton,
+        GalleryControl,
+        GalleryItem,
+        StackPanel,
+        Control,
     }
 }

@@ -2,12 +2,12 @@
 namespace TeltaTro.Types
 {
     /// <summary>A group of controls on a ribbon tab.</summary>
-    public interface IRibbonControlGroup
+    public interface IRibbonControlGroup : IRibbonItem, IControlGroup
     {
         /// <summary>Whether the group shows its dialog launcher button.</summary>
         bool IsLauncherVisible { get; set; }
 
-        /// <summary>The group's controls.</summary>
-        IRibbonControlCollection Controls { get; }
+        /// <summary>The icon the group shows when the ribbon is too narrow for its controls.</summary>
+        System.Uri CollapsedImage { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace TeltaTro.Types
     {
         /// <summary>Adds a group at the end; a null caption shows the name.</summary>
         IRibbonControlGroup Add(string name, string caption);
+
+        /// <summary>Removes the group; false if it is not there.</summary>
+        bool Remove(IRibbonControlGroup group);
+
+        /// <summary>The group of that name, or null.</summary>
+        IRibbonControlGroup this[string name] { get; }
     }
 }

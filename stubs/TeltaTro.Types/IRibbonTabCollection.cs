@@ -8,5 +8,15 @@ namespace TeltaTro.Types
     {
         /// <summary>Adds a tab at the end; a null caption shows the name.</summary>
         IRibbonTab Add(string name, string caption);
+
+        /// <summary>Adds a tab at the index.</summary>
+        IRibbonTab Insert(int index, string name, string caption);
+
+        /// <summary>Removes the tab; false if it is not there.</summary>
+        bool Remove(IRibbonTab tab);
+
+        int Count { get; }
+
+        IRibbonTab this[int index] { get; }
     }
 }

@@ -36,5 +36,7 @@ namespace TeltaTro.Events
         event EventHandler<KeyBoardEventArgs> KeyPressed;
 
         event EventHandler<MouseMoveEventArgs> MapWindowMouseMove;
+
+        event EventHandler<WindowStateChangedEventArgs> WindowStateChanged;
     }
 }

@@ -29,5 +29,11 @@ namespace TeltaTro.Types
 
         /// <summary>The host's ribbon, where add-ins add their tabs, groups and controls.</summary>
         IRibbon Ribbon { get; }
+
+        /// <summary>The host's backstage (the File tab).</summary>
+        IBackStage BackStage { get; }
+
+        /// <summary>The host's background tasks.</summary>
+        IBackgroundTasks BackgroundTasks { get; }
     }
 }

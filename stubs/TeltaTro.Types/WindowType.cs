@@ -7,5 +7,13 @@ namespace TeltaTro.Types
         Layout,
         Mapper,
         RasterTaskProgressWindow,
+
+        /// <summary>A dockable window that shows an add-in's content (IDockingManager.DockUserControl).</summary>
+        AddInDockWindow,
+
+        /// <summary>The task manager window that shows the background tasks: the window RasterTaskProgressWindow names.</summary>
+        TaskManager = RasterTaskProgressWindow,
+        Task = RasterTaskProgressWindow,
+        MI_WINDOW_TASK_MANAGER = RasterTaskProgressWindow,
     }
 }

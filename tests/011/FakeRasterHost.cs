@@ -39,6 +39,8 @@ namespace Tests.RasterOM
         public void ShowNotification(NotificationObject notification) { }
         public IDockingManager DockingManager => null;
         public IRibbon Ribbon => null;
+        public IBackStage BackStage => null;
+        public IBackgroundTasks BackgroundTasks => null;
 
         public event EventHandler<IWindowInfo> FrontWindowChanged;
         public event EventHandler<WindowActivatedEventArgs> WindowActivated;
@@ -55,6 +57,7 @@ namespace Tests.RasterOM
         public event EventHandler<ITeltaTroControl> HelpExecuted;
         public event EventHandler<KeyBoardEventArgs> KeyPressed;
         public event EventHandler<MouseMoveEventArgs> MapWindowMouseMove;
+        public event EventHandler<WindowStateChangedEventArgs> WindowStateChanged;
 
         public void RaiseTableOpened(string alias) => TableOpened?.Invoke(this, new TableEventArgs { TableAlias = alias });
         public void RaiseTableClosed(string alias) => TableClosed?.Invoke(this, new TableEventArgs { TableAlias = alias });

@@ -33,6 +33,10 @@ namespace Tests.AddInHelpers
         public IntPtr MainHwnd { get { return IntPtr.Zero; } }
         public void ShowNotification(NotificationObject notification) { }
         public IRibbon Ribbon { get { return null; } }
+        public IBackStage BackStage { get { return null; } }
+        public IBackgroundTasks BackgroundTasks { get { return null; } }
+        public IWindowInfo DockUserControl(NativeHandleContractInsulator control, string caption, List<KeyValuePair<string, string>> properties) { return null; }
+        public IWindowInfo ActiveWindow { get; set; }
     }
 
     class Window : IWindowInfo

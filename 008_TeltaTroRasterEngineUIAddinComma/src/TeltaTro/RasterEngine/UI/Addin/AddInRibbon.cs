@@ -13,7 +13,7 @@ using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.OM;
 using TeltaTro.RasterEngine.UI.Addin.Commands;
-using TeltaTro.RasterEngine.UI.Addin.Utililty;
+using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Controls;
 using TeltaTro.RasterEngine.UI.Controls.Preferences;
 using TeltaTro.RasterEngine.UI.Models;
