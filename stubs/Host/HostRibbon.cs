@@ -132,7 +132,8 @@ namespace TeltaTro.Host
             control.Name = name;
             control.Caption = caption;
             control.Path = _path + "/" + name;
-            _controls.Insert(index, control);
+            // The host's own controls are not kept here: an index past them adds at the end.
+            _controls.Insert(Math.Min(index, _controls.Count), control);
             Console.WriteLine("host: ribbon {0} {1} \"{2}\"", controlType, control.Path, caption);
             return control;
         }

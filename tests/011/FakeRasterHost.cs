@@ -38,7 +38,7 @@ namespace Tests.RasterOM
         public IntPtr MainHwnd => IntPtr.Zero;
         public void ShowNotification(NotificationObject notification) { }
         public IDockingManager DockingManager => null;
-        public IRibbon Ribbon => null;
+        public IRibbon Ribbon { get; set; }
         public IBackStage BackStage => null;
         public IBackgroundTasks BackgroundTasks => null;
 

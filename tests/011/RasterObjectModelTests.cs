@@ -47,7 +47,7 @@ namespace Tests.RasterOM
             var tableActions = new List<string>();
             var frontWindows = new List<int>();
             int layerSelections = 0;
-            EventHandler<TableActionEventAgrs> onTable = (s, e) => tableActions.Add(e.ActionType + " " + e.Table.TableAlias);
+            EventHandler<TableActionEventAgrs> onTable = (s, e) => tableActions.Add((e.ActionType == TableActionType.TableAdded ? "added " : "removed ") + e.Table.TableAlias);
             EventHandler<IWindowInfo> onFront = (s, e) => frontWindows.Add(e.WindowId);
             EventHandler onLayers = (s, e) => layerSelections++;
             MiUtility.Instance.TableAddRemoveEvent += onTable;
@@ -57,7 +57,7 @@ namespace Tests.RasterOM
             {
                 host.RaiseTableOpened("Rivers");
                 host.RaiseTableClosed("rivers");
-                Assert.Equal(new[] { "TableAdded Rivers", "TableRemoved Rivers" }, tableActions);
+                Assert.Equal(new[] { "added Rivers", "removed Rivers" }, tableActions);
                 Assert.DoesNotContain(MiUtility.Instance.TableList, t => t.TableAlias == "Rivers");
 
                 host.RaiseLayerSelectionChanged(Layer(7, 1), Layer(7, 2), Layer(9, 1));
