@@ -446,6 +446,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
 {
     using System.Collections.ObjectModel;
+    using TeltaTro.RasterEngine.UI.Helpers;
 
     public class ClassifiedViewModel : BaseVm { }
 
@@ -454,22 +455,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         public int? SelectedValue { get; set; }
     }
 
-    public class ContourRegionDetails
-    {
-        public double XMin { get; set; }
-
-        public double YMin { get; set; }
-
-        public double XMax { get; set; }
-
-        public double YMax { get; set; }
-    }
-
     public class ContourMoreOption
     {
         public ContourRegionArea ContourRegionArea { get; } = new ContourRegionArea();
 
-        public ContourRegionDetails ContourRegionDetails { get; } = new ContourRegionDetails();
+        /// <summary>The region to contour, as drawn on the map.</summary>
+        public RasterUISellctionHelper ContourRegionDetails { get; } = new RasterUISellctionHelper();
     }
 
     public class ContoursViewModel : BaseVm
