@@ -47,6 +47,8 @@ namespace TeltaTro.Host
             manager.TeltaTroApplicationInstance = app;
             manager.IsNewUx = true;
             mibase.RunTimeConditionalCodeInfo.NewUx = true;
+            // The application's managed half: the shell to MelmeMex with the main window, then the init hooks.
+            ManagedHalf.Start(app.MainHwnd);
 
             // Each add-in domain of the native host has the add-in's folder as its base.
             var folders = new List<string>();
@@ -71,21 +73,21 @@ namespace TeltaTro.Host
                 try
                 {
                     var addIn = new SimpleArg { ParamType = MbParamType.This };
-                    manager.CallMethod(assemblyName, className, "Ctor_CreateInstance", null, addIn, null);
+                    ManagedHalf.CallMethod(manager, path, assemblyName, className, "Ctor_CreateInstance", null, addIn, null);
                     var initArgs = new Arg[]
                     {
-                        new SimpleArg { ParamType = MbParamType.This, Data = manager.GetTeltaTroApplicationInstance() },
+                        new SimpleArg { ParamType = MbParamType.This, Data = ManagedHalf.GetTeltaTroApplicationProxy(path) },
                         new SimpleArg { ParamType = MbParamType.String, Data = Path.ChangeExtension(path, ".mbx") },
                     };
                     try
                     {
-                        manager.CallMethod(assemblyName, className, "Initialize", initArgs, null, addIn);
+                        ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", initArgs, null, addIn);
                     }
                     catch (MiMethodNotFoundException)
                     {
                         // A class that its MapBasic program drives itself takes the host object alone.
                         var result = new SimpleArg { ParamType = MbParamType.Logical };
-                        manager.CallMethod(assemblyName, className, "Initialize", new[] { initArgs[0] }, result, addIn);
+                        ManagedHalf.CallMethod(manager, path, assemblyName, className, "Initialize", new[] { initArgs[0] }, result, addIn);
                         Console.WriteLine("host: Initialize returned {0}", result.Data);
                     }
                     Console.WriteLine("host: {0} from {1} initialized (object {2})", className, assemblyName, addIn.Data);
@@ -114,6 +116,7 @@ namespace TeltaTro.Host
                 if (windows.Count > 0)
                     Application.Run(loop);
             }
+            ManagedHalf.Stop();
             return failed == 0 ? 0 : 1;
         }
     }
