@@ -34,7 +34,6 @@ internal partial class Module1
     const double EarthRadius = 6378137.0;
 
     // ---- memory ----
-    internal static unsafe void* @new(ulong size) { return malloc(size); }
     internal static unsafe void* dsc(ulong size) { return malloc(size); }
     internal static unsafe void dse(char* p) { free(p); }
 

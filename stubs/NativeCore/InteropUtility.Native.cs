@@ -29,7 +29,7 @@ namespace TeltaTro.MelsaNex.Interop
             RunMapBasicCommand(command, true, false);
         }
 
-        /// <summary>Runs MapBasic text in the host; true when the host reports no error.</summary>
+        /// <summary>True when the host ran the command with no error.</summary>
         public static bool RunMapBasicCommand(string command, bool reportErrors, bool noPost)
         {
             var host = Host;

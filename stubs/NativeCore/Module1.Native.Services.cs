@@ -13,9 +13,6 @@ internal partial class Module1
     internal static short bOleServer;
 
     // ---- dialogs ----
-    internal static void set_up_dialog(long win, int flags) { }
-    internal static void clean_up_dialog(long win, int flags) { }
-
     /// <summary>Asks the user a question with up to two buttons; with no user the first (default) answer, 0, is taken.</summary>
     internal static unsafe short xvt_ask2(char* text, char* button1, long flags, char* button2) { return 0; }
 
@@ -50,25 +47,6 @@ internal partial class Module1
 
     // ---- workspaces: the errors met while opening the last one (none: the core opens none) ----
     internal static IEnumerable<string> GetWorkspaceErrors() { return new string[0]; }
-
-    // ---- fonts: the core's font, described (face, points, bold, italic, colour) ----
-    internal static unsafe short xfont_info(XFONT* font, char* face, int faceLength, double* points, short* bold, short* italic, uint* color)
-    {
-        if (font == null)
-            return 0;
-        int length = 0;
-        while (length < faceLength - 1 && length < 32 && font->Face[length] != '\0')
-        {
-            face[length] = font->Face[length];
-            length++;
-        }
-        face[length] = '\0';
-        *points = font->Points;
-        *bold = font->Bold;
-        *italic = font->Italic;
-        *color = font->Color;
-        return 1;
-    }
 
     // ---- web timeouts (seconds) the core keeps for web services ----
     internal static void GetWebTimeouts(out int connect, out int send, out int receive)
@@ -115,16 +93,6 @@ internal partial class Module1
     {
         return System.IO.Path.Combine(folder ?? string.Empty, fileName ?? string.Empty);
     }
-}
-
-/// <summary>A font as the core describes it.</summary>
-public unsafe struct XFONT
-{
-    public fixed char Face[32];
-    public double Points;
-    public short Bold;
-    public short Italic;
-    public uint Color;
 }
 
 /// <summary>A licence of one of the core's features.</summary>

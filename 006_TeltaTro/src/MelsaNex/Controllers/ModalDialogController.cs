@@ -7,7 +7,7 @@ namespace TeltaTro.MelsaNex.Controllers
 	/// <summary>
 	/// Implementation for a controller to support invoking a dialog.
 	/// </summary>
-	public partial class ModalDialogController : IModalDialogController
+	public class ModalDialogController : IModalDialogController
 	{
 		#region Constructors
 
@@ -50,6 +50,15 @@ namespace TeltaTro.MelsaNex.Controllers
 		public virtual void OnAfterDismissed()
 		{
 			Module1.clean_up_dialog(0L, 1);
+		}
+
+		/// <summary>
+		/// No owner rectangle of its own: the dialog is placed over its owner window.
+		/// </summary>
+		public virtual bool OwnerRect(System.IntPtr owner, out Rect ownerRect)
+		{
+			ownerRect = Rect.Empty;
+			return false;
 		}
 
 		#endregion IModalDialogController methods
