@@ -53,12 +53,16 @@ namespace TeltaTro.MelsaNex.Controllers
 		}
 
 		/// <summary>
-		/// No owner rectangle of its own: the dialog is placed over its owner window.
+		/// The owner window's rectangle on the screen, over which the dialog is centred.
 		/// </summary>
 		public virtual bool OwnerRect(System.IntPtr owner, out Rect ownerRect)
 		{
 			ownerRect = Rect.Empty;
-			return false;
+			var rect = new TeltaTro.MelsaNex.NativeInterop.RECT();
+			if (!TeltaTro.MelsaNex.NativeInterop.NativeMethods.GetWindowRect(new TeltaTro.MelsaNex.NativeInterop.HWND(owner), ref rect))
+				return false;
+			ownerRect = new Rect(rect.left, rect.top, rect.right - rect.left, rect.bottom - rect.top);
+			return true;
 		}
 
 		#endregion IModalDialogController methods
