@@ -12,9 +12,7 @@ using Controls = TeltaTro.MelsaNex.Controls;
 using Layout = TeltaTro.MelsaNex.Controls.Layout;
 using System.Windows.Interop;
 using System.Windows.Input;
-using TeltaTro.MelsaNex.Controllers.Tools;
 using TeltaTro.MelsaNex.Controls.Layout;
-using TeltaTro.MelsaNex.Controls.Index.Preview;
 
 partial class Module1
 {

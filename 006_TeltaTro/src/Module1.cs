@@ -752,7 +752,7 @@ internal partial class Module1 {
 			TeltaTro.MelsaNex.Controls.DataGridMedia.EndTiling(visual);
 		}
 		catch (System.Exception ex) {
-			TeltaTro.MelsaNex.Interop.InteropUtility.SetMIMBError(4, 1761, ex.Message, (string[])null);
+			TeltaTro.MelsaNex.Interop.InteropUtility.SetMIMBError(4, 1761, ex.Message, null);
 		}
 	}
 

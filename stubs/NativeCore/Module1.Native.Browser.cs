@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using TeltaTro.MelsaNex.Data;
+using TeltaTro.MelsaNex.Interop;
 
 internal partial class Module1
 {
@@ -40,7 +41,17 @@ internal partial class Module1
     internal static unsafe void deallocate(void* p) { Marshal.FreeHGlobal((IntPtr)p); }
     internal static unsafe void AlltypeToStringFmtCtl(ALLTYPE* value, char* text, int length, int decplaces, FormatUI formatUI) { if (length > 0) *text = '\0'; }
     internal static unsafe void AlltypeToStringEditCtl(ALLTYPE* value, char* text, int length, int decplaces, short formatUI) { if (length > 0) *text = '\0'; }
-    internal static unsafe short xfont_info(XFONT* font, char* face, int length, double* points, short* bold, short* italic, uint* color) { return 0; }
+    internal static unsafe short xfont_info(XFONT* font, char* face, int length, double* points, short* bold, short* italic, uint* color)
+    {
+        FontInfo info;
+        if (!Fonts.TryGetValue((IntPtr)font, out info) || !InteropUtility.StringToChar(info.Face, face, (ulong)length, true))
+            return 0;
+        *points = info.Points;
+        *bold = info.Bold;
+        *italic = info.Italic;
+        *color = info.Color;
+        return 1;
+    }
 
     // ---- browse documents: no rows, no columns; the table shown is kept ----
     static readonly Dictionary<ulong, string> _browseTables = new Dictionary<ulong, string>();

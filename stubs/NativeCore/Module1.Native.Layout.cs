@@ -13,7 +13,6 @@ internal partial class Module1
     // ---- session ----
     internal static short bDoingWorkspaceOpen;
     internal static short bDoingLayoutWindowClone;
-    internal static short bMappingServer;
 
     /// <summary>The screen's resolution (dots per inch) the core draws with.</summary>
     internal static double GetCurHorizontalMetrics() { return 96.0; }
@@ -25,7 +24,26 @@ internal partial class Module1
     /// <summary>A pen width in points as a MapBasic pen width (WidthToPoint the other way).</summary>
     internal static short PointToWidth(double points) { return (short)Math.Max(1, Math.Round(points)); }
 
-    internal static short GetEnableLayoutThumbnailsInMapServer() { return 1; }
+    internal static bool GetEnableLayoutThumbnailsInMapServer() { return true; }
+
+    /// <summary>
+    /// The WPF host of a core window's managed content (a layout or legend designer view), as a
+    /// child of the window's handle.
+    /// </summary>
+    internal static System.Windows.Interop.HwndSource cvk(long hwnd)
+    {
+        var parameters = new System.Windows.Interop.HwndSourceParameters("TeltaTro")
+        {
+            ParentWindow = (IntPtr)hwnd,
+            WindowStyle = hwnd == 0 ? WS_VISIBLE : WS_CHILD | WS_VISIBLE
+        };
+        return new System.Windows.Interop.HwndSource(parameters);
+    }
+
+    internal static System.Windows.Interop.HwndSource crn(long hwnd) { return cvk(hwnd); }
+
+    const int WS_CHILD = 0x40000000;
+    const int WS_VISIBLE = 0x10000000;
 
     // ---- windows: the front window is kept; the core has no framable windows or tables ----
     static long _frontWindow;
@@ -93,6 +111,7 @@ internal partial class Module1
     // ---- dialogs of the core: none is shown (nothing to print, no maps to add legends of) ----
     internal static void ShowLayoutPrintDialog(long layoutWin) { }
     internal static void ShowLayoutPageSetupDialog(long layoutWin) { }
+    internal static void ShowLayoutOptionsDialog(long layoutWin) { }
     internal static void ShowAddLegendsDialog(long layoutWin, long mapWin) { }
 
     /// <summary>Renders a WPF element into an output window: the core has no printer or export device.</summary>
@@ -149,4 +168,25 @@ internal partial class Module1
 
     internal static long GetFillPatternResourceFromId(int id) { return 0L; }
     internal static unsafe short DeleteObject(void* gdiObject) { return 1; }
+}
+
+internal partial class Module1
+{
+    /// <summary>The file name of the workspace being saved: none.</summary>
+    internal static unsafe char* GetWorkspaceFileName() { return null; }
+
+    // ---- frame blobs (the layout clipboard): a blob keeps which frame it was made of ----
+    static ulong _lastFrameBlob;
+    internal static readonly Dictionary<ulong, long[]> FrameBlobs = new Dictionary<ulong, long[]>();
+
+    internal static ulong CreateLayoutFrameBlob(long layoutWindow, int pageIndex, int itemNum)
+    {
+        FrameBlobs.Add(++_lastFrameBlob, new[] { layoutWindow, pageIndex, itemNum });
+        return _lastFrameBlob;
+    }
+
+    /// <summary>Recreates the blob's frame in a layout: the core has no frames of its own to recreate.</summary>
+    internal static bool DeserializeLayoutFramesBlob(long layoutWindow, ulong blob) { return false; }
+
+    internal static void FreeLayoutFramesBlob(ulong blob) { FrameBlobs.Remove(blob); }
 }

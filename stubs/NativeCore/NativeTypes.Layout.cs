@@ -90,3 +90,12 @@ public enum eSTYLE_TYPE
     ST_LINE,
     ST_REGION,
 }
+
+/// <summary>The core's constants: the window type a frame properties dialog is owned by.</summary>
+public static class GlobalConstants
+{
+    public static class WindowType
+    {
+        public const e_win_type MAP = e_win_type.MAPPER_WIN;
+    }
+}

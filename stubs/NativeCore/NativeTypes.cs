@@ -17,6 +17,8 @@ public enum e_win_type
     WIN_BASE,
     WIN_BROWSER,
     WIN_TOOLBAR,
+    WIN_PAPER_LEGEND,
+    MAPPER_WIN,
 }
 
 /// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>

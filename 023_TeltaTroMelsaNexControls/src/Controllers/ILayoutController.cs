@@ -292,6 +292,11 @@ namespace TeltaTro.MelsaNex.Controllers
 
         void ShowPageSetupDialog();
 
+        /// <summary>
+        /// The host's layout options dialog for this window.
+        /// </summary>
+        void ShowLayoutOptionsDialog();
+
         void ShowAddLegendsDialog(IntPtr mapWindow);
 
         void RefreshLegends(IntPtr mapWindow);

@@ -116,5 +116,15 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         ICommand ToggleGridLinesCommand { get; }
 
         ICommand ToggleActiveStateCommand { get; }
+
+        /// <summary>
+        /// The view has no smart guides (alignment lines while dragging): it cannot execute.
+        /// </summary>
+        ICommand ToggleSmartGuidesCommand { get; }
+
+        /// <summary>
+        /// The host's layout options dialog (grid, snapping, thumbnails of this window).
+        /// </summary>
+        ICommand LayoutOptionsCommand { get; }
     }
 }

@@ -442,7 +442,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
         public void RemoveSelectedFrames()
         {
-            if (_layoutView != null && ConfirmFrameRemoval())
+            if (_layoutView != null && _layoutView.ConfirmFrameRemoval())
             {
                 _layoutView.RemoveSelectedItems();
             }
@@ -600,19 +600,19 @@ namespace TeltaTro.MelsaNex.Controllers
 
         public unsafe bool GetItemIsSelected(int itemNum, int layoutPageIndex, short* pbIsSelected)
         {
-            bool value;
+            bool value = false;
             return GetItemFlag(_layoutView != null && _layoutView.GetItemIsSelected(itemNum, layoutPageIndex, out value), value, pbIsSelected);
         }
 
         public unsafe bool GetItemIsActivated(int itemNum, int layoutPageIndex, short* pbIsActive)
         {
-            bool value;
+            bool value = false;
             return GetItemFlag(_layoutView != null && _layoutView.GetItemIsActivated(itemNum, layoutPageIndex, out value), value, pbIsActive);
         }
 
         public unsafe bool GetItemIsEmpty(int itemNum, int layoutPageIndex, short* pbEmpty)
         {
-            bool value;
+            bool value = false;
             return GetItemFlag(_layoutView != null && _layoutView.GetItemIsEmpty(itemNum, layoutPageIndex, out value), value, pbEmpty);
         }
 
@@ -640,6 +640,7 @@ namespace TeltaTro.MelsaNex.Controllers
             {
                 return false;
             }
+            LayoutProvider.OnWorkspaceSaving(pENV);
             for (int page = 0; page < _layoutView.NumberOfPages; page++)
             {
                 for (int item = 0; item < _layoutView.GetNumItemsOnPage(page); item++)
@@ -1217,9 +1218,10 @@ namespace TeltaTro.MelsaNex.Controllers
         /// The file's path relative to the folder of the workspace being saved (as it is when it
         /// lies elsewhere or no workspace is being saved).
         /// </summary>
-        public string GetPartialPathRelativeToWor(string fileName)
+        public unsafe string GetPartialPathRelativeToWor(string fileName)
         {
-            string folder = Module1.GetWorkspaceFolder();
+            char* workspaceFolder = Module1.GetWorkspaceFolder();
+            string folder = workspaceFolder == null ? null : new string(workspaceFolder);
             if (string.IsNullOrEmpty(folder) || string.IsNullOrEmpty(fileName))
             {
                 return fileName;
@@ -1399,7 +1401,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
         public void ShowFramePropertiesDialog(IFrame frame)
         {
-            int page;
+            int page = -1;
             int itemNum = _layoutView != null && frame != null ? _layoutView.GetItemNumAndPageIndex(frame, out page) : -1;
             LayoutFrameProperties properties;
             if (itemNum < 0 || !_layoutView.GetItemProperties(itemNum, page, out properties))
@@ -1426,6 +1428,11 @@ namespace TeltaTro.MelsaNex.Controllers
         public void ShowPageSetupDialog()
         {
             Module1.ShowLayoutPageSetupDialog(_win);
+        }
+
+        public void ShowLayoutOptionsDialog()
+        {
+            Module1.ShowLayoutOptionsDialog(_win);
         }
 
         private void RaiseLayoutPrintingOrExporting()
@@ -1458,7 +1465,7 @@ namespace TeltaTro.MelsaNex.Controllers
                 return false;
             }
             RaiseLayoutPrintingOrExporting();
-            return Module1.PrintLayoutCanvas(layoutCanvas, (long)outputWindow, rectUpdate.X, rectUpdate.Y, resX, resY);
+            return Module1.PrintFrameworkElement(layoutCanvas, (long)outputWindow, resX, resY, -rectUpdate.X, -rectUpdate.Y, true, true, false, null, 0, true);
         }
 
         #endregion Print and export

@@ -30,7 +30,7 @@ namespace TeltaTro.MelsaNex.Controllers
             _hThematic = (UInt64)fHandleThemeProperties;
             bool bDlgResult = false;
 
-            using (LegendFramePropertiesDialog dlg = new LegendFramePropertiesDialog(this, legendFrameProperties, true))
+            LegendFramePropertiesDialog dlg = new LegendFramePropertiesDialog(this, legendFrameProperties, true);
             {
                 if (dlg != null)
                 {
@@ -60,7 +60,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
             bool bDlgResult = false;
 
-            using (LegendFramePropertiesDialog dlg = new LegendFramePropertiesDialog(this, legendFrameProperties, false))
+            LegendFramePropertiesDialog dlg = new LegendFramePropertiesDialog(this, legendFrameProperties, false);
             {
                 if (dlg != null)
                 {

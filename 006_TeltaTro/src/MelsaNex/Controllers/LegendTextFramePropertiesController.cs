@@ -6,7 +6,7 @@ using System;
 
 namespace TeltaTro.MelsaNex.Controllers
 {
-    public class LegendTextFramePropertiesController : ModalDialogController, ILegendTextFramePropertiesController
+    public partial class LegendTextFramePropertiesController : ModalDialogController, ILegendTextFramePropertiesController
     {
         MapLegendProvider _legendProvider;
 
@@ -24,7 +24,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
             bool bDlgResult = false;
 
-            using (LegendTextFramePropertiesDialog dlg = new LegendTextFramePropertiesDialog(this, legendTextFrameProperties))
+            LegendTextFramePropertiesDialog dlg = new LegendTextFramePropertiesDialog(this, legendTextFrameProperties);
             {
                 if (dlg != null)
                 {

@@ -11,7 +11,7 @@ namespace TeltaTro.MelsaNex.Controllers
   /// Base class for tiling temporary bitmaps created by host code inorder for drawing operaion
   /// performed time of export operation. e.g.Legend designer view print/export.
   /// </summary>
-  public class WpfBitmapTileManager
+  public partial class WpfBitmapTileManager
   {
     #region Static members
 
@@ -102,12 +102,12 @@ namespace TeltaTro.MelsaNex.Controllers
       {
         case WindowTypeDataGrid:
           {
-              NativeMethods.DataGridEndTiling(_visual);
+              Module1.DataGridEndTiling(_visual);
               break;
           }
         case WindowTypeLegend:
           {
-              NativeMethods.LegendDesignerEndTiling(_visual);
+              Module1.LegendDesignerEndTiling(_visual);
               break;
           }
       }

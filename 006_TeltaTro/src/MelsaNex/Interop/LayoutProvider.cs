@@ -10,7 +10,7 @@ namespace TeltaTro.MelsaNex.Interop
 {
     // This class is used to control all communications from C to C# pertaining to
     // custom frame functionality. 
-    public class LayoutProvider : IDisposable
+    public partial class LayoutProvider : IDisposable
     {
         /// <summary>
         /// The static state is shared by every provider and is filled in only the first time, so

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace TeltaTro.MelsaNex.Interop
 {
-    public class LegendDesignerInterop
+    public partial class LegendDesignerInterop
     {
          public static unsafe void GetSubtituteSymbol(SYMBOL* symSource, SYMBOL* symDest)
         {

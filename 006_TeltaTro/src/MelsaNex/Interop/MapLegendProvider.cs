@@ -327,7 +327,7 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			if (hTitle != 0)
 			{
-				SetTitle(legend, hTitle, pFont);
+				SetTitle(legend, new string((char*)hTitle), pFont);
 			}
 		}
 
@@ -360,7 +360,7 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			if (hSubtitle != 0)
 			{
-				SetSubtitle(legend, hSubtitle, pFont);
+				SetSubtitle(legend, new string((char*)hSubtitle), pFont);
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			if (hTitle != 0)
 			{
-				SetTextFrameText(legend, hTitle, pFont);
+				SetTextFrameText(legend, new string((char*)hTitle), pFont);
 			}
 		}
 
@@ -628,7 +628,7 @@ namespace TeltaTro.MelsaNex.Interop
 				LegendDesignerInterop.ConvertToFontSymbolInfo(pSymbol, fontSymbolInfo);
 				// The glyph character comes from reading the first two bytes at pSymbol as a
 				// short, so the native struct layout must keep that field first.
-				result = drawing.AddSymbol(new string((char)(*(short*)pSymbol), 1), fontSymbolInfo.FontFamily, WpfHelper.PointsToWpfPixels(fontSymbolInfo.Size), fontSymbolInfo.FillColor, fontSymbolInfo.Angle, fontSymbolInfo.Halo, fontSymbolInfo.HaloColor, fontSymbolInfo.Italic, fontSymbolInfo.Bold, fontSymbolInfo.Shadow, fontSymbolInfo.ShadowColor, VerticalAlignment.Center);
+				result = drawing.AddSymbol(new string((char)(*(short*)pSymbol), 1), fontSymbolInfo.fontFamily, WpfHelper.PointsToWpfPixels(fontSymbolInfo.size), fontSymbolInfo.fillColor, fontSymbolInfo.angle, fontSymbolInfo.halo, fontSymbolInfo.haloColor, fontSymbolInfo.italic, fontSymbolInfo.bold, fontSymbolInfo.shadow, fontSymbolInfo.shadowColor, VerticalAlignment.Center);
 				if (fontSymbolInfo is IDisposable disposable)
 				{
 					disposable.Dispose();

@@ -47,7 +47,7 @@ namespace TeltaTro.MelsaNex.Interop
         /// Entries are stored in blocks of passCount, one block per tool. passCount must be above
         /// zero, and the list must hold at least passCount entries, or the divisions below throw.
         /// </summary>
-        static public bool ShowMultiPassDialog(ToolSettingsWrapperList toolList, int passCount, StyleDialogType styleType)
+        static public unsafe bool ShowMultiPassDialog(ToolSettingsWrapperList toolList, int passCount, StyleDialogType styleType)
         {
             bool editSuccessful;
 

@@ -8,7 +8,7 @@ using TeltaTro.MelsaNex.LayoutManager;
 
 namespace TeltaTro.MelsaNex.Interop
 {
-    public class WpfStyles
+    public partial class WpfStyles
     {
         private static WpfStyles _wpfStyles;
         private static List<WpfPen> _wpfPens = null;
