@@ -16,5 +16,10 @@ namespace TeltaTro.MelsaNex.Dialogs
         {
             get { return (Keyboard.Modifiers & ModifierKeys.Control) != 0; }
         }
+
+        /// <summary>
+        /// The core's cursor setting (the application sets it at start).
+        /// </summary>
+        public static TeltaTro.MelsaNex.CursorType.ICursorType CursorType { get; set; }
     }
 }
