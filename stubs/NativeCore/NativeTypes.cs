@@ -14,6 +14,7 @@ public enum e_win_type
 {
     WIN_APPLICATION,
     MI_WIN_MAP_WINDOW,
+    e_win_mapbasic,
 }
 
 /// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>

@@ -2,7 +2,7 @@ using System;
 
 namespace TeltaTro.MelsaNex.Interop
 {
-    public class AdornmentModelOps
+    public partial class AdornmentModelOps
     {
         #region Public Members
         /// <summary>
