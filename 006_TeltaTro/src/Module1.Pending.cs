@@ -1,7 +1,9 @@
-// Copies of the three Module1 members that the built files call while the files that hold them
-// are not built yet: SetChecked (Application/Module1.cs), OpenContextMenuOrRePositionContextMenu
-// and SetIsRemainOffline (Module1.5.cs). Delete each when its file comes into the build.
+// Copies of the Module1 members that the built files call while the files that hold them are
+// not built yet: SetChecked and EnterModal (Application/Module1.cs),
+// OpenContextMenuOrRePositionContextMenu and SetIsRemainOffline (Module1.5.cs). Delete each when
+// its file comes into the build.
 using System.Runtime.InteropServices;
+using TeltaTro.Application;
 
 internal partial class Module1
 {
@@ -11,6 +13,15 @@ internal partial class Module1
             {
                 bool bChecks = (bChecked == 0) ? false : true;
                 TeltaTro.Application.MelmeMex.Instance.MIApplication.SetChecked(cmdId, bChecks);
+            }
+        }
+
+        internal static void EnterModal(short bModel)
+        {
+            if (MelmeMex.Instance.MIApplication != null)
+            {
+                bool bIn = (bModel == 0) ? false : true;
+                MelmeMex.Instance.MIApplication.EnterModal(bIn);
             }
         }
 

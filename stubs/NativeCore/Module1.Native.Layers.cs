@@ -63,3 +63,70 @@ internal partial class Module1
     /// <summary>The core's bitmaps by resource number: it has none (0).</summary>
     internal static ulong GetMIBitmapFromResourceId(int resourceId) { return 0uL; }
 }
+
+internal partial class Module1
+{
+    /// <summary>A window the core has open: its type (1 a map) and caption.</summary>
+    internal class CoreWindow
+    {
+        internal int Type;
+        internal string Caption;
+    }
+
+    /// <summary>
+    /// The core's open windows by id, and the last active window of each type; the core opens
+    /// and activates them itself (as its user asks), so nothing in 006 adds to them.
+    /// </summary>
+    internal static readonly Dictionary<long, CoreWindow> Windows = new Dictionary<long, CoreWindow>();
+    internal static readonly Dictionary<long, long> LastActiveWindows = new Dictionary<long, long>();
+
+    /// <summary>The aliases of the core's open tables, as the core opened them.</summary>
+    internal static readonly List<string> OpenTables = new List<string>();
+
+    /// <summary>The hotlinks set on layers, by map window and layer.</summary>
+    internal static readonly Dictionary<Tuple<long, int>, Tuple<string, bool, short>> Hotlinks = new Dictionary<Tuple<long, int>, Tuple<string, bool, short>>();
+
+    internal static void SetLayerHotlink(long window, int layerId, string expression, bool relative, short mode)
+    {
+        Hotlinks[Tuple.Create(window, layerId)] = Tuple.Create(expression, relative, mode);
+    }
+
+    internal static unsafe short filter_mappabletables(table* t) { return 0; }
+
+    /// <summary>The core's own label priority dialog: the stand-in has no dialogs.</summary>
+    internal static void ShowLabelPriorityDialog(long window) { }
+
+    /// <summary>The core's layer time dialog: the stand-in has no dialogs.</summary>
+    internal static unsafe bool ShowLayerTimeDialog(void* map, ref string expression, int layerId, bool flag) { return false; }
+
+    internal static unsafe void xvt_note2(char* text) { TeltaTro.MelsaNex.Interop.InteropUtility.ShowMessage(new string(text)); }
+
+    // ---- labels and text objects: nothing is selected ----
+    internal static int CountSelectedLabels() { return 0; }
+    internal static int CountSelectedTextObjects() { return 0; }
+    internal static unsafe tLABEL_TOOL_SETTINGS*[] GetSelectedLabelFonts(bool labels) { return new tLABEL_TOOL_SETTINGS*[0]; }
+    internal static unsafe short ApplyLabelFonts(bool labels, tLABEL_TOOL_SETTINGS*[] settings) { return 0; }
+    internal static unsafe void FreeLabelToolSettings(tLABEL_TOOL_SETTINGS* settings) { }
+}
+
+/// <summary>A filter the core applies to its open tables (nonzero keeps the table).</summary>
+public unsafe delegate short filterproc(table* t);
+
+[StructLayout(LayoutKind.Sequential, Size = 1)] public struct tLABEL_TOOL_SETTINGS { }
+
+internal partial class Module1
+{
+    // ---- image styles of raster layers: the translucency each is set to ----
+    static readonly Dictionary<UIntPtr, short> _imageStylesTranslucency = new Dictionary<UIntPtr, short>();
+
+    internal static void SetImageStylesTranslucency(UIntPtr imageStyles, short alpha) { _imageStylesTranslucency[imageStyles] = alpha; }
+
+    internal static short GetImageStylesTranslucency(UIntPtr imageStyles)
+    {
+        short alpha;
+        return _imageStylesTranslucency.TryGetValue(imageStyles, out alpha) ? alpha : (short)0;
+    }
+
+    /// <summary>The core's raster adjustment dialog: the stand-in has no dialogs.</summary>
+    internal static short ShowRasterAdjustDialog(UIntPtr viewLayer, UIntPtr imageStyles, short alpha, UIntPtr owner) { return 0; }
+}

@@ -60,7 +60,7 @@ internal partial class Module1
     static short _writeToolWindowsToWor;
     static bool _useOldCsysDlg;
     static readonly Dictionary<int, short> _defaultBlockSizes = new Dictionary<int, short>();
-    static readonly Dictionary<int, short> _enabledMenus = new Dictionary<int, short>();
+    internal static readonly Dictionary<int, short> _enabledMenus = new Dictionary<int, short>();
     static readonly Dictionary<int, string> _menuTexts = new Dictionary<int, string>();
 
     internal static short GetWriteToolWindowsToWor() { return _writeToolWindowsToWor; }
@@ -86,7 +86,7 @@ internal partial class Module1
     // ---- windows: the core has none open; a window's MapBasic id is its own number ----
     internal static long get_value(long window, int what) { return what == 602 ? (long)InteropUtility.AppWindowHandle : 0L; }
     internal static unsafe HWND__* obtain_dialog_owner(e_win_type type) { return (HWND__*)InteropUtility.AppWindowHandle; }
-    internal static long get_last_active_window(long windowType) { return 0L; }
+    internal static long get_last_active_window(long windowType) { long window; return LastActiveWindows.TryGetValue(windowType, out window) ? window : 0L; }
     internal static long get_front_doc_window() { return 0L; }
     internal static int MapBasicWindowIDFromWindowID(long window) { return (int)window; }
     internal static long WindowIDFromMapBasicWindowID(int id) { return id; }

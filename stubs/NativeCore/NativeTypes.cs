@@ -15,6 +15,9 @@ public enum e_win_type
     WIN_APPLICATION,
     MI_WIN_MAP_WINDOW,
     e_win_mapbasic,
+    FRONT_WIN,
+    window_map,
+    WIN_TYPE_DBMS_DIALOG,
 }
 
 /// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>

@@ -4,48 +4,13 @@ using System.Windows.Forms;
 using TeltaTro.MelsaNex.Controllers;
 using TeltaTro.MelsaNex.Dialogs;
 using Xunit;
+using static Tests.App006.DialogUser;
 
 namespace Tests.App006
 {
     // The map adornment dialogs (WinForms, shown modally) with a user that fills them in.
     public class AdornmentTests
     {
-        // Runs the user's steps on each dialog as it comes up (the dialogs are modal), in order.
-        static void AsUser(Action action, params Action<Form>[] steps)
-        {
-            int next = 0;
-            Form done = null;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
-            {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (form == null || form == done || next >= steps.Length)
-                    return;
-                done = form;
-                steps[next++](form);
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            Assert.Equal(steps.Length, next);
-        }
-
-        static T Field<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
-        static void Click(Form form, string button)
-        {
-            Field<Button>(form, button).PerformClick();
-        }
-
         [Fact]
         public void TheScaleBarTheUserSetsUpReachesTheMapWindowAndIsKeptForTheSession()
         {

@@ -9,14 +9,16 @@ namespace TeltaTro.MelsaNex.Collections
     /// <summary>
     /// A dialog model (a layer, a map, the settings of a dialog): its parts are the fields that
     /// hold values, models and collections. It is dirty while its own State or any part is
-    /// dirty, reports each change of a part with DirtyChanged, copies its parts when cloned and
-    /// takes over another model's values with Merge. Handles of the core's style settings
-    /// (ToolSettingsWrapper) are copied and merged with it.
+    /// dirty, reports each change of a part with DirtyChanged (once for a whole Merge), copies
+    /// its parts when cloned and takes over another model's values with Merge. Handles of the
+    /// core's style settings (ToolSettingsWrapper) are copied and merged with it.
     /// </summary>
     public abstract class ModelBase : ModelState, IDisposable
     {
         private static readonly Dictionary<Type, FieldInfo[]> _partFields = new Dictionary<Type, FieldInfo[]>();
         private ModelState _state;
+        private int _merging;
+        private bool _changedWhileMerging;
 
         protected ModelBase()
         {
@@ -66,7 +68,26 @@ namespace TeltaTro.MelsaNex.Collections
             MergePart(other, true);
         }
 
+        /// <summary>The changes of a merge are reported once, when it is done.</summary>
         public override void MergePart(object other, bool cascade)
+        {
+            _merging++;
+            try
+            {
+                MergeFields(other, cascade);
+            }
+            finally
+            {
+                _merging--;
+            }
+            if (_merging == 0 && _changedWhileMerging)
+            {
+                _changedWhileMerging = false;
+                OnDirtyChanged();
+            }
+        }
+
+        private void MergeFields(object other, bool cascade)
         {
             foreach (FieldInfo field in PartFields(GetType()))
             {
@@ -92,16 +113,26 @@ namespace TeltaTro.MelsaNex.Collections
             get { return PartFields(GetType()).Select(f => f.GetValue(this)).OfType<IModelPart>(); }
         }
 
-        private void Attach()
+        /// <summary>
+        /// Listens to the parts; a constructor that sets parts of its own calls it again.
+        /// </summary>
+        protected void Attach()
         {
+            _state.DirtyChanged -= Part_DirtyChanged;
             _state.DirtyChanged += Part_DirtyChanged;
             foreach (IModelPart part in Parts)
+            {
+                part.DirtyChanged -= Part_DirtyChanged;
                 part.DirtyChanged += Part_DirtyChanged;
+            }
         }
 
         private void Part_DirtyChanged(object sender, EventArgs e)
         {
-            OnDirtyChanged();
+            if (_merging > 0)
+                _changedWhileMerging = true;
+            else
+                OnDirtyChanged();
         }
 
         private static FieldInfo[] PartFields(Type type)

@@ -5,7 +5,8 @@ namespace TeltaTro.MelsaNex.Collections
 {
     /// <summary>
     /// A part of a dialog model (a value, a model, a collection): it knows whether it was changed
-    /// since it was last reset, copies itself and takes over another one's values.
+    /// since it was last reset (and reports each change with DirtyChanged), copies itself and
+    /// takes over another one's values.
     /// </summary>
     public interface IModelPart : ICloneable
     {
@@ -17,8 +18,8 @@ namespace TeltaTro.MelsaNex.Collections
     }
 
     /// <summary>
-    /// Whether a model was changed since it was last reset; each change of the flag is reported
-    /// with DirtyChanged.
+    /// Whether a model was changed since it was last reset; becoming dirty is reported with
+    /// DirtyChanged (a reset is not: whoever resets knows).
     /// </summary>
     public class ModelState : IModelPart
     {
@@ -34,7 +35,8 @@ namespace TeltaTro.MelsaNex.Collections
                 if (_dirty != value)
                 {
                     _dirty = value;
-                    OnDirtyChanged();
+                    if (value)
+                        OnDirtyChanged();
                 }
             }
         }

@@ -8,11 +8,13 @@ namespace TeltaTro.MelsaNex.Collections
 {
     /// <summary>
     /// A list of a dialog model: it is dirty once items are added, removed or moved, or while an
-    /// item is dirty, and reports each change with DirtyChanged.
+    /// item is dirty, and reports each such change with DirtyChanged.
     /// </summary>
     public class PropertyCollection<T> : ObservableCollection<T>, IModelPart, IDisposable
     {
         private bool _changed;
+        private int _merging;
+        private bool _changedWhileMerging;
 
         public event EventHandler DirtyChanged;
 
@@ -26,7 +28,6 @@ namespace TeltaTro.MelsaNex.Collections
             _changed = false;
             foreach (IModelPart item in this.OfType<IModelPart>())
                 item.Reset();
-            OnDirtyChanged();
         }
 
         /// <summary>A new list of the same kind holding copies of the items.</summary>
@@ -41,11 +42,28 @@ namespace TeltaTro.MelsaNex.Collections
 
         /// <summary>
         /// Takes over the items of another list: item by item where both hold as many, else
-        /// copies of the other's items.
+        /// copies of the other's items. The changes are reported once, when it is done.
         /// </summary>
         public virtual void MergePart(object other, bool cascade)
         {
-            var list = (PropertyCollection<T>)other;
+            _merging++;
+            try
+            {
+                MergeItems((PropertyCollection<T>)other, cascade);
+            }
+            finally
+            {
+                _merging--;
+            }
+            if (_merging == 0 && _changedWhileMerging)
+            {
+                _changedWhileMerging = false;
+                OnDirtyChanged();
+            }
+        }
+
+        private void MergeItems(PropertyCollection<T> list, bool cascade)
+        {
             if (list.Count == Count)
             {
                 for (int i = 0; i < Count; i++)
@@ -98,6 +116,11 @@ namespace TeltaTro.MelsaNex.Collections
 
         private void OnDirtyChanged()
         {
+            if (_merging > 0)
+            {
+                _changedWhileMerging = true;
+                return;
+            }
             EventHandler handler = DirtyChanged;
             if (handler != null)
                 handler(this, EventArgs.Empty);

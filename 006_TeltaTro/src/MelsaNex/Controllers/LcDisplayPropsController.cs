@@ -16,7 +16,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// Edits go to a private copy of the layer list; the original only changes through
     /// PreviewChanges, OnOK or OnCancel, which merge a copy back into it.
     /// </summary>
-    public class LcDisplayPropsController : ILcDisplayPropsController, IDisposable
+    public partial class LcDisplayPropsController : ILcDisplayPropsController, IDisposable
 	{
         private EventHandler _mfDisplayPropsDirtyChangedEvent;
         private ILcController _lccontroller;

@@ -80,9 +80,9 @@ namespace TeltaTro.MelsaNex.Dialogs
             AddRow("Offset X:", _offsetX);
             AddRow("Offset Y:", _offsetY);
             AddRow("Units:", _paperUnits);
-            AddButtons(false);
+            AddButtons(null);
             if (!info.IsEditMode)
-                AddButton("Save", "Save for session", DialogResult.Yes, false);
+                AddButton("Save", "Save for session", DialogResult.Yes, null);
         }
 
         protected override bool Apply()

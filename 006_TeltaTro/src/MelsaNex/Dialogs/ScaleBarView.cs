@@ -30,8 +30,8 @@ namespace TeltaTro.MelsaNex.Dialogs
             AddRow("Bar style:", _barStyle);
             AddRow("", _region);
             AddRow("Bar length:", _barLength);
-            AddButtons(true);
-            AddButton("Back", "< Back", DialogResult.Retry, false);
+            AddButtons(Controller.OnOK);
+            AddButton("Back", "< Back", DialogResult.Retry, null);
         }
 
         private void ShowRegionStyle()

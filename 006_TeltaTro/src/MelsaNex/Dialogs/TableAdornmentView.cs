@@ -17,8 +17,8 @@ namespace TeltaTro.MelsaNex.Dialogs
             _controller = controller;
             _tableName.Text = controller.GetTableAdornmentInfo().TableName.Value;
             AddRow("Table:", _tableName);
-            AddButtons(true);
-            AddButton("Back", "< Back", DialogResult.Retry, false);
+            AddButtons(Controller.OnOK);
+            AddButton("Back", "< Back", DialogResult.Retry, null);
         }
 
         protected override bool Apply()

@@ -6,7 +6,7 @@ using TeltaTro.MelsaNex.Interop;
 
 namespace TeltaTro.MelsaNex.Interop
 {
-    public class InteropRaster
+    public partial class InteropRaster
     {
         private static RasterFinishHandler _finishCallback;
         private static RasterBeforeWindowCloseHandler _beforeWindowCloseCallback;
