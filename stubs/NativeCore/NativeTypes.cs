@@ -18,6 +18,9 @@ public enum e_win_type
     FRONT_WIN,
     window_map,
     WIN_TYPE_DBMS_DIALOG,
+    WIN_BASE,
+    WIN_BROWSER,
+    WIN_TOOLBAR,
 }
 
 /// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>
