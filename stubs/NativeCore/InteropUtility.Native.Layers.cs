@@ -65,6 +65,21 @@ namespace TeltaTro.MelsaNex.Interop
 
         public static bool StoreMetaData(ulong hViewLayer, uint hToolSettings, char specifiedStyles) { return false; }
 
+        public static enTableType GetTableType(ulong hTable) { return enTableType.NATIVE; }
+
+        // ---- the core's dialogs for a table: the stand-in has none ----
+        public static unsafe void ShowCreatePointsDialog(void* hTable, bool fromSelection) { }
+
+        public static unsafe void ShowUpdateColumnDialog(void* hTable, bool fromSelection) { }
+
+        /// <summary>How much the screen the visual is on scales device-independent units.</summary>
+        public static void GetDPIScaleFactors(System.Windows.Media.Visual visual, ref double horizontalFactor, ref double verticalFactor)
+        {
+            var source = System.Windows.PresentationSource.FromVisual(visual);
+            horizontalFactor = source != null ? source.CompositionTarget.TransformToDevice.M11 : 1.0;
+            verticalFactor = source != null ? source.CompositionTarget.TransformToDevice.M22 : 1.0;
+        }
+
         /// <summary>Whether new layers get the default theme their table stores (a preference of the core).</summary>
         public static bool GetAutoDefaultThemePreference() { return false; }
     }

@@ -130,3 +130,25 @@ internal partial class Module1
     /// <summary>The core's raster adjustment dialog: the stand-in has no dialogs.</summary>
     internal static short ShowRasterAdjustDialog(UIntPtr viewLayer, UIntPtr imageStyles, short alpha, UIntPtr owner) { return 0; }
 }
+
+internal partial class Module1
+{
+    // ---- the table list: the core's dialogs for a table (the stand-in has none) and its table lists ----
+    internal static string[] TableListAliases(ulong hList) { return new string[0]; }
+    internal static void ShowModifyTableStructureDialog(ulong hTable) { }
+    internal static void ShowExportTableDialog(ulong hTable) { }
+    internal static void ShowSaveCopyAsDialog(ulong hTable) { }
+    internal static void ShowCompareTableStructureDialog(ulong[] hTables) { }
+    internal static void Table_Rename(ulong hTableName) { }
+}
+
+/// <summary>The core's selection and table dialogs: the stand-in has no selection and no dialogs.</summary>
+public static partial class NativeMethods
+{
+    public static short sel_isempty() { return 1; }
+    public static short sel_selection_is_new_set() { return 0; }
+    public static void sel_invalidate_table(ulong hTable) { }
+    public static void mc_wfs_props_for_table(ulong hTableName) { }
+    public static void mc_wms_props_for_table(ulong hTableName) { }
+    public static void ShowThmSaveAsTemplateDlg(ulong hThematic) { }
+}

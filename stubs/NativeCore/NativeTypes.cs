@@ -23,9 +23,25 @@ public enum e_win_type
     WIN_TOOLBAR,
 }
 
-/// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>
+/// <summary>
+/// The kind of a table (InteropUtility.GetTableTypeString names 0 to 14; 0 to 12 in the order the
+/// table list captions them, TlvController.FillTlvWithTableTypes).
+/// </summary>
 public enum enTableType
 {
+    NATIVE,
+    RASTER,
+    GRID,
+    SEAMLESS,
+    QUERIES,
+    WFS,
+    WMS,
+    VIEWS,
+    LINKED,
+    SHAPE,
+    DBMS,
+    FME,
+    TILE_SERVER,
 }
 
 /// <summary>The type of a core value (ALLTYPE).</summary>

@@ -31,7 +31,7 @@ public static class ApplyRevision
 }
 
 /// <summary>The core's licence state.</summary>
-public static class NativeMethods
+public static partial class NativeMethods
 {
     /// <summary>Product activation: the stand-in is never activated.</summary>
     public static bool IsProActivated() { return false; }

@@ -285,7 +285,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// Does nothing without an active map window. DirtyChanged stays detached while the dialog is
     /// open and the layers are inserted, and it is reattached on every path out of the block.
     /// </summary>
-    private unsafe void InvokeAddLayerView()
+    internal unsafe void InvokeAddLayerView()
     {
       long activeMapWindow = InteropUtility.GetActiveMapWindow(1);
 
@@ -445,7 +445,7 @@ namespace TeltaTro.MelsaNex.Controllers
     /// Copies the stored preferences into the dialog and writes them back only when the dialog
     /// returns true. On cancel, the preferences are unchanged.
     /// </summary>
-    private unsafe void InvokeOptionsView()
+    internal unsafe void InvokeOptionsView()
     {
       LcOptionsInfo optionsInfo = new LcOptionsInfo();
 

@@ -1,7 +1,6 @@
 using TeltaTro.MelsaNex.Dialogs;
 using TeltaTro.MelsaNex.Interop;
 using TeltaTro.MelsaNex.Preferences;
-using TeltaTro.Styles;
 
 using System;
 using System.Collections.Generic;

@@ -178,17 +178,12 @@ namespace TeltaTro.MelsaNex.Interop
         }
 
         /// <summary>
-        /// A layer of the map with the core's default styles; which kinds of objects it has come
-        /// from its table (the core's object type flags: 1 points, 2 lines, 4 regions, 8 others).
+        /// A layer of the map with the core's default styles; which kinds of objects it has
+        /// (HasRegionObj, HasLineObj, ...) is not asked of the core.
         /// </summary>
         private static LayerDefinition NewLayer(UIntPtr mapId, int id, LayerType type, string tableName)
         {
             var displayProps = new LcDisplayPropsInfo(new ToolSettingsWrapper(Module1.GetDefaultToolSettings(0)), new ImageStylesWrapper(UIntPtr.Zero));
-            short objects = type == LayerType.Table ? Module1.GetTableObjectType(InteropUtility.TableAliasToHandle(tableName)) : (short)0;
-            displayProps.HasPointObj = (objects & 1) != 0;
-            displayProps.HasLineObj = (objects & 2) != 0;
-            displayProps.HasRegionObj = (objects & 4) != 0;
-            displayProps.HasMiscObj = (objects & 8) != 0;
             displayProps.ToolSettingsList.Add(displayProps.DefToolSettings);
             var layerDef = new LayerDefinition(mapId, id, type, tableName, displayProps, new LcLabelPropsInfo(new ToolSettingsWrapper(Module1.GetDefaultToolSettings(2))));
             layerDef.Reset();

@@ -4,7 +4,7 @@ using TeltaTro.MelsaNex.Interop;
 
 namespace TeltaTro.MelsaNex.Interop
 {
-  public class TlvModelOps
+  public partial class TlvModelOps
   {
     #region General methods
 

@@ -5,10 +5,15 @@ using TeltaTro.MelsaNex.Dialogs;
 
 namespace TeltaTro.MelsaNex.Controllers
 {
-    /// <summary>What the layer control's dialogs ask of the layer control.</summary>
+    /// <summary>What the layer control's view and dialogs ask of the layer control.</summary>
     public interface ILcController
     {
         LayerDefinition GetLayerDefinition(ItemId selItemId);
+        void OnDoubleClick();
+        void InvokeDisplayPropsView(int nActiveTab);
+        void InvokeHotlinkPropsView();
+        void InvokeAddLayerView();
+        void InvokeOptionsView();
     }
 
     /// <summary>The layer control options dialog's controller.</summary>
