@@ -152,3 +152,71 @@ public static partial class NativeMethods
     public static void mc_wms_props_for_table(ulong hTableName) { }
     public static void ShowThmSaveAsTemplateDlg(ulong hThematic) { }
 }
+
+internal partial class Module1
+{
+    /// <summary>A theme the core keeps on a layer: its type and the settings it is set to.</summary>
+    internal class Theme
+    {
+        internal int Type, Ranges, DotSize;
+        internal short HalfPie, StartAngle, Clockwise, DotSquare, StyleReplace;
+        internal double ValuePerDot;
+        internal uint DotColor;
+        internal byte ApplyAttribute;
+        internal int Recalculations;
+    }
+
+    /// <summary>
+    /// The themes of the core's layers, by MapBasic window id and layer; a theme's handle is its
+    /// place in the list plus one.
+    /// </summary>
+    internal static readonly List<Tuple<int, int, Theme>> Themes = new List<Tuple<int, int, Theme>>();
+
+    internal static nuint ThemeHandle(int mbWindow, int layerId)
+    {
+        int index = Themes.FindIndex(t => t.Item1 == mbWindow && t.Item2 == layerId);
+        return (nuint)(index + 1);
+    }
+
+    internal static Theme ThemeOf(nuint handle)
+    {
+        return handle > 0 && handle <= (nuint)Themes.Count ? Themes[(int)handle - 1].Item3 : null;
+    }
+}
+
+internal partial class Module1
+{
+    /// <summary>
+    /// The core's DBMS connections by handle: the tables of each owner (schema) of the server the
+    /// connection reaches; the core connects itself (as its user asks).
+    /// </summary>
+    internal static readonly Dictionary<ulong, Dictionary<string, List<string>>> DbmsConnections = new Dictionary<ulong, Dictionary<string, List<string>>>();
+
+    internal static IEnumerable<string> GetConnectionOwners(ulong hConnection)
+    {
+        Dictionary<string, List<string>> owners;
+        return DbmsConnections.TryGetValue(hConnection, out owners) ? owners.Keys : (IEnumerable<string>)new string[0];
+    }
+
+    internal static IEnumerable<string> GetConnectionTables(ulong hConnection, string owner)
+    {
+        Dictionary<string, List<string>> owners;
+        List<string> tables;
+        return owner != null && DbmsConnections.TryGetValue(hConnection, out owners) && owners.TryGetValue(owner, out tables) ? tables : (IEnumerable<string>)new string[0];
+    }
+
+    /// <summary>Opens a table of the connection: the core then has it open as owner_table.</summary>
+    internal static void OpenConnectionTable(ulong hConnection, string owner, string table, int preferredView)
+    {
+        OpenTables.Add(owner + "_" + table);
+    }
+
+    internal static short IsOracle(ulong hConnection) { return 0; }
+    internal static short srv_IsSnowflakeConnection(ulong hConnection) { return 0; }
+    internal static short sel_isempty() { return 1; }
+
+    // ---- windows of the desktop: the core has no dialog of its own open ----
+    internal static short IsWindow(IntPtr hwnd) { return 0; }
+    internal static IntPtr SendMessageW(IntPtr hwnd, uint message, ulong wParam, IntPtr lParam) { return IntPtr.Zero; }
+    internal static void process_events() { }
+}

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace TeltaTro.MelsaNex.Controllers
 {
-    public class DBMSOpenMultipleTablesController : ModalDialogController, IDBMSOpenMultipleTablesController
+    public partial class DBMSOpenMultipleTablesController : ModalDialogController, IDBMSOpenMultipleTablesController
     {
         private DBMSOpenMultipleTablesDialog _dialog;
         /// <summary>

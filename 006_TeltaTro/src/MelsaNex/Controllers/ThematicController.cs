@@ -10,7 +10,7 @@ namespace TeltaTro.MelsaNex.Controllers
         /// ThemeDefinition.
         /// </summary>
         private TeltaTro.MelsaNex.Dialogs.LayerDefinition GetLayerDefinition(int mapWindowId, int layerId) {
-            var controller = TeltaTro.MelsaNex.Dialogs.DialogControllers.LcController;
+            var controller = DialogControllers.LcController;
             TeltaTro.MelsaNex.Dialogs.LayerDefinition layerDefinition = null;
             if (controller != null) {
                 // mapWindowId is a MapBasic window id, so it is converted to the internal window

@@ -6,7 +6,7 @@ namespace TeltaTro.MelsaNex.Interop
   /// <summary>
   /// Static utility class for interoping with theme related utility.
   /// </summary>
-  public class ThemeInteropUtility
+  public partial class ThemeInteropUtility
   {
     #region Theme Utility methods
 
