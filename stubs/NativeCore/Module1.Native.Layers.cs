@@ -133,8 +133,7 @@ internal partial class Module1
 
 internal partial class Module1
 {
-    // ---- the table list: the core's dialogs for a table (the stand-in has none) and its table lists ----
-    internal static string[] TableListAliases(ulong hList) { return new string[0]; }
+    // ---- the table list: the core's dialogs for a table (the stand-in has none) ----
     internal static void ShowModifyTableStructureDialog(ulong hTable) { }
     internal static void ShowExportTableDialog(ulong hTable) { }
     internal static void ShowSaveCopyAsDialog(ulong hTable) { }
@@ -219,4 +218,18 @@ internal partial class Module1
     internal static short IsWindow(IntPtr hwnd) { return 0; }
     internal static IntPtr SendMessageW(IntPtr hwnd, uint message, ulong wParam, IntPtr lParam) { return IntPtr.Zero; }
     internal static void process_events() { }
+}
+
+/// <summary>The core's variables get_value reads.</summary>
+public enum e_var_type
+{
+    var_frontwindow = 1,
+}
+
+internal partial class Module1
+{
+    /// <summary>The window the shell last made active (0: not known yet).</summary>
+    internal static long _idCurrentActiveWindow;
+
+    internal static short IsWindowValid(long window) { return (short)(Windows.ContainsKey(window) ? 1 : 0); }
 }
