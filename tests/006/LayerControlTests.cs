@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using TeltaTro.MelsaNex;
 using TeltaTro.MelsaNex.Collections;
@@ -17,17 +18,32 @@ namespace Tests.App006
     public class LayerControlTests : IDisposable
     {
         const long Map = 21;
-        readonly CoreHost _host = CoreHost.Install();
+        readonly RecordingHost _host = new RecordingHost();
         readonly EventBroker _broker = EventBroker.GetEventBroker();
         readonly MapDefinition _map;
 
+        // The core's host object gets the MapBasic of the tests' domain, as stubs/Host sets it up.
+        static ProAppDomainManager Manager
+        {
+            get
+            {
+                if (AppDomain.CurrentDomain.DomainManager == null)
+                    typeof(AppDomain).GetField("_domain_manager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppDomain.CurrentDomain, new ProAppDomainManager());
+                return (ProAppDomainManager)AppDomain.CurrentDomain.DomainManager;
+            }
+        }
+
+        // The last statement the core was told to run.
+        string LastRun => _host.Calls.Last(call => call.StartsWith("Do ")).Substring(3);
+
         public LayerControlTests()
         {
+            Manager.TeltaTroApplicationInstance = _host;
             Module1.Windows[Map] = new Module1.CoreWindow { Type = 1, Caption = "Map of States" };
             Module1.LastActiveWindows[1] = Map;
-            _host["MapperInfo(21, 9)"] = "2";
-            _host["LayerInfo(21, 1, 1)"] = "States";
-            _host["LayerInfo(21, 2, 1)"] = "Cities";
+            _host.Answers["MapperInfo(21, 9)"] = "2";
+            _host.Answers["LayerInfo(21, 1, 1)"] = "States";
+            _host.Answers["LayerInfo(21, 2, 1)"] = "Cities";
             LayerController.Instance().Listen(true);
             _broker.OnMapOpened(Map);
             _map = LayerController.Instance().ViewInfo.Maps.Single(m => m.Id == (UIntPtr)Map);
@@ -39,7 +55,7 @@ namespace Tests.App006
             Module1.Windows.Remove(Map);
             Module1.LastActiveWindows.Remove(1);
             Module1.OpenTables.Clear();
-            _host.Dispose();
+            Manager.TeltaTroApplicationInstance = null;
         }
 
         static unsafe bool RunCommand(int command)
@@ -93,18 +109,18 @@ namespace Tests.App006
                     Field<ComboBox>(properties, "LabelPosition").SelectedIndex = 1;
                     Field<CheckBox>(properties, "AllowOverlap").Checked = true;
                     Click(properties, "Preview");
-                    Assert.Equal("Set Map Window 21 Layer 1 Label Position Right Offset 0 Overlap On PartialSegments Off Parallel Off", _host.Run.Last());
+                    Assert.Equal("Set Map Window 21 Layer 1 Label Position Right Offset 0 Overlap On PartialSegments Off Parallel Off", LastRun);
                     Click(properties, "Cancel");
                 });
             Assert.False(ok);
-            Assert.Equal("Set Map Window 21 Layer 1 Label Position Center Offset 0 Overlap Off PartialSegments Off Parallel Off", _host.Run.Last());
+            Assert.Equal("Set Map Window 21 Layer 1 Label Position Center Offset 0 Overlap Off PartialSegments Off Parallel Off", LastRun);
             Assert.Equal(0, states.LabelProps.DefPosition.Value);
 
-            int run = _host.Run.Count;
+            int run = _host.Calls.Count;
             AsUser(() => ok = new LcDisplayPropsController(new LayerDefinitionList { states }, false, null).InvokeView(IntPtr.Zero, -1),
                 properties => Click(properties, "OK"));
             Assert.True(ok);
-            Assert.Equal(run, _host.Run.Count);
+            Assert.Equal(run, _host.Calls.Count);
             AsUser(() => ok = new LcDisplayPropsController(new LayerDefinitionList { states }, false, null).InvokeView(IntPtr.Zero, -1),
                 properties =>
                 {
@@ -112,7 +128,7 @@ namespace Tests.App006
                     Field<ComboBox>(properties, "Orientation").SelectedIndex = 2;
                     Click(properties, "OK");
                 });
-            Assert.Equal("Set Map Window 21 Layer 1 Label Position Center Offset 3 Overlap Off PartialSegments Off Follow Path", _host.Run.Last());
+            Assert.Equal("Set Map Window 21 Layer 1 Label Position Center Offset 3 Overlap Off PartialSegments Off Follow Path", LastRun);
         }
 
         [Fact]
@@ -191,7 +207,7 @@ namespace Tests.App006
             Assert.Equal(2, lines.LabelProps.Orientation_Type.Value);
             Assert.Equal(5, lines.LabelProps.Offset.Value);
             Assert.Equal(0, regions.LabelProps.Orientation_Type.Value);
-            Assert.Equal("Set Map Window 21 Layer 2 Label Position Center Offset 5 Overlap Off PartialSegments On Follow Path", _host.Run.Last());
+            Assert.Equal("Set Map Window 21 Layer 2 Label Position Center Offset 5 Overlap Off PartialSegments On Follow Path", LastRun);
             rule.Preview(true);
             Assert.Equal(2, lines.LabelProps.Orientation_Type.Value);
         }
