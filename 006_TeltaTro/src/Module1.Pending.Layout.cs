@@ -1,10 +1,9 @@
 // Copies of the Module1 members that the layout and legend designer files call while the files
 // that hold them are not built yet: PrintFrameworkElement (Module1.2.cs), OpenSymbolDialog and
-// LegendDesignerEndTiling (Module1.5.cs), DataGridEndTiling (Module1.cs), EnterModal
-// (Application/Module1.cs). Delete each when its file comes into the build.
+// LegendDesignerEndTiling (Module1.5.cs) and DataGridEndTiling (Module1.cs). Delete each when its file comes
+// into the build.
 using System;
 using System.Runtime.InteropServices;
-using TeltaTro.Application;
 using TeltaTro.MelsaNex.Controls.EvdeVo;
 using TeltaTro.MelsaNex.Interop;
 
@@ -86,13 +85,4 @@ internal partial class Module1
             TeltaTro.MelsaNex.Interop.InteropUtility.SetMIMBError(4, 1761, ex.Message, null);
         }
     }
-
-        internal static void EnterModal(short bModel)
-        {
-            if (MelmeMex.Instance.MIApplication != null)
-            {
-                bool bIn = (bModel == 0) ? false : true;
-                MelmeMex.Instance.MIApplication.EnterModal(bIn);
-            }
-        }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the native core of the application (not in the tree): the InteropUtility members
-// that 006's browser and its sort, filter and create-query dialogs call. The core has no windows
-// (no captions, no maps); it reads dates and times as the current culture writes them.
+// that 006's browser and its sort, filter and create-query dialogs call (its windows, their
+// captions and the map windows are in InteropUtility.Native.Layers.cs); it reads dates and times
+// as the current culture writes them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,10 +10,6 @@ namespace TeltaTro.MelsaNex.Interop
 {
     public partial class InteropUtility
     {
-        public static string GetCaption(long win) { return string.Empty; }
-
-        public static List<long> GetMapWindowList() { return new List<long>(); }
-
         /// <summary>Whether str is a date and time, a date or a time (as isDateTime, isDate, isTime ask).</summary>
         public static bool IsValidDateTime(string str, bool isDateTime, bool isDate, bool isTime)
         {

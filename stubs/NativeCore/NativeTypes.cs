@@ -14,6 +14,10 @@ public enum e_win_type
 {
     WIN_APPLICATION,
     MI_WIN_MAP_WINDOW,
+    e_win_mapbasic,
+    FRONT_WIN,
+    window_map,
+    WIN_TYPE_DBMS_DIALOG,
     WIN_BASE,
     WIN_BROWSER,
     WIN_TOOLBAR,
@@ -21,9 +25,25 @@ public enum e_win_type
     MAPPER_WIN,
 }
 
-/// <summary>The kind of a table (InteropUtility.GetTableTypeString names 0 to 14).</summary>
+/// <summary>
+/// The kind of a table (InteropUtility.GetTableTypeString names 0 to 14; 0 to 12 in the order the
+/// table list captions them, TlvController.FillTlvWithTableTypes).
+/// </summary>
 public enum enTableType
 {
+    NATIVE,
+    RASTER,
+    GRID,
+    SEAMLESS,
+    QUERIES,
+    WFS,
+    WMS,
+    VIEWS,
+    LINKED,
+    SHAPE,
+    DBMS,
+    FME,
+    TILE_SERVER,
 }
 
 /// <summary>The type of a core value (ALLTYPE).</summary>
