@@ -255,11 +255,11 @@ namespace TeltaTro.MelsaNex.Controllers
             {
                 return;
             }
-            GridSizeHelper.GridUnit gridUnit;
-            if (Enum.TryParse(((int)Module1.GetPaperUnits()).ToString(), out gridUnit) && Enum.IsDefined(typeof(GridSizeHelper.GridUnit), gridUnit))
+            short unit = Module1.GetPaperUnits();
+            if (Enum.IsDefined(typeof(GridSizeHelper.GridUnit), unit))
             {
-                OnScreenUnit screenUnit = OnScreenUnit.FindUnitType(OnScreenUnit.FindUnitTypeByCoreEnumValue((short)gridUnit));
-                _layoutView.SetGridUnit(gridUnit, screenUnit.DisplayName, screenUnit.MbString);
+                OnScreenUnit screenUnit = OnScreenUnit.FindUnitType(OnScreenUnit.FindUnitTypeByCoreEnumValue(unit));
+                _layoutView.SetGridUnit((GridSizeHelper.GridUnit)unit, screenUnit.DisplayName, screenUnit.MbString);
             }
         }
 
@@ -753,11 +753,28 @@ namespace TeltaTro.MelsaNex.Controllers
         }
 
         /// <summary>
-        /// Adds a legend frame of a legend designer to the current page.
+        /// Adds legend frames of a legend designer to the current page at x, y (inches), with
+        /// their frame style, arranged one under the other (at the next free place for NaN).
         /// </summary>
-        public bool AddLegendFrame(LegendControl legend, LayoutFrameProperties properties)
+        public bool AddLegendFrames(IList<LegendInfo> legends, double x, double y)
         {
-            return _layoutView != null && _layoutView.AddFrame(legend, properties, -1) != null;
+            var view = _layoutView as ILegendDesignerView;
+            var added = new List<LegendControl>();
+            foreach (LegendInfo info in legends)
+            {
+                WpfBrush fill = info.frameBackgroundBrush;
+                WpfPen border = info.frameBorderPen;
+                if (view != null && view.AddLegend(info.pLegendControl, x, y, fill?.Background, fill?.Foreground, border?.Brush, border != null ? border.Width : 0,
+                    info.zIndex > 0 ? info.zIndex : int.MaxValue, info.frameName ?? string.Empty, -1))
+                {
+                    added.Add(info.pLegendControl);
+                }
+            }
+            if (added.Count > 0 && !double.IsNaN(x) && !double.IsNaN(y))
+            {
+                view.AutoArrange(true, added, x, y);
+            }
+            return added.Count > 0;
         }
 
         public bool HasMapLegends(IntPtr mapWindow)

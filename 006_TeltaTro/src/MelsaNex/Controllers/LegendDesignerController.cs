@@ -302,34 +302,25 @@ namespace TeltaTro.MelsaNex.Controllers
         }
 
         /// <summary>
-        /// Adds the designer's legends to a layout, one under the other from x, y (inches; NaN
-        /// puts them at the layout's top left).
+        /// Adds the designer's visible legends to a layout at x, y (inches; NaN: at the layout's
+        /// next free place), making them first when the designer has none yet.
         /// </summary>
         public bool AddToLayout(LayoutController layoutController, double x, double y)
         {
-            double top = double.IsNaN(y) ? 0 : y;
-            double left = double.IsNaN(x) ? 0 : x;
-            bool added = false;
-            foreach (LegendInfo info in Legends().Where(info => info.pLegendControl != null && info.bVisible))
+            if (_provider == null)
+            {
+                return false;
+            }
+            if (_provider.NumLegends() == 0)
+            {
+                _provider.CreateLegends();
+            }
+            List<LegendInfo> legends = Legends().Where(info => info.pLegendControl != null && info.bVisible).ToList();
+            foreach (LegendInfo info in legends)
             {
                 info.pLegendControl.LegendDesignerController = this;
-                Size size = info.pLegendControl.MeasureDesiredSize();
-                var properties = new LayoutFrameProperties(new Point(0, 0))
-                {
-                    X1 = left,
-                    Y1 = top,
-                    Width = WpfHelper.WpfPixelsToInches(size.Width),
-                    Height = WpfHelper.WpfPixelsToInches(size.Height)
-                };
-                if (layoutController.AddLegendFrame(info.pLegendControl, properties))
-                {
-                    info.posX = left;
-                    info.posY = top;
-                    top += properties.Height + LegendGapInches;
-                    added = true;
-                }
             }
-            return added;
+            return layoutController.AddLegendFrames(legends, x, y);
         }
 
         /// <summary>
@@ -914,70 +905,37 @@ namespace TeltaTro.MelsaNex.Controllers
         public unsafe bool GetFrameTitleFont(XFONT* font, int frameID)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool italic;
-            bool bold;
-            Color color;
-            return legend != null && legend.GetTitleFont(out face, out size, out italic, out bold, out color) && InteropUtility.SetFontInfo(font, face, size, bold, italic, color);
+            return legend != null && InteropUtility.FontToCore(legend.GetTitleFont, font);
         }
 
         public unsafe bool GetFrameSubtitleFont(XFONT* font, int frameID)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool italic;
-            bool bold;
-            Color color;
-            return legend != null && legend.GetSubtitleFont(out face, out size, out italic, out bold, out color) && InteropUtility.SetFontInfo(font, face, size, bold, italic, color);
+            return legend != null && InteropUtility.FontToCore(legend.GetSubtitleFont, font);
         }
 
         public unsafe bool GetFrameStyleFont(XFONT* font, int frameID)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool italic;
-            bool bold;
-            Color color;
-            return legend != null && legend.GetRowsFont(out face, out size, out italic, out bold, out color) && InteropUtility.SetFontInfo(font, face, size, bold, italic, color);
+            return legend != null && InteropUtility.FontToCore(legend.GetRowsFont, font);
         }
 
         public unsafe short SetFrameTitleFont(int frameID, XFONT* pFont)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool bold;
-            bool italic;
-            Color color;
-            return (short)(legend != null && InteropUtility.GetFontInfo(pFont, out face, out size, out bold, out italic, out color)
-                && legend.SetTitleFont(face, size, italic, bold, color) ? 1 : 0);
+            return (short)(legend != null && InteropUtility.FontFromCore(pFont, legend.SetTitleFont) ? 1 : 0);
         }
 
         public unsafe short SetFrameSubtitleFont(int frameID, XFONT* pFont)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool bold;
-            bool italic;
-            Color color;
-            return (short)(legend != null && InteropUtility.GetFontInfo(pFont, out face, out size, out bold, out italic, out color)
-                && legend.SetSubtitleFont(face, size, italic, bold, color) ? 1 : 0);
+            return (short)(legend != null && InteropUtility.FontFromCore(pFont, legend.SetSubtitleFont) ? 1 : 0);
         }
 
         public unsafe short SetFrameRowsFont(int frameID, XFONT* pFont)
         {
             LegendControl legend = LegendControlOf(frameID);
-            string face;
-            double size;
-            bool bold;
-            bool italic;
-            Color color;
-            return (short)(legend != null && InteropUtility.GetFontInfo(pFont, out face, out size, out bold, out italic, out color)
-                && legend.SetRowsFont(face, size, italic, bold, color) ? 1 : 0);
+            return (short)(legend != null && InteropUtility.FontFromCore(pFont, legend.SetRowsFont) ? 1 : 0);
         }
 
         public short TitleFontEdited(int frameID)
@@ -1017,24 +975,13 @@ namespace TeltaTro.MelsaNex.Controllers
         public unsafe bool GetTextFrameTextFont(XFONT* font, int frameID)
         {
             TextFrameInfo info = TextFrame(frameID);
-            string face;
-            double size;
-            bool italic;
-            bool bold;
-            Color color;
-            return info != null && info.pLegendTitle.GetTitleFont(out face, out size, out italic, out bold, out color) && InteropUtility.SetFontInfo(font, face, size, bold, italic, color);
+            return info != null && InteropUtility.FontToCore(info.pLegendTitle.GetTitleFont, font);
         }
 
         public unsafe short SetTextFrameTextFont(int frameID, XFONT* pFont)
         {
             TextFrameInfo info = TextFrame(frameID);
-            string face;
-            double size;
-            bool bold;
-            bool italic;
-            Color color;
-            return (short)(info != null && InteropUtility.GetFontInfo(pFont, out face, out size, out bold, out italic, out color)
-                && info.pLegendTitle.SetTitleFont(face, size, italic, bold, color) ? 1 : 0);
+            return (short)(info != null && InteropUtility.FontFromCore(pFont, info.pLegendTitle.SetTitleFont) ? 1 : 0);
         }
 
         public short TextFrameTextFontEdited(int frameID)
@@ -1610,7 +1557,6 @@ namespace TeltaTro.MelsaNex.Controllers
         private const int VerticalLayout = 0;
         private const int HorizontalLayout = 1;
 
-        private const double LegendGapInches = 0.25;
         private const short InchesUnit = 2;
         private const uint AllTools = 0xFFFFFFFF;
         private static readonly int ConstantsHelpId = TeltaTro.Constants.ConstantsC.LegendDesignerWindowPropsHelpId();

@@ -51,6 +51,42 @@ namespace TeltaTro.MelsaNex.Interop
             }
         }
 
+        /// <summary>
+        /// A font as the WPF frames report it (LegendControl.GetTitleFont ...).
+        /// </summary>
+        public delegate bool FontReader(out string face, out double size, out bool italic, out bool bold, out Color color);
+
+        /// <summary>
+        /// A font as the WPF frames take it (LegendControl.SetTitleFont ...).
+        /// </summary>
+        public delegate bool FontWriter(string face, double size, bool italic, bool bold, Color color);
+
+        /// <summary>
+        /// Copies a frame's font into a core font; false when either side cannot.
+        /// </summary>
+        public static unsafe bool FontToCore(FontReader read, XFONT* font)
+        {
+            string face;
+            double size;
+            bool italic;
+            bool bold;
+            Color color;
+            return read(out face, out size, out italic, out bold, out color) && SetFontInfo(font, face, size, bold, italic, color);
+        }
+
+        /// <summary>
+        /// Gives a frame a core font; false when either side cannot.
+        /// </summary>
+        public static unsafe bool FontFromCore(XFONT* font, FontWriter write)
+        {
+            string face;
+            double size;
+            bool bold;
+            bool italic;
+            Color color;
+            return GetFontInfo(font, out face, out size, out bold, out italic, out color) && write(face, size, italic, bold, color);
+        }
+
         private const int FaceLength = 64;
     }
 }

@@ -139,43 +139,19 @@ namespace TeltaTro.MelsaNex.Interop
         public virtual unsafe void SetTitle(LegendControl legend, string title, XFONT* pFont)
         {
             legend.Title = title;
-            string face;
-            double points;
-            bool bold;
-            bool italic;
-            System.Windows.Media.Color color;
-            if (InteropUtility.GetFontInfo(pFont, out face, out points, out bold, out italic, out color))
-            {
-                legend.SetTitleFont(face, points, italic, bold, color);
-            }
+            InteropUtility.FontFromCore(pFont, legend.SetTitleFont);
         }
 
         public virtual unsafe void SetSubtitle(LegendControl legend, string subtitle, XFONT* pFont)
         {
             legend.Subtitle = subtitle;
-            string face;
-            double points;
-            bool bold;
-            bool italic;
-            System.Windows.Media.Color color;
-            if (InteropUtility.GetFontInfo(pFont, out face, out points, out bold, out italic, out color))
-            {
-                legend.SetSubtitleFont(face, points, italic, bold, color);
-            }
+            InteropUtility.FontFromCore(pFont, legend.SetSubtitleFont);
         }
 
         public virtual unsafe void SetTextFrameText(LegendTextFrame legend, string text, XFONT* pFont)
         {
             legend.Text = text;
-            string face;
-            double points;
-            bool bold;
-            bool italic;
-            System.Windows.Media.Color color;
-            if (InteropUtility.GetFontInfo(pFont, out face, out points, out bold, out italic, out color))
-            {
-                legend.SetTitleFont(face, points, italic, bold, color);
-            }
+            InteropUtility.FontFromCore(pFont, legend.SetTitleFont);
         }
 
         /// <summary>
