@@ -17,6 +17,7 @@ using TeltaTro.MelsaNex.MiBingGeocode;
 using System.Threading;
 using System.Windows.Controls;
 using System.Windows;
+using ThemeType = TeltaTro.MelsaNex.Dialogs.ThemeType;
 
 public partial class CoreControllerImpl : TeltaTroPro.ICoreController
 {
@@ -717,7 +718,7 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
             }
 
             // Core is responsible for creating the new DataGridController(),DataGridControl UX Project.
-            DataGridControl dataGridControl = Module1.NewDataGridControl(winId, dgState);
+            DataGridControl dataGridControl = (DataGridControl)Module1.NewDataGridControl(winId, dgState);
             return dataGridControl;
         }
         return null;

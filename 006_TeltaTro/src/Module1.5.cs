@@ -355,10 +355,10 @@ internal partial class Module1
                 LegendDesignerController oLegendController = LegendDesignerController.GetController((long)win);
                 if (oLegendController != null)
                 {
-                    LayoutNotifyLegendsRemoved(winLayout, (void*)oLegendController.GetLegendMapWindow());
+                    LayoutNotifyLegendsRemoved(winLayout, (long)oLegendController.GetLegendMapWindow());
                     return;
                 }
-                LayoutNotifyLegendsRemoved(winLayout, (void*)0);
+                LayoutNotifyLegendsRemoved(winLayout, (long)0);
             }
         }
 
@@ -375,11 +375,11 @@ internal partial class Module1
                 {
                     // Only a layout result of exactly 1 counts as success; any other value becomes
                     // 0.
-                    ret = ((LayoutControlAddLegends(winLegendDesigner, x, y, (void*)controller.GetLegendMapWindow(), intoWindow)) == 1) ? (short)(1) : (short)(0);
+                    ret = ((LayoutControlAddLegends(winLegendDesigner, x, y, (long)controller.GetLegendMapWindow(), intoWindow)) == 1) ? (short)(1) : (short)(0);
                 }
                 else
                 {
-                    ret = ((LayoutControlAddLegends(winLegendDesigner, x, y, (void*)0, intoWindow)) == 1) ? (short)(1) : (short)(0);
+                    ret = ((LayoutControlAddLegends(winLegendDesigner, x, y, (long)0, intoWindow)) == 1) ? (short)(1) : (short)(0);
                 }
             }
             return ret;

@@ -256,7 +256,7 @@ internal static partial class Module1
 	internal static unsafe void ShowNotificationsPreferencesDialog()
 	{
 		NotificationsPreferencesController notificationsPreferencesController = new NotificationsPreferencesController();
-		nint hWnd = new nint((void*)obtain_dialog_owner(e_win_type.WIN_APPLICATION));
+		nint hWnd = new IntPtr((void*)obtain_dialog_owner(e_win_type.WIN_APPLICATION));
 		notificationsPreferencesController.ShowNotificationsPreferencesDialog(hWnd);
 	}
 
@@ -501,14 +501,14 @@ internal static partial class Module1
 	{
 		// The owner window is taken from nested get_value lookups, the same way as in
 		// ShowNewsDialog.
-		nint hWnd = new nint(get_value(get_value(0L, 301), 602));
+		nint hWnd = new IntPtr(get_value(get_value(0L, 301), 602));
 		return DisplayFeeds.ShowProductUpdateDlg(bForceDisplay, hWnd, "2300", 2300);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool ShowNewsDialog([MarshalAs(UnmanagedType.U1)] bool bForceDisplay)
 	{
-		HWND__* value = get_value(get_value(0L, 301), 602);
+		HWND__* value = (HWND__*)get_value(get_value(0L, 301), 602);
 		FeatureLicense* ptr = dto();
 		bool showTerritory = false;
 		// Without a feature license, the territory option stays off.
@@ -516,7 +516,7 @@ internal static partial class Module1
 		{
 			showTerritory = dtn(ptr, ces, false);
 		}
-		nint teltaTroMainWindow = new nint(value);
+		nint teltaTroMainWindow = new IntPtr(value);
 		return DisplayFeeds.ShowNewsDlg(bForceDisplay, teltaTroMainWindow, "2300", showTerritory);
 	}
 
@@ -540,7 +540,7 @@ internal static partial class Module1
 		{
 			result = ColumnType.Number;
 		}
-		else if ((byte)(((type == ALLTYPE_TYPE.ALLTYPE_DATE || type == ALLTYPE_TYPE.ALLTYPE_DATETIME || type == ALLTYPE_TYPE.ALLTYPE_TIME) ? 1 : 0) != 0))
+		else if ((byte)((type == ALLTYPE_TYPE.ALLTYPE_DATE || type == ALLTYPE_TYPE.ALLTYPE_DATETIME || type == ALLTYPE_TYPE.ALLTYPE_TIME) ? 1 : 0) != 0)
 		{
 			result = ColumnType.DateTime;
 		}
@@ -569,7 +569,7 @@ internal static partial class Module1
 		// Repair triggers EnvSave only when the dialog returned true and the chosen action is
 		// RepairWorkspace.
 		ClearWorkspaceErrors();
-		nint hWnd = new nint((void*)obtain_dialog_owner(e_win_type.WIN_APPLICATION));
+		nint hWnd = new IntPtr((void*)obtain_dialog_owner(e_win_type.WIN_APPLICATION));
 		if (ctr.ShowWorkspaceErrorDialog(hWnd) && WorkspaceErrorDialog.WorkspaceAction.RepairWorkspace == ctr.Action)
 		{
 			EnvSave(0L);

@@ -1,3 +1,4 @@
+using WebTimeouts = TeltaTro.MelsaNex.Controllers.WebTimeouts;
 internal partial class Module1 {
 	internal static unsafe long SendMessage(HWND__* hWnd, uint Msg, ulong wParam, long lParam) {
 		return SendMessageW(hWnd, Msg, wParam, lParam);
@@ -161,7 +162,7 @@ internal partial class Module1 {
 	internal static unsafe eGeocodeService GetCurrentGeocodeService(long win) {
 		eGeocodeService service = (eGeocodeService)0;
 		if (win != 0L) {
-			HWND__* hDlg = get_value(win, 602);
+			HWND__* hDlg = (HWND__*)get_value(win, 602);
 			int selection = (int)SendMessageW(GetDlgItem(hDlg, 23), 327U, 0UL, 0L);
 			if (selection >= 0) {
 				service = (eGeocodeService)(int)SendMessageW(GetDlgItem(hDlg, 23), 336U, (ulong)selection, 0L);
@@ -176,7 +177,7 @@ internal partial class Module1 {
 	/// </summary>
 	internal static unsafe void GetCurrentGeocodeServiceName(long win, char* pServiceName, ulong serviceNameLen) {
 		if (win != 0L) {
-			HWND__* hDlg = get_value(win, 602);
+			HWND__* hDlg = (HWND__*)get_value(win, 602);
 			int selection = (int)SendMessageW(GetDlgItem(hDlg, 23), 327U, 0UL, 0L);
 			if (selection >= 0) {
 				// The item data is read here, but the result is not used.

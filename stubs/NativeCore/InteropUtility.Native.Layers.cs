@@ -14,6 +14,7 @@ namespace TeltaTro.MelsaNex.Interop
     {
         Undefined,
         MI_COLUMN_TYPE_FILTER_ALL,
+        Allcolumns = MI_COLUMN_TYPE_FILTER_ALL,
     }
 
     /// <summary>The core's theme type numbers (ThmGetType).</summary>

@@ -91,7 +91,7 @@ internal partial class Module1
     internal static long get_value(long window, int what) { return what == 602 ? (long)InteropUtility.AppWindowHandle : 0L; }
     internal static unsafe HWND__* obtain_dialog_owner(e_win_type type) { return (HWND__*)InteropUtility.AppWindowHandle; }
     internal static long get_last_active_window(long windowType) { long window; return LastActiveWindows.TryGetValue(windowType, out window) ? window : 0L; }
-    internal static long get_front_doc_window() { return 0L; }
+    internal static long get_front_doc_window() { return _frontDocWindow; }
     internal static int MapBasicWindowIDFromWindowID(long window) { return (int)window; }
     internal static long WindowIDFromMapBasicWindowID(int id) { return id; }
     internal static void mc_export_time_series(long window) { }

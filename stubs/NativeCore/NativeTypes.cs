@@ -49,6 +49,24 @@ public enum enTableType
 /// <summary>The type of a core value (ALLTYPE).</summary>
 public enum ALLTYPE_TYPE
 {
+    TYPE_NONE,
+    ALLTYPE_CHAR,
+    ALLTYPE_LONGCHAR,
+    ALLTYPE_HEX,
+    ALLTYPE_DECIMAL,
+    ALLTYPE_FLOAT,
+    ALLTYPE_INTEGER,
+    ALLTYPE_INT,
+    ALLTYPE_SMALLINT,
+    ALLTYPE_LONG,
+    ALLTYPE_LONG64,
+    ALLTYPE_SQLNATIVE_INT,
+    ALLTYPE_SQLNATIVE_SMALLINT,
+    ALLTYPE_DATE,
+    ALLTYPE_TIME,
+    ALLTYPE_DATETIME,
+    ALLTYPE_LOGICAL,
+    TYPE_LAYER,
 }
 
 /// <summary>Core settings flags asked for with wsb_prfs.</summary>

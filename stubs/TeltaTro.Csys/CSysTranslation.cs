@@ -17,5 +17,15 @@ namespace TeltaTro.Csys
                 return false;
             return code >= 4000 && code < 5000;
         }
+
+        /// <summary>
+        /// A coordinate system named in one code space (an authority such as "EPSG") named in
+        /// another: the stand-in knows no translation between code spaces, so only a name already
+        /// in the code space asked for comes back (null otherwise).
+        /// </summary>
+        public static string TranslateCoordSys(string codeSpaceIn, string coordinateSystemIn, string codeSpaceOut)
+        {
+            return string.Equals(codeSpaceIn, codeSpaceOut, System.StringComparison.OrdinalIgnoreCase) ? coordinateSystemIn : null;
+        }
     }
 }

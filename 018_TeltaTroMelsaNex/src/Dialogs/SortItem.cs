@@ -31,7 +31,12 @@ namespace TeltaTro.MelsaNex.Dialogs
             CHARACTER = StringColumn,
             NUMERIC = NumericColumn,
             DATE = DateTimeColumn,
-            LOGICAL = LogicalColumn
+            LOGICAL = LogicalColumn,
+            // the names 006's Module1.GetSortColumnType uses
+            String = StringColumn,
+            Number = NumericColumn,
+            DateTime = DateTimeColumn,
+            Boolean = LogicalColumn
         }
 
         public enum SortOrderType { Ascending, Descending, AscendingOrder = Ascending }
