@@ -338,10 +338,13 @@ public enum e_WPF_WIN_INIT_FLAGS
     WPF_WIN_INIT_HIDDEN = 1,
 }
 
-/// <summary>The core's window types that 006 names (a browser is 33, a layout 36).</summary>
-public enum WindowType
+namespace TeltaTro.MelsaNex
 {
-    BROWSER = 33,
+    /// <summary>The core's window types that 006 names (a browser is 33, a layout 36).</summary>
+    public enum WindowType
+    {
+        BROWSER = 33,
+    }
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 1)] public struct HDC__ { }
