@@ -1,5 +1,5 @@
-// Stand-in for the native host executable: its part of the start of the application's managed
-// half (006, TeltaTro.Application), with what of 006 is built so far.
+// Stand-in for the native host executable: its part of the start and shutdown of the application's
+// managed half (006, TeltaTro.Application), through 006's own entry points (Module1, MelmeMex).
 namespace TeltaTro.Host
 {
     using System;
@@ -17,12 +17,16 @@ namespace TeltaTro.Host
             Console.WriteLine("host: " + format, args);
         }
 
-        /// <summary>Runs a step of the start; a step that cannot run here is reported and the start goes on.</summary>
-        static bool Step(string name, Action step)
+        /// <summary>
+        /// Runs a step of the start or shutdown and prints its name (or what it did, which begins
+        /// with its name); a step that cannot run here is reported as not run and the start goes on.
+        /// </summary>
+        static bool Step(string name, Action step, Func<string> done = null)
         {
             try
             {
                 step();
+                Log("{0}", done != null ? done() : name);
                 return true;
             }
             catch (Exception e)
@@ -32,22 +36,39 @@ namespace TeltaTro.Host
             }
         }
 
-        /// <summary>The shell object to MelmeMex with the main window's handle, then the init hooks.</summary>
+        /// <summary>
+        /// The native executable's start of the managed half, in its order: the shell object to
+        /// MelmeMex with the main window's handle, the core controller to MelmeMex, then the init
+        /// hooks (cursor types, adornments, the library service, the PDF library, preferences)
+        /// and ApplicationStarting. The core opens no documents at its start (none are named), so
+        /// it has then opened them: a quit is raised from there on.
+        /// </summary>
         public static void Start(IntPtr mainWindow)
         {
-            if (Step("the shell to MelmeMex.SetMainWindowHandle", () => SetMainWindowHandle(mainWindow)))
-                Log("shell handed to MelmeMex (window {0})", mainWindow);
-            if (Step("geometry", StartGeometry))
-                Log("geometry (005) made through 006's factories");
-            if (Step("preferences", () => PreferenceController.GetPreferenceController().Load()))
-                Log("preferences loaded from {0}", InteropUtility.GetSpecialProFolder(SpecialFolders.Preferences));
+            Step("MelmeMex.SetMainWindowHandle", () => SetMainWindowHandle(mainWindow), () => "MelmeMex.SetMainWindowHandle: the shell, window " + mainWindow);
+            Step("MelmeMex.CoreController", SetCoreController);
+            Step("geometry (005) over 006's factories", StartGeometry);
+            Step("CreateCursorTypeManager", Module1.CreateCursorTypeManager);
+            Step("CreateAdornmentManager", Module1.CreateAdornmentManager);
+            Step("InitializeLibServiceInterop", Module1.InitializeLibServiceInterop);
+            bool pdf = false;
+            Step("InitPDFLibrary", () => pdf = Module1.InitPDFLibrary(), () => "InitPDFLibrary: " + (pdf ? "the PDF library started" : "no PDF library"));
+            Step("preferences", () => PreferenceController.GetPreferenceController().Load(),
+                () => "preferences loaded from " + InteropUtility.GetSpecialProFolder(SpecialFolders.Preferences));
+            Step("RaiseApplicationStarting", Module1.RaiseApplicationStarting);
+            Module1.openInitialDocumentsDone = true;
         }
 
         // The shell and MelmeMex use WPF types (windows, framework elements): where WPF is
-        // missing (Mono) they cannot load, and this step is reported as not run.
+        // missing (Mono) they cannot load, and these steps are reported as not run.
         static void SetMainWindowHandle(IntPtr mainWindow)
         {
             MelmeMex.Instance.SetMainWindowHandle(mainWindow, new MiWPFApplication());
+        }
+
+        static void SetCoreController()
+        {
+            MelmeMex.Instance.CoreController = new CoreControllerImpl();
         }
 
         // The core hands 005's geometry model the factories of its objects and coordinate systems.
@@ -83,10 +104,20 @@ namespace TeltaTro.Host
             return AddInManager.Instance.GetTeltaTroApplicationProxy(path);
         }
 
+        /// <summary>
+        /// The native executable's shutdown of the managed half, in its order: ApplicationClosing,
+        /// ApplicationQuit (not interactive: no user asked), the hooks that free what the start
+        /// made, the add-in domains' manager, then MelmeMex.Shutdown.
+        /// </summary>
         public static void Stop()
         {
-            if (Step("MelmeMex.Shutdown", Shutdown))
-                Log("shut down");
+            Step("RaiseApplicationClosing", Module1.RaiseApplicationClosing);
+            Step("RaiseApplicationQuit", () => Module1.RaiseApplicationQuit(0));
+            Step("DeleteAdornmentManager", Module1.DeleteAdornmentManager);
+            Step("DeleteCursorTypemanager", Module1.DeleteCursorTypemanager);
+            Step("TermPDFLibrary", Module1.TermPDFLibrary);
+            Step("CleanUpAppDomainManager", Module1.CleanUpAppDomainManager);
+            Step("MelmeMex.Shutdown", Shutdown);
         }
 
         static void Shutdown()

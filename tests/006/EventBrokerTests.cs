@@ -5,7 +5,8 @@ namespace Tests.App006
 {
     public class EventBrokerTests
     {
-        // What Module1.RaiseLayerAdded hands the broker when the core adds a layer.
+        // The core raises a layer's adding through Module1's entry point; the broker hands the
+        // window and layer to its subscribers, and drops the event while it is suspended.
         [Fact]
         public void ALayerAddedReachesTheSubscribedHandlerWithItsWindowAndLayer()
         {
@@ -16,7 +17,11 @@ namespace Tests.App006
             broker.LayerAdded += handler;
             try
             {
-                broker.OnLayerAdded(7, 3);
+                broker.SuspendEvents();
+                Module1.RaiseLayerAdded(7, 2);
+                broker.ResumeEvents();
+                Assert.Null(received);
+                Module1.RaiseLayerAdded(7, 3);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using TeltaTro.MelsaNex.Interop;
 using TeltaTro.Types;
 using Xunit;
@@ -19,13 +20,12 @@ namespace Tests.Start
 
     public class HostStartTests
     {
-        [Fact]
-        public void HostCreatesTheAddInAndCallsInitializeWithTheHostObject()
+        // One run of the host with the sample add-in: its exit code and output lines.
+        static readonly Lazy<Tuple<int, string[]>> Run = new Lazy<Tuple<int, string[]>>(() =>
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
-            var addIn = Path.Combine(dir, "Tests.dll");
             var host = Path.Combine(dir, "Host.exe");
-            var args = $"\"{addIn}\" {typeof(SampleAddIn).FullName}";
+            var args = $"\"{Path.Combine(dir, "Tests.dll")}\" {typeof(SampleAddIn).FullName}";
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : host, mono ? $"\"{host}\" {args}" : args)
             {
@@ -36,13 +36,40 @@ namespace Tests.Start
             {
                 var output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
-                Assert.Contains($"SampleAddIn.Initialize {Path.ChangeExtension(addIn, ".mbx")} True", output);
-                Assert.Contains("host: Do Note \"started\"", output);
-                // The start's init hooks of the application's managed half (006) ran before the add-in,
-                // which 006's AddInManager loaded.
-                Assert.Contains("host: preferences loaded from", output);
+                return Tuple.Create(process.ExitCode, output.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
             }
+        });
+
+        [Fact]
+        public void HostCreatesTheAddInAndCallsInitializeWithTheHostObject()
+        {
+            var addIn = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests.dll");
+            Assert.Equal(0, Run.Value.Item1);
+            var output = Run.Value.Item2;
+            Assert.Contains($"SampleAddIn.Initialize {Path.ChangeExtension(addIn, ".mbx")} True", output);
+            Assert.Contains("host: Do Note \"started\"", output);
+        }
+
+        // The native executable's part of the managed half (006), in its order around the add-ins;
+        // a step Mono cannot run (it needs WPF, or a COM host object) is reported as not run and
+        // the start goes on, the others run.
+        [Fact]
+        public void TheStartRunsTheManagedHalfsStepsInTheNativeExecutablesOrder()
+        {
+            string[] steps =
+            {
+                "MelmeMex.SetMainWindowHandle", "MelmeMex.CoreController", "CreateCursorTypeManager", "CreateAdornmentManager",
+                "InitializeLibServiceInterop", "InitPDFLibrary", "preferences", "RaiseApplicationStarting",
+                "Tests.Start.SampleAddIn from Tests.dll initialized", "RaiseApplicationClosing", "RaiseApplicationQuit",
+                "DeleteAdornmentManager", "DeleteCursorTypemanager", "TermPDFLibrary", "CleanUpAppDomainManager", "MelmeMex.Shutdown",
+            };
+            var output = Run.Value.Item2.ToList();
+            var at = steps.Select(step => output.FindIndex(line => line.StartsWith("host: " + step))).ToList();
+            Assert.DoesNotContain(-1, at);
+            Assert.Equal(at.OrderBy(i => i), at);
+            foreach (var step in new[] { "CreateCursorTypeManager", "CreateAdornmentManager", "RaiseApplicationStarting", "RaiseApplicationClosing",
+                "RaiseApplicationQuit", "DeleteAdornmentManager", "DeleteCursorTypemanager", "TermPDFLibrary" })
+                Assert.Contains("host: " + step, output);
         }
     }
 }
