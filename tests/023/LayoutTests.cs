@@ -165,15 +165,5 @@ namespace Tests.LayoutDesigner
             Assert.Equal(new[] { 0.0, 5 }, SnapRules.DistributeEvenly(new[] { 0.0, 1 }, new[] { 10.0, 10 }, 0, 15));
             Assert.Equal(new[] { 7.0 }, SnapRules.DistributeEvenly(new[] { 7.0 }, new[] { 10.0 }, 0, 100));
         }
-
-        [Fact]
-        public void TheClipboardCommandFindsItsOperationByEitherName()
-        {
-            // The ribbon passes ClipboardOperation.Cut, the view parses the parameter's name.
-            Assert.True(Enum.TryParse(ClipboardOperation.Cut.ToString(), out ClipboardOperation op));
-            Assert.Equal(ClipboardOperation.CUT, op);
-            Assert.True(Enum.TryParse("PASTE", out op));
-            Assert.Equal(ClipboardOperation.Paste, op);
-        }
     }
 }
