@@ -13,7 +13,7 @@ namespace TeltaTro.Host
 
     static class Program
     {
-        /// <summary>Usage: Host.exe [--click &lt;tab&gt;/&lt;group&gt;/&lt;button&gt;] &lt;add-in.dll&gt; &lt;class&gt; [&lt;add-in.dll&gt; &lt;class&gt; ...]</summary>
+        /// <summary>Usage: Host.exe [--click &lt;tab&gt;/&lt;group&gt;/&lt;button&gt;] [&lt;add-in.dll&gt; &lt;class&gt; ...]; with no add-ins, the start and shutdown alone</summary>
         static int Main(string[] args)
         {
             // --click: after the add-ins are loaded, click that ribbon button as a user would.
@@ -23,9 +23,9 @@ namespace TeltaTro.Host
                 click = args[1];
                 args = args.Skip(2).ToArray();
             }
-            if (args.Length == 0 || args.Length % 2 != 0)
+            if (args.Length % 2 != 0)
             {
-                Console.Error.WriteLine("usage: Host.exe [--click <tab>/<group>/<button>] <add-in.dll> <class> [<add-in.dll> <class> ...]");
+                Console.Error.WriteLine("usage: Host.exe [--click <tab>/<group>/<button>] [<add-in.dll> <class> ...]");
                 return 2;
             }
 

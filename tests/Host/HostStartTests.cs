@@ -22,23 +22,27 @@ namespace Tests.Start
     {
         // One run of the host with the sample add-in: its exit code and output lines.
         static readonly Lazy<Tuple<int, string[]>> Run = new Lazy<Tuple<int, string[]>>(() =>
+            Host($"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests.dll")}\" {typeof(SampleAddIn).FullName}"));
+
+        // A run of the host with these arguments: its exit code and output lines (errors last).
+        static Tuple<int, string[]> Host(string args)
         {
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            var host = Path.Combine(dir, "Host.exe");
-            var args = $"\"{Path.Combine(dir, "Tests.dll")}\" {typeof(SampleAddIn).FullName}";
+            var host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe");
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : host, mono ? $"\"{host}\" {args}" : args)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
             };
             using (var process = Process.Start(start))
             {
-                var output = process.StandardOutput.ReadToEnd();
+                var error = process.StandardError.ReadToEndAsync();
+                var output = process.StandardOutput.ReadToEnd() + error.Result;
                 process.WaitForExit();
                 return Tuple.Create(process.ExitCode, output.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
             }
-        });
+        }
 
         [Fact]
         public void HostCreatesTheAddInAndCallsInitializeWithTheHostObject()
@@ -70,6 +74,19 @@ namespace Tests.Start
             foreach (var step in new[] { "CreateCursorTypeManager", "CreateAdornmentManager", "RaiseApplicationStarting", "RaiseApplicationClosing",
                 "RaiseApplicationQuit", "DeleteAdornmentManager", "DeleteCursorTypemanager", "TermPDFLibrary" })
                 Assert.Contains("host: " + step, output);
+        }
+
+        // The native executable starts the managed half with no add-ins too; an add-in without its class is a wrong argument list.
+        [Fact]
+        public void WithNoAddInsTheHostRunsTheStartAndShutdownAndAnOddArgumentListGetsTheUsage()
+        {
+            var none = Host("");
+            Assert.Equal(0, none.Item1);
+            Assert.Contains("host: RaiseApplicationStarting", none.Item2);
+            Assert.Contains("host: RaiseApplicationQuit", none.Item2);
+            var odd = Host("Tests.dll");
+            Assert.Equal(2, odd.Item1);
+            Assert.Contains(odd.Item2, line => line.StartsWith("usage: Host.exe"));
         }
     }
 }
