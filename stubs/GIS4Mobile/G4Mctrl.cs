@@ -1,10 +1,12 @@
 // Stand-in for the GIS4Mobile library's GeoSync control (not served): no sync server is rebuilt.
-// It lists the themes named in the settings (<theme>_LYR), raises its events for the GIS adapter
-// that hosts it, and shows what the adapter answers: the tables and fields, a theme's table
-// description, the column check, and, for a sync run, the rows each theme's table gives.
+// It lists the themes named in the settings (<theme>_LYR) and, as the GIS tables, the .tab files
+// in the tabFolder setting, raises its events for the GIS adapter that hosts it, and shows what
+// the adapter answers: a picked table's file and fields, a theme's table description, the column
+// check, and, for a sync run, the rows each theme's table gives.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Setup;
@@ -84,6 +86,8 @@ namespace GIS4Mobile
             if (_themes.Items.Count > 0)
                 _themes.SelectedIndex = 0;
             Log(_themes.Items.Count + " theme(s) in " + Settings.FileName);
+            if (Directory.Exists(Settings.GetValue("tabFolder")))
+                _tables.Items.AddRange(Directory.GetFiles(Settings.GetValue("tabFolder"), "*.tab"));
             if (GetFeatures != null)
                 GetFeatures("", ref _tables, "", true);
         }
