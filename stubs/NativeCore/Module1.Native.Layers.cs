@@ -119,6 +119,9 @@ internal partial class Module1
     // ---- image styles of raster layers: the translucency each is set to ----
     static readonly Dictionary<UIntPtr, short> _imageStylesTranslucency = new Dictionary<UIntPtr, short>();
 
+    /// <summary>The image styles of a raster layer of a map window: one handle for each window and layer.</summary>
+    internal static UIntPtr GetLayerImageStyles(long window, int layerId) { return (UIntPtr)(ulong)(window << 16 | (long)layerId); }
+
     internal static void SetImageStylesTranslucency(UIntPtr imageStyles, short alpha) { _imageStylesTranslucency[imageStyles] = alpha; }
 
     internal static short GetImageStylesTranslucency(UIntPtr imageStyles)

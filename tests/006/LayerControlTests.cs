@@ -131,6 +131,40 @@ namespace Tests.App006
             Assert.Equal("Set Map Window 21 Layer 1 Label Position Center Offset 3 Overlap Off PartialSegments Off Follow Path", LastRun);
         }
 
+        // The core's layer type (LayerInfo 3: 2 an image, as the raster add-in reads it) makes a
+        // raster layer, whose properties show its own translucency; a table layer's do not.
+        [Fact]
+        public void ARasterLayerShowsAndKeepsItsOwnTranslucency()
+        {
+            _host.Answers["MapperInfo(21, 9)"] = "3";
+            _host.Answers["LayerInfo(21, 1, 1)"] = "Harbours";
+            _host.Answers["LayerInfo(21, 2, 1)"] = "Ferries";
+            _host.Answers["LayerInfo(21, 3, 1)"] = "DepthGrid";
+            _host.Answers["LayerInfo(21, 3, 3)"] = "2";
+            _broker.OnLayerAdded(Map, 3);
+            Assert.Equal(new[] { LayerType.Cosmetic, LayerType.Table, LayerType.Table, LayerType.Raster }, _map.Layers.Select(l => l.Type).ToArray());
+
+            AsUser(() => new LcDisplayPropsController(new LayerDefinitionList { _map.Layers[3] }, false, null).InvokeView(IntPtr.Zero, -1),
+                properties =>
+                {
+                    Field<NumericUpDown>(properties, "Translucency").Value = 40;
+                    Click(properties, "OK");
+                });
+            AsUser(() => new LcDisplayPropsController(new LayerDefinitionList { _map.Layers[1] }, false, null).InvokeView(IntPtr.Zero, -1),
+                properties =>
+                {
+                    Assert.Empty(properties.Controls.Find("Translucency", true));
+                    Click(properties, "Cancel");
+                });
+            _broker.OnLayerAdded(Map, 3);
+            AsUser(() => new LcDisplayPropsController(new LayerDefinitionList { _map.Layers[3] }, false, null).InvokeView(IntPtr.Zero, -1),
+                properties =>
+                {
+                    Assert.Equal(40, Field<NumericUpDown>(properties, "Translucency").Value);
+                    Click(properties, "Cancel");
+                });
+        }
+
         [Fact]
         public void AHotlinkReachesTheCoreOnlyOnOK()
         {

@@ -10,7 +10,8 @@ namespace TeltaTro.MelsaNex.Interop
 {
     /// <summary>
     /// The layer control's model operations over the core: the maps and their layers are read
-    /// through MapBasic (MapperInfo 9 is a map's layer count, LayerInfo 1 a layer's table) and
+    /// through MapBasic (MapperInfo 9 is a map's layer count, LayerInfo 1 a layer's table, LayerInfo 3
+    /// its type: 2 an image, 4 a grid, both raster layers, as the raster add-in reads it) and
     /// what the model changes goes back to the map as MapBasic statements (layers added, label
     /// placement) or to the core (hotlinks).
     /// </summary>
@@ -68,7 +69,10 @@ namespace TeltaTro.MelsaNex.Interop
             mapDef.Layers.Clear();
             mapDef.Layers.Add(NewLayer(mapDef.Id, 0, LayerType.Cosmetic, string.Empty));
             for (int layer = 1; layer <= count; layer++)
-                mapDef.Layers.Add(NewLayer(mapDef.Id, layer, LayerType.Table, Eval("LayerInfo({0}, {1}, 1)", mbWindow, layer)));
+            {
+                string type = Eval("LayerInfo({0}, {1}, 3)", mbWindow, layer);
+                mapDef.Layers.Add(NewLayer(mapDef.Id, layer, type == "2" || type == "4" ? LayerType.Raster : LayerType.Table, Eval("LayerInfo({0}, {1}, 1)", mbWindow, layer)));
+            }
             mapDef.Reset();
         }
 
@@ -178,12 +182,14 @@ namespace TeltaTro.MelsaNex.Interop
         }
 
         /// <summary>
-        /// A layer of the map with the core's default styles; which kinds of objects it has
-        /// (HasRegionObj, HasLineObj, ...) is not asked of the core.
+        /// A layer of the map with the core's default styles, and a raster layer with the core's
+        /// image styles of that layer; which kinds of objects it has (HasRegionObj, HasLineObj, ...)
+        /// is not asked of the core.
         /// </summary>
         private static LayerDefinition NewLayer(UIntPtr mapId, int id, LayerType type, string tableName)
         {
-            var displayProps = new LcDisplayPropsInfo(new ToolSettingsWrapper(Module1.GetDefaultToolSettings(0)), new ImageStylesWrapper(UIntPtr.Zero));
+            var displayProps = new LcDisplayPropsInfo(new ToolSettingsWrapper(Module1.GetDefaultToolSettings(0)),
+                new ImageStylesWrapper(type == LayerType.Raster ? Module1.GetLayerImageStyles((long)mapId, id) : UIntPtr.Zero)) { Layer_Type = (int)type };
             displayProps.ToolSettingsList.Add(displayProps.DefToolSettings);
             var layerDef = new LayerDefinition(mapId, id, type, tableName, displayProps, new LcLabelPropsInfo(new ToolSettingsWrapper(Module1.GetDefaultToolSettings(2))));
             layerDef.Reset();
