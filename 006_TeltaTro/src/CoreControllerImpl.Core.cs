@@ -76,4 +76,12 @@ public partial class CoreControllerImpl
     {
         return Module1.RegisteredTools;
     }
+
+    // ICoreController's view factories (their views typed object there): CoreControllerImpl.cs's.
+    object ICoreController.CreateBrowserControl(int windowId, DockingWindowState state) { return CreateBrowserControl(windowId, state); }
+    object ICoreController.CreateLegendDesignerControl(int windowId) { return CreateLegendDesignerControl(windowId); }
+    object ICoreController.CreateActveLayoutControl(int windowId) { return CreateActveLayoutControl(windowId); }
+    object ICoreController.CreateTableListControl(int windowId) { return CreateTableListControl(windowId); }
+    object ICoreController.CreateLayerControl(int windowId) { return CreateLayerControl(windowId); }
+    object ICoreController.CreateBingGeocodeControl(int windowId) { return CreateBingGeocodeControl(windowId); }
 }

@@ -132,12 +132,30 @@ internal partial class Module1
     internal static short DraggedFromTlvControl() { return 0; }
     internal static unsafe int MapBasicWindowIDFromWindowID(void* window) { return MapBasicWindowIDFromWindowID((long)window); }
 
-    /// <summary>A new window of the core for WPF content (a tool window); its id.</summary>
+    /// <summary>
+    /// A new window of the core for WPF content (a tool window); its id. The shell is asked for
+    /// the window's content, but for the workspace explorer's, which Module1 asks for itself.
+    /// </summary>
     internal static unsafe long New_WPF_WINDOW(char* caption, int kind, int toolTab, int flags)
     {
         long win = ++_lastToolWindow;
         ToolWindows.Add(win, toolTab);
+        if (toolTab != (int)enumWindowID.WORKSPACE_EXPLORER_TOOL_TAB_BUTTON_ID)
+            CreateWindowContent(win, toolTab, flags);
         return win;
+    }
+
+    // The shell (MelmeMex) has WPF members: only this method names it, so that Mono, which has no
+    // WPF, compiles it only when a window is made.
+    static void CreateWindowContent(long win, int toolTab, int flags)
+    {
+        var shell = TeltaTro.Application.MelmeMex.Instance.MIApplication;
+        if (shell == null)
+            return;
+        bool reparented;
+        var layout = new System.Windows.Rect();
+        shell.CreateUserControl(toolTab, MapBasicWindowIDFromWindowID(win), cxk(toolTab, flags, ref layout), new System.Drawing.Rectangle(),
+            (flags & (int)e_WPF_WIN_INIT_FLAGS.WPF_WIN_INIT_HIDDEN) != 0, out reparented);
     }
 
     internal static void close_window2(long win)

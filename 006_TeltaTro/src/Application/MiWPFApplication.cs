@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using TeltaTro.MelsaNex;
+using TeltaTro.MelsaNex.Dialogs;
 
 namespace TeltaTro.Application
 {
@@ -12,7 +13,8 @@ namespace TeltaTro.Application
     /// The application's shell (main window, ribbon, docking) as 006 sees it through
     /// ITeltaTroApplicationInternal, in its plainest form: it keeps what the core tells it (windows
     /// and their ids, the active and document windows, status-bar fields, checked and enabled
-    /// commands, the workspace) and answers from that. The ribbon, menus and button pads made
+    /// commands, the workspace) and answers from that. A window it makes gets the view that the
+    /// core controller makes for its kind. The ribbon, menus and button pads made
     /// through ITeltaTroExtensibility are kept by its Extensibility object. It has no dialogs of
     /// its own: a dialog it is asked for is not shown.
     /// </summary>
@@ -26,6 +28,8 @@ namespace TeltaTro.Application
             public bool Topmost;
             public string Name;
             public DockingWindowState State = DockingWindowState.Document;
+            /// <summary>The window's content: its view from the core controller, or null.</summary>
+            public object Content;
             public readonly Dictionary<int, string> Properties = new Dictionary<int, string>();
         }
 
@@ -83,19 +87,52 @@ namespace TeltaTro.Application
         public void CreateUserControl(int winType, int windowId, DockingWindowState state, Rectangle position, bool behind,
             out bool isWindowReparented, IntPtr hwnd = default(IntPtr))
         {
-            _windows[windowId] = new WindowInfo { WinType = winType, State = state };
+            var window = _windows[windowId] = new WindowInfo { WinType = winType, State = state };
+            window.Content = CreateContent(winType, windowId, state);
             if (!behind)
                 _activeWindow = windowId;
             isWindowReparented = false;
+        }
+
+        /// <summary>
+        /// The view of a window, by its kind, from the core controller's factories: a browser
+        /// (33), legend designer (35) or layout (36) window, the table list, layer control or
+        /// find-address tab; null for the other kinds.
+        /// </summary>
+        static object CreateContent(int winType, int windowId, DockingWindowState state)
+        {
+            var core = MelmeMex.Instance.CoreController;
+            switch (winType)
+            {
+                case 33:
+                    return core.CreateBrowserControl(windowId, state);
+                case 35:
+                    return core.CreateLegendDesignerControl(windowId);
+                case 36:
+                    return core.CreateActveLayoutControl(windowId);
+                case (int)enumWindowID.TABLE_LIST_VIEW_TOOL_TAB_BUTTON_ID:
+                    return core.CreateTableListControl(windowId);
+                case (int)enumWindowID.LAYER_CONTROL_WINDOW_TAB_BUTTON_ID:
+                    return core.CreateLayerControl(windowId);
+                case (int)enumWindowID.BROWSER_EXIT_TAB_BUTTON_ID:
+                    return core.CreateBingGeocodeControl(windowId);
+            }
+            return null;
         }
 
         public void CreateWorkspaceExplorer(int winType, int windowId, DockingWindowState state, Rectangle position,
             ref FrameworkElement lcControl, ref FrameworkElement tlControl, IntPtr hwnd = default(IntPtr))
         {
             _windows[windowId] = new WindowInfo { WinType = winType, State = state };
+            CreateWorkspaceExplorerContent(ref lcControl, ref tlControl);
         }
 
-        public void CreateWorkspaceExplorerContent(ref FrameworkElement lcControl, ref FrameworkElement tlControl) { }
+        /// <summary>The explorer's panes, for Module1 to build their controllers on.</summary>
+        public void CreateWorkspaceExplorerContent(ref FrameworkElement lcControl, ref FrameworkElement tlControl)
+        {
+            lcControl = new LcControl_Ux();
+            tlControl = new TlvControl_Ux();
+        }
 
         public void DestroyWorkspaceExplorerContent() { }
 

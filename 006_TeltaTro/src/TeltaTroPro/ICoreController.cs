@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TeltaTro.MelsaNex;
 
 namespace TeltaTroPro
 {
@@ -16,5 +17,28 @@ namespace TeltaTroPro
 
         /// <summary>The tools registered with the core.</summary>
         IEnumerable<RegisteredToolInfo> GetRegisteredTools();
+
+        // The views (WPF user controls) of the core's windows, with their controllers (null: the
+        // window has none yet), that the shell puts in a window it makes, by the window's MapBasic
+        // id. They are typed object: Mono, which runs the tests, cannot load a class whose
+        // interface's members name WPF types.
+
+        /// <summary>A browser window's data grid.</summary>
+        object CreateBrowserControl(int windowId, DockingWindowState state);
+
+        /// <summary>A legend designer window's view.</summary>
+        object CreateLegendDesignerControl(int windowId);
+
+        /// <summary>A layout window's view.</summary>
+        object CreateActveLayoutControl(int windowId);
+
+        /// <summary>The table list pane.</summary>
+        object CreateTableListControl(int windowId);
+
+        /// <summary>The layer control pane.</summary>
+        object CreateLayerControl(int windowId);
+
+        /// <summary>The find-address pane.</summary>
+        object CreateBingGeocodeControl(int windowId);
     }
 }
