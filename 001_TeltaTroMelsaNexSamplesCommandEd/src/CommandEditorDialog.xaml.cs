@@ -330,7 +330,7 @@ namespace TeltaTro.MelsaNex.Samples.CommandEditor
                     // Clears the selection so no row keeps focus after a write.
                     ListViewCommand.UnselectAll();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     //if any thing  goes wrong, Copy the backup to original mnu file.
                     //This will overwrite the original file with errors.
@@ -340,6 +340,8 @@ namespace TeltaTro.MelsaNex.Samples.CommandEditor
                         // successful updates are undone as well.
                         File.Copy(mnuBackUpFile, mnuReferenceFile, true);
                     }
+                    ReloadBackUpCommandsData();
+                    MessageBox.Show(ex.Message, "CommandEditor");
                 }
             }
         }
@@ -359,9 +361,10 @@ namespace TeltaTro.MelsaNex.Samples.CommandEditor
                 // Take copy ***
                 if (File.Exists(mnuBackUpFile))
                 {
-                    // The backup file is kept, so restore can be run again. The in-memory command
-                    // lists are not changed.
+                    // The backup file is kept, so restore can be run again. The baseline list is
+                    // reset to commands.xml, so edits that the restore undid count as changes again.
                     File.Copy(mnuBackUpFile, mnuReferenceFile, true);
+                    ReloadBackUpCommandsData();
 
                     if (_teltaTroApplication != null)
                     {
@@ -374,6 +377,33 @@ namespace TeltaTro.MelsaNex.Samples.CommandEditor
                             NotificationLocation = RestoreButton.GetScreenCoordinate()
                         });
 
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Resets the baseline list to the values in commands.xml
+        /// </summary>
+        private static void ReloadBackUpCommandsData()
+        {
+            try
+            {
+                List<TeltaTroProCommand> fileCommands;
+                using (XmlTextReader xmlReader = new XmlTextReader(Path.Combine(_currentProcessAppDataPath, CommandsXmlFile)))
+                {
+                    xmlReader.XmlResolver = null;
+                    XmlSerializer serializer = new XmlSerializer(typeof(List<TeltaTroProCommand>));
+                    fileCommands = (List<TeltaTroProCommand>)serializer.Deserialize(xmlReader);
+                }
+                if (BackUpCommandsData != null && fileCommands != null && BackUpCommandsData.Count == fileCommands.Count)
+                {
+                    for (int i = 0; i < fileCommands.Count; i++)
+                    {
+                        DeepCopyTeltaTroProCommand(BackUpCommandsData[i], fileCommands[i]);
                     }
                 }
             }
