@@ -107,9 +107,9 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 
             if (index > -1 && index < _keywordItems.Count)
             {
-                // StartsWith here is case sensitive and culture aware while the sort ignores case,
-                // so mixed-case entries can end the run early.
-                while (index < _keywordItems.Count && _keywordItems[index].Item1.StartsWith(word))
+                // StartsWith here ignores case with the invariant culture, matching the sort order,
+                // so mixed-case entries stay in the run.
+                while (index < _keywordItems.Count && _keywordItems[index].Item1.StartsWith(word, StringComparison.InvariantCultureIgnoreCase))
                 {
                     returnList.Add(_keywordItems[index]);
                     index++;
