@@ -29,7 +29,9 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
             }
 
             // Number of items that fit in the viewer, for example 200 high over 20 per item gives
-            // 10. If no item is realised the height stays 0 and the division yields infinity.
+            // 10. If no item is realised the height stays 0 and there is no page to move by.
+            if (containerHeight <= 0.0)
+                return;
             var pageSize = (int)(scrollViewer.ActualHeight / containerHeight);
 
             while (pageSize-- > 0)
@@ -65,6 +67,8 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                 }
             }
 
+            if (containerHeight <= 0.0)
+                return;
             var pageSize = (int)(scrollViewer.ActualHeight / containerHeight);
 
             while (pageSize-- > 0)
