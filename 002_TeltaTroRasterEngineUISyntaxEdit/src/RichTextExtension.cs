@@ -283,6 +283,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
             // characters from the document start.
             var calculatedLength =
                 new TextRange(textBox.Document.ContentStart, textPointer).Text.Length;
+            LogicalDirection? lastDirection = null;
 
             // now what if our calculation is off (because of whitespace or formatting)
             while (calculatedLength != textLength)
@@ -292,6 +293,10 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 
                 // bigger than last pointer calculation means back a pointer
                 if (calculatedLength > textLength) logicalDirection = LogicalDirection.Backward;
+
+                // A change of direction means the target lies inside a multi-character break.
+                if (lastDirection.HasValue && lastDirection.Value != logicalDirection) break;
+                lastDirection = logicalDirection;
 
                 // GetPositionAtOffset returns null past the document end, and null is then
                 // returned.
