@@ -81,13 +81,18 @@ namespace TeltaTro.MelsaNex.MiGeometry
             }
 
             // The collection is only stored and finished after every supported member has copied.
-            // Otherwise GetInternal returns null.
+            // Otherwise the engine collection is released and an exception is thrown.
             if (bSuccess)
             {
                 SetInternal(geoObject);
                 // Finish runs at most once per instance, because Geometry sets _isFinished before
                 // calling the engine.
                 Finish(true, true);
+            }
+            else
+            {
+                geoObject.Dispose();
+                throw new ArgumentException("A member geometry could not be copied into the collection.", "geometries");
             }
         }
 
