@@ -59,7 +59,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
                 {
                     int nPolyCount = tempObj.GetPolyCount();
 
-                    for (int j = 0; j < nPolyCount; j++)
+                    for (int j = 0; j < nPolyCount && bSuccess; j++)
                     {
                         int intNodesCount = tempObj.GetNodesCount(j);
 
