@@ -83,6 +83,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
 
                 int nInteriorCounter = 0;
                 int resultIndex = -1;
+                int lastHoleIndex = index;
                 // Scans forward over consecutive interior rings. The first exterior ring ends the
                 // run.
                 for (int i = index + 1; i < count; i++)
@@ -103,6 +104,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
                         resultIndex = i;
 
                     nInteriorCounter++;
+                    lastHoleIndex = i;
 
                     // Running total of exterior plus hole nodes. For example, an exterior of 5
                     // nodes with holes of 4 and 4 gives 13.
@@ -127,9 +129,13 @@ namespace TeltaTro.MelsaNex.MiGeometry
                 if (nInteriorCounter > 0 & bSuccess)
                 {
                     // If the incoming nodes belong to a hole and nodes were added to the external ring, load the hole(s)
-                    for (int i = resultIndex; i < resultIndex + nInteriorCounter; i++)
+                    int holeCount = 0;
+                    for (int i = resultIndex; i <= lastHoleIndex; i++)
                     {
                         IGeoObject holeObj = rings[i].GetInternal();
+                        if (holeObj == null)
+                            continue;
+                        holeCount++;
 
                         int intNodesCount2 = holeObj.GetNodesCount();
                         LPoint[] pIntPts2 = new LPoint[intNodesCount2];
@@ -138,7 +144,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
                         {
                             // Hole offset within the group. For example, with resultIndex 3, the
                             // holes at 3 and 4 go to resultCur + 1 and resultCur + 2.
-                            int polyindex = i - resultIndex + 1;
+                            int polyindex = holeCount;
                             bSuccess = GeometryFactory.Instance.InsertNodessInObject(region, resultCur + polyindex, 0, pIntPts2, intNodesCount2, null, null);
                         }
                     }
@@ -149,7 +155,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
                 {
                     // For example, rings ordered exterior, hole, hole, exterior move index from 0
                     // to 3 after the first pass.
-                    index += nInteriorCounter + 1;
+                    index = lastHoleIndex + 1;
                 }
                 else
                 {
