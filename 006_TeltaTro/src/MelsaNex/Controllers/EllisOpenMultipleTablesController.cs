@@ -40,9 +40,9 @@ namespace TeltaTro.MelsaNex.Controllers
                 else
                     input = csys;
 
-                // A blank csys is sent as an empty string. A quote inside csys is inserted
-                // unescaped into the MapBasic command.
-                string cmd = string.Format("ChooseProjection$(\"{0}\", 0)", input);
+                // A blank csys is sent as an empty string. A quote inside csys is doubled
+                // so it stays inside the MapBasic string literal.
+                string cmd = string.Format("ChooseProjection$(\"{0}\", 0)", input.Replace("\"", "\"\""));
                 string result = InteropUtility.EvalMapBasicCommand(cmd, true, false, 0L);
                 return result;
             }
