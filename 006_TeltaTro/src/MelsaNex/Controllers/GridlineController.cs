@@ -149,7 +149,7 @@ namespace TeltaTro.MelsaNex.Controllers
             string str6 = " Units \"{0}\" ";
             if (winId > -1)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str, new object[] { winId, layerId }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, str, new object[] { "Window " + winId.ToString(CultureInfo.InvariantCulture), layerId }));
             }
             else
             {
