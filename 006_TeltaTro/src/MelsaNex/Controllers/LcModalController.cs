@@ -474,9 +474,9 @@ namespace TeltaTro.MelsaNex.Controllers
 
                             if (null != layerDef)
                             {
-                                // New layers get ids 0, -1, -2, … so they cannot collide with the
+                                // New layers get ids -1, -2, … so they cannot collide with the
                                 // positive ids of existing layers.
-                                layerDef.Id = _nextNewLayerId--;
+                                layerDef.Id = --_nextNewLayerId;
                                 layerDef.MapId = mapDef.Id;
                                 layerDef.Reset();
 
