@@ -113,9 +113,7 @@ namespace TeltaTro.MelsaNex.Controllers
                         m_bValid = false;
                         break;
                     case XmlSeverityType.Warning:
-                        // A warning sets the flag back to true. A warning that follows an error in
-                        // the same document therefore hides that error.
-                        m_bValid = true;
+                        // A warning leaves the flag as it is, so an earlier error still stands.
                         break;
                 }
             }
@@ -534,7 +532,7 @@ namespace TeltaTro.MelsaNex.Controllers
             // and ignore the file name.
             if (null == s_xmlSchemaSet)
             {
-                bool bResult = true;
+                bool bResult = false;
                 try
                 {
                     s_xmlSchemaSet = new System.Xml.Schema.XmlSchemaSet();
@@ -542,6 +540,7 @@ namespace TeltaTro.MelsaNex.Controllers
                     // be an absolute local path.
                     s_xmlSchema = s_xmlSchemaSet.Add(null, "file:///" + strSchemaFile);
                     s_xmlSchemaSet.Compile();
+                    bResult = true;
                 }
                 catch (System.IO.FileNotFoundException)
                 {
