@@ -97,8 +97,8 @@ namespace TeltaTro.MelsaNex.Controllers
       if (null != m_libraryServiceInfo.Exception)
       {  
         m_tableCollection = null;
-        // Returns true when the view did not close with OK, and false when it did.
-        return !m_bOK;
+        // Nothing can be uploaded while the service is offline, so this always reports failure.
+        return false;
       }
 
       if (true == m_bOK)
