@@ -22,8 +22,8 @@ namespace TeltaTro.MelsaNex.Mws
         {
             // The file name is kept so readMwsFileName can change into its folder before the
             // reader runs.
-            m_fileName = fileName;
-            m_mwsWorkSpaceReader = new MwsWorkSpaceReader(fileName, this);
+            m_fileName = File.Exists(fileName) ? Path.GetFullPath(fileName) : fileName;
+            m_mwsWorkSpaceReader = new MwsWorkSpaceReader(m_fileName, this);
         }
 
         #endregion
