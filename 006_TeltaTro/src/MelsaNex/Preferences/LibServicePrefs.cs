@@ -78,7 +78,7 @@ namespace TeltaTro.MelsaNex.Preferences
         /// <summary>
         /// pass true to open only "Data" Managed tables else open"Metadata" otherwise open it normally
         /// </summary>
-        [ProPreferenceAttribute(5)]
+        [ProPreferenceAttribute(6)]
         public bool OpenManagedTable
         {
             // Both managed-table flags default to true.
