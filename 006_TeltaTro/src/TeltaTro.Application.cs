@@ -135,6 +135,7 @@ internal partial class Module1
                 return 0;
 
             ti.TeltaTroExtensibility.AlterButtonPadAdd(passport, buttonTabName, buttonPadName, menuButton(*pBtn));
+            return 1;
         }
         return 0;
     }
