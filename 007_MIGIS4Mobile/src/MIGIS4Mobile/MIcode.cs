@@ -191,6 +191,10 @@ namespace MIGIS4Mobile
                             {
                                 srs = "DateTime";
                             }
+                            else if (fld.g4mType == "double")
+                            {
+                                srs = "Float";
+                            }
                             else
                             {
                                 srs = "char(50)";
@@ -201,9 +205,8 @@ namespace MIGIS4Mobile
                             sCmd = "close table " + strFeatureName;
                             _teltaTroApp.Do(sCmd);
                             OpenTable(strTabFileName, strFeatureName, true);
-                            // The column is added under G4MName even when the lookup used GisName,
-                            // so the two names can differ.
-                            sCmd = "alter table " + strFeatureName + " (add " + fld.G4MName + " " + srs + ")";
+                            // The column is added under the same name that the lookup used.
+                            sCmd = "alter table " + strFeatureName + " (add " + strKey + " " + srs + ")";
                             _teltaTroApp.Do(sCmd);
                         }
                     }
