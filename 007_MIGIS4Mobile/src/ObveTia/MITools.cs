@@ -29,8 +29,8 @@ namespace ObveTia
             else if (sTyp == "38") // seems to be datetime for access and pgsql
             {
                 // The format has no separators, so the result sorts the same way as a string and
-                // as a number. "hh" is the 12-hour clock, so 08:00 and 20:00 give the same digits.
-                return dt.ToString("yyyyMMddhhmmss000");
+                // as a number. "HH" is the 24-hour clock, so 08:00 and 20:00 give different digits.
+                return dt.ToString("yyyyMMddHHmmss000");
             }
             return dt.ToString("yyyyMMdd");
         }
@@ -371,7 +371,7 @@ namespace ObveTia
                         {
                             cmd += " + \"|\" + ";
                         }
-                        cmd = cmd + " + Format$(ObjectNodeX(" + objName + ", " + j.ToString() + "," + i.ToString() + "),\"0.000\")";
+                        cmd = cmd + "Format$(ObjectNodeX(" + objName + ", " + j.ToString() + "," + i.ToString() + "),\"0.000\")";
                         cmd = cmd + " + \";\" + Format$(ObjectNodeY(" + objName + ", " + j.ToString() + "," + i.ToString() + "),\"0.000\")";
                         try
                         {
