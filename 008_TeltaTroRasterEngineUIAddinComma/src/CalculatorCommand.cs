@@ -99,8 +99,8 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                     MiProAddInBase.RasterUserControlList.Add(new KeyValuePair<RasterAddInWindowType, UserControl>(RasterAddInWindowType.CMD_CALCULATOR, rasterUserControl));
                     rasterUserControl.DataContext = viewModel;
                     this.UserControlDataContext = viewModel;
-                    // Subscribed only when the control is first created, so re-showing the panel
-                    // does not add a second handler.
+                    // Subscribed here when the control is first created. On reuse the branch below
+                    // moves the handler from the old view model to the new one.
                     this.UserControlDataContext.RequestNewDocumentWindow += new EventHandler(UserControlDataContext_RequestNewDocumentWindow);
                     var newControl = new NativeHandleContractInsulator(FrameworkElementAdapters.ViewToContractAdapter(rasterUserControl))
                     {
@@ -123,8 +123,11 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                     }
                     
                     //the calculator is shown since the control is open
+                    if (this.UserControlDataContext != null)
+                        this.UserControlDataContext.RequestNewDocumentWindow -= UserControlDataContext_RequestNewDocumentWindow;
                     rasterUserControl.DataContext = viewModel;
                     this.UserControlDataContext = viewModel;
+                    this.UserControlDataContext.RequestNewDocumentWindow += new EventHandler(UserControlDataContext_RequestNewDocumentWindow);
                 }
                 SetActiveTab(RasterAddInConstants.RASTERADDIN_WINDOWNAME_CALCULATOR);
             }
