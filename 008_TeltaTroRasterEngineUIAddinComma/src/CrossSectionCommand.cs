@@ -33,6 +33,7 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
         private int _windowId = -1;
         private EventHandler<IWindowInfo> _windowChangedHandler;
         private EventHandler<LayerEventArgs> _layerChangedHandler;
+        private CrossSectionViewModel _objSelChangeViewModel;
 
         public CrossSectionCommand(RasterAddIn addIn, ITeltaTroPro teltaTroApplication, T ribbonButton)
             : base(addIn, teltaTroApplication, ribbonButton, RasterAddInWindowType.CrossSection)
@@ -90,27 +91,30 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                     }
                 }
 
-                // These subscriptions happen on every Execute. Only the window-changed and layer
-                // handlers are cached, and they capture the view model from the first run, so
-                // later view models are not passed to them.
+                // These subscriptions happen on every Execute. The window-changed handler is
+                // cached and captures the view model from the first run. The layer handler is
+                // replaced on each run so it follows the current view model.
                 MiApplication.MiAppEvents.WindowActivated += MiAppEvents_WindowActivated;
                 if (_windowChangedHandler == null)
                 {
                     _windowChangedHandler = new EventHandler<IWindowInfo>((o, e) => { MiAppEvents_WindowChanged(o, e, vm); });
                 }
-                if (_layerChangedHandler == null)
+                if (_layerChangedHandler != null)
                 {
-                    _layerChangedHandler = new EventHandler<LayerEventArgs>((o, e) => { MiAppEvents_LayerChanged(o, e, vm); });
+                    MiApplication.MiAppEvents.LayerUpdated -= _layerChangedHandler;
                 }
+                _layerChangedHandler = new EventHandler<LayerEventArgs>((o, e) => { MiAppEvents_LayerChanged(o, e, vm); });
                 MiApplication.MiAppEvents.WindowChanged += _windowChangedHandler;
                 MiApplication.MiAppEvents.LayerUpdated += _layerChangedHandler;
                 AddIn.EnableObjSelChangeHandler(true);
                 MiApplication.MiAppEvents.WindowClosed += MiAppEvents_WindowClosed;
                 MiApplication.MiAppEvents.WindowStateChanged += MiAppEventsOnWindowStateChanged;
 
-                // A new lambda is attached on every run and is never removed in
+                // The handler follows the current view model, is attached once and is removed in
                 // WindowClosedOrHidden.
-                AddIn.MiObjSelChange += (o, e) => { AddIn_MiObjSelChange(o, e, vm); };
+                _objSelChangeViewModel = vm;
+                AddIn.MiObjSelChange -= OnMiObjSelChange;
+                AddIn.MiObjSelChange += OnMiObjSelChange;
                 // Starts from an empty chart, then asks the MapBasic handler to replay the current
                 // selection into it.
                 vm.ClearCrossSectionSeries();
@@ -259,6 +263,12 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
             MiApplication.MiAppEvents.WindowChanged -= _windowChangedHandler;
             MiApplication.MiAppEvents.LayerUpdated -= _layerChangedHandler;
             MiApplication.MiAppEvents.WindowActivated -= MiAppEvents_WindowActivated;
+            AddIn.MiObjSelChange -= OnMiObjSelChange;
+        }
+
+        private void OnMiObjSelChange(object sender, MiObjSelChangeEventArgs e)
+        {
+            AddIn_MiObjSelChange(sender, e, _objSelChangeViewModel);
         }
 
         private void AddIn_MiObjSelChange(object sender, MiObjSelChangeEventArgs e, CrossSectionViewModel vm)
