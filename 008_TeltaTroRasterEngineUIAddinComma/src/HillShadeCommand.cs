@@ -100,8 +100,8 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                     userControl.DataContext = vm;
 
                     UserControlDataContext = vm;
-                    // Subscribed only when the panel is created. A reused panel's new view model
-                    // is assigned without this handler.
+                    // Subscribed here when the panel is created. A reused panel's new view model
+                    // is subscribed in the branch below.
                     UserControlDataContext.RequestNewDocumentWindow += UserControlDataContext_RequestNewDocumentWindow;
                     var rasterInfoView = new NativeHandleContractInsulator(FrameworkElementAdapters.ViewToContractAdapter(userControl)) { Name = RasterAddInConstants.RASTERADDIN_WINDOWNAME_HILLSHADE };
                     var rasterInfoWindow = new MiWindow(TeltaTroApplication.DockingManager.DockUserControl(rasterInfoView, Strings.ResourceManager.GetString("WindowCaption_Hillshade"), dockProperties), currentfilename, RasterAddInWindowType.Hillshade, RasterAddInConstants.RASTERADDIN_WINDOWNAME_HILLSHADE);
@@ -111,6 +111,7 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                 {
                     userControl.DataContext = vm;
                     UserControlDataContext = vm;
+                    UserControlDataContext.RequestNewDocumentWindow += UserControlDataContext_RequestNewDocumentWindow;
                 }
                 SetActiveTab(RasterAddInConstants.RASTERADDIN_WINDOWNAME_HILLSHADE);
             }
