@@ -22,7 +22,16 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
         private void SymbolChanged(SymbolType oldSymbol, SymbolType newSymbol)
         {
             _symbol = Symbols.FromSymbolType(newSymbol);
+            if (IsSet(StrokeProperty)) _symbol.Stroke = Stroke;
+            if (IsSet(FillProperty)) _symbol.Fill = Fill;
+            if (IsSet(StrokeThicknessProperty)) _symbol.StrokeThickness = StrokeThickness;
+            if (IsSet(SizeProperty)) _symbol.Size = Size;
             IsDirty = true;
+        }
+
+        private bool IsSet(DependencyProperty property)
+        {
+            return DependencyPropertyHelper.GetValueSource(this, property).BaseValueSource != BaseValueSource.Default;
         }
 
         public SymbolType Symbol
