@@ -173,16 +173,15 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
                 // only one parent and they are added to the new one below.
                 _visual.Children.Clear();
                 // The old visual stays in _visuals until the queued swap replaces it.
-                _visual = new DrawingVisual();
+                _visual = new DrawingVisual {Offset = _visual.Offset};
                 if (_chart.UseBitmapCache())
                     _visual.CacheMode = new BitmapCache
                                                 {SnapsToDevicePixels = true, EnableClearType = true, RenderAtScale = 1};
 
                 using (DrawingContext drawingContext = _visual.RenderOpen())
                 {
-                    // A transparent fill, rather than a null one, makes this panel-sized rectangle
-                    // hit-testable.
-                    drawingContext.DrawRectangle(Brushes.Transparent, new Pen(Brushes.Transparent,0), new Rect(0, 0, ActualWidth, ActualHeight));
+                    // A null fill and pen keep this panel-sized rectangle out of hit testing.
+                    drawingContext.DrawRectangle(null, null, new Rect(0, 0, ActualWidth, ActualHeight));
                 }
             }
 
