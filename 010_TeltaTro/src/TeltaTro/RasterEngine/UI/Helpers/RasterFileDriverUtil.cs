@@ -379,7 +379,7 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             }
 
             // Add all other raster format supported
-            fileFormatType2 = fileFormatType1 + "|" + fileFormatExtensions;
+            fileFormatType2 = fileFormatExtensions != string.Empty ? fileFormatType1 + "|" + fileFormatExtensions : fileFormatType1;
 
             // Add the teltatro table extension.
             fileFormatType2 = fileFormatType2 + "|" + "TeltaTro Table (*.tab)|*.tab";
@@ -665,10 +665,11 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             // now iterate over the possible raster driver formats:
             foreach (TeltaTro.RasterEngine.IO.RasterDriver rasterDriver in RasterDriverUtil.Drivers)
             {
-                // Compares only each driver's primary extension, not its full ExtensionList, so a
-                // secondary extension is reported as unsupported.
+                // Compares each driver's primary extension and every entry of its ExtensionList.
                 rasterFileExtensionFound = rasterDriver.Capabilities.Extension.Equals(strFileExt,
-                                                                    StringComparison.InvariantCultureIgnoreCase);
+                                                                    StringComparison.InvariantCultureIgnoreCase)
+                    || rasterDriver.Capabilities.ExtensionList.Split(';').Any(ext => !string.IsNullOrEmpty(ext)
+                        && ext.Equals(strFileExt, StringComparison.InvariantCultureIgnoreCase));
                 if (rasterFileExtensionFound)
                 {
                     break;
