@@ -152,10 +152,11 @@ namespace TeltaTro.RasterEngine.OM
 
                     if (miLayer != null)
                     {
-                        // Only the layer entry is removed; the layer numbers of the remaining
-                        // entries are not renumbered.
+                        // The layer entry is removed; the list is then rebuilt from the application
+                        // so the remaining entries follow the current layer numbers.
                         miWindow.AssociatedLayers.Remove(miLayer);
                     }
+                    miWindow.AssociatedLayers = GetAllLayersInMapperWindow(windowId);
                 }
             }
             catch (Exception)
