@@ -194,13 +194,16 @@ namespace TeltaTro.RasterEngine.OM
             finally
             {
                 // The coordinate system is restored first, then the selection table is closed, and
-                // this close also runs when the table name is empty.
+                // this close only runs when the table name is known.
                 if (setonce)
                 {
                     MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set {0}", coordSave));
                 }
 
-                MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("close table {0}", intermediateTableName));
+                if (!string.IsNullOrEmpty(intermediateTableName))
+                {
+                    MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("close table {0}", intermediateTableName));
+                }
             }
 
             return selectedRectXy;
@@ -410,8 +413,11 @@ namespace TeltaTro.RasterEngine.OM
                     MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set {0}", coordSave));
                 }
 
-                // The selection table is closed even when its name is empty.
-                MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Close Table {0}", intermediateTableName));
+                // The selection table is closed only when its name is known.
+                if (!string.IsNullOrEmpty(intermediateTableName))
+                {
+                    MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Close Table {0}", intermediateTableName));
+                }
             }
 
             return selectedPointXy;
