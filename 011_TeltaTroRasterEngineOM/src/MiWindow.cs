@@ -44,20 +44,20 @@ namespace TeltaTro.RasterEngine.OM
             {
                 var mapperUtility = new MapperUtility();
                 // The document name is resolved from the first layer alone; if the mapper has no
-                // layers, indexing element 0 below throws.
+                // layers, it stays empty.
                 this.AssociatedLayers = mapperUtility.GetAllLayersInMapperWindow(this.WindowId);
 
                 var fileName = string.Empty;
                 // A raster table is matched first, so when a raster and a vector table share the
                 // layer's alias, the image file name wins over the table file name.
-                var tbl =
+                var tbl = this.AssociatedLayers.Count == 0 ? null :
                     MiUtility.Instance.TableList.FirstOrDefault(
                         v => v.TableAlias == this.AssociatedLayers[0].LayerName && v.IsRasterImage);
                 if (tbl != null)
                 {
                     fileName = tbl.ImageFileName;
                 }
-                else
+                else if (this.AssociatedLayers.Count > 0)
                 {
                     tbl =
                         MiUtility.Instance.TableList.FirstOrDefault(
