@@ -81,7 +81,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (Owner != null)
                 {
-                    return Owner.FindCategoryEditor(PropertyName).EditorTemplate;
+                    var editor = Owner.FindCategoryEditor(PropertyName);
+                    return editor != null ? editor.EditorTemplate : null;
                 }
                 
                 return null;
