@@ -359,7 +359,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // An item counts as expandable when it is flagged so or when children have already
             // been discovered.
             get { return isExpandable || this.HasChildren; }
-            set { isExpandable = true; }
+            set { isExpandable = value; }
         }
 
         /// <summary>
