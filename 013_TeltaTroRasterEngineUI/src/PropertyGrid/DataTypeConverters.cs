@@ -337,16 +337,23 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
         }
 
         /// <summary>
-        /// Nothing is parsed here: non-empty text goes back as the raw string and empty text gives
+        /// Empty text gives back null, parsable text gives back a decimal and unparsable text gives
         /// back the message.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (string.IsNullOrEmpty(value as string))
             {
+                return null;
+            }
+            decimal result;
+
+            if (!decimal.TryParse((string)value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent,
+                Thread.CurrentThread.CurrentCulture, out result))
+            {
                 return "Please enter a valid number";
             }
-            return value;
+            return result;
         }
 
         /// <summary>
