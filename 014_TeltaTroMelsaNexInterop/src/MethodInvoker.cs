@@ -63,6 +63,7 @@ namespace TeltaTro.MelsaNex.Interop
                 }
             }
             MethodInfo methodToInvoke = null;
+            bool ambiguous = false;
 
             // Get the number of arguments
             int count = args == null ? 0 : args.Length;
@@ -92,11 +93,11 @@ namespace TeltaTro.MelsaNex.Interop
                     {
                         case ParametersMatch.Yes:
                             methodToInvoke = m[k];
+                            ambiguous = false;
                             break;
                         case ParametersMatch.Maybe:
-                            // A second "Maybe" seen before any "Yes" throws at once, even if a
-                            // later overload would have matched exactly. Reordering the reflected
-                            // methods can therefore turn a working call into an ambiguous one.
+                            // A second "Maybe" is recorded as an ambiguity, which is reported
+                            // only if no later overload matches exactly.
                             if (methodToInvoke == null)
                             {
                                 methodToInvoke = m[k];
@@ -104,7 +105,7 @@ namespace TeltaTro.MelsaNex.Interop
                             else
                             {
                                 // Already one "maybe" and multiple maybes are not allowed.
-                                throw new MiAmbiguousCallException(methodName);
+                                ambiguous = true;
                             }
                             break;
                     }
@@ -113,6 +114,10 @@ namespace TeltaTro.MelsaNex.Interop
                         break; // method found, we can immediately execute the call
                     }
                 }
+            }
+            if (ambiguous)
+            {
+                throw new MiAmbiguousCallException(methodName);
             }
             if (methodToInvoke == null)
             {
@@ -231,9 +236,10 @@ namespace TeltaTro.MelsaNex.Interop
 
             ConstructorInfo constructorInfo = null;
 
+            ConstructorInfo maybeConstructor = null;
+
             // Unlike CallMethod, a second "Maybe" is not reported as ambiguous. After the loop,
-            // constructorInfo holds the "Yes" match or else the last constructor tried, and the
-            // result of that last ArgsMatch alone decides whether a match was found.
+            // constructorInfo holds the "Yes" match or else the first "Maybe" match, if any.
             foreach (var constructorInfo1 in type.GetConstructors())
             {
                 constructorInfo = constructorInfo1;
@@ -243,9 +249,17 @@ namespace TeltaTro.MelsaNex.Interop
                 {
                     break; // constructor found, we can immediately execute the call
                 }
+                if (paramsMatch == ParametersMatch.Maybe && maybeConstructor == null)
+                {
+                    maybeConstructor = constructorInfo;
+                }
             }
-            // Only the last scored constructor is checked here. If an earlier one matched with
-            // "Maybe" but the last one did not, this still throws not found.
+            if (paramsMatch != ParametersMatch.Yes && maybeConstructor != null)
+            {
+                constructorInfo = maybeConstructor;
+                paramsMatch = ParametersMatch.Maybe;
+            }
+            // Not found is thrown only when no constructor matched with "Yes" or "Maybe".
             if (paramsMatch == ParametersMatch.No)
             {
                 throw new MiMethodNotFoundException(type.Name);
@@ -447,9 +461,8 @@ namespace TeltaTro.MelsaNex.Interop
                 }
                 else if (fromReturnArg.GetType().IsEnum)
                 {
-                    // Enums come back as their integer value. For an enum whose underlying type is
-                    // not int, this unboxing cast throws InvalidCastException.
-                    toReturnArg.Data = (int)fromReturnArg;
+                    // Enums come back as the value of their underlying integer type.
+                    toReturnArg.Data = Convert.ChangeType(fromReturnArg, Enum.GetUnderlyingType(fromReturnArg.GetType()));
                 }
                 else if ((toReturnArg.ParamType == MbParamType.This)
                          || (toReturnArg.ParamType == MbParamType.RefPtr)
@@ -748,10 +761,10 @@ namespace TeltaTro.MelsaNex.Interop
                                 var members = pAG.Members;
                                 if (members != null)
                                 {
-                                    // Members are copied by position up to the script array's
-                                    // length, so a method that returns a shorter array makes the
-                                    // indexing throw IndexOutOfRangeException.
+                                    // Members are copied by position up to the shorter of the
+                                    // script array's length and the returned array's length.
                                     int l = members.Length;
+                                    if (objs[i] is Array returnedArray) l = Math.Min(l, returnedArray.Length);
                                     // return array members
                                     if (l > 0)
                                     {
