@@ -354,7 +354,7 @@ namespace TeltaTro.MelsaNex.Interop
 
         /// <summary>
         /// Stops remote calls into this manager, then disconnects tracked objects that are
-        /// cross-domain proxies. Other objects are only dropped from the table.
+        /// local marshal-by-reference objects. Other objects are only dropped from the table.
         /// </summary>
         private void Disconnect()
         {
@@ -365,7 +365,7 @@ namespace TeltaTro.MelsaNex.Interop
                 {
                     // Fix for MPF-7921, is this causing marshalling to be performed?
                     if (clrObject.Value != null && clrObject.Value is MarshalByRefObject &&
-                        RemotingServices.IsTransparentProxy(clrObject.Value as MarshalByRefObject))
+                        !RemotingServices.IsTransparentProxy(clrObject.Value as MarshalByRefObject))
                         RemotingServices.Disconnect(clrObject.Value as MarshalByRefObject);
                 }
             }
@@ -498,7 +498,7 @@ namespace TeltaTro.MelsaNex.Interop
 
                 if (typeName.Contains("`"))
                 {
-                    var match = Regex.Match(typeName, @"(?<MainType>.+`(?<ParamCount>[0-9]+))\[(?<Types>.*)\]");
+                    var match = Regex.Match(typeName, @"(?<MainType>.+?`(?<ParamCount>[0-9]+))\[(?<Types>.*)\]");
                     // If the pattern does not match, the result is whatever the plain lookup
                     // found.
                     if (match.Success)
@@ -509,7 +509,7 @@ namespace TeltaTro.MelsaNex.Interop
                         var subTypes = match.Groups["Types"].Value;
 
                         // Match the types e.g. [TeltaTro.Mapping.Feature, TeltaTro.Engine], [System.String, System.String]
-                        var matches = Regex.Matches(subTypes, @"\[(?<Type>.*?)\],?");
+                        var matches = Regex.Matches(subTypes, @"\[(?<Type>(?>[^\[\]]+|\[(?<d>)|\](?<-d>))*(?(d)(?!)))\],?");
                         var stringTypes = new List<string>(count);
 
                         foreach (Match m in matches)
@@ -627,12 +627,13 @@ namespace TeltaTro.MelsaNex.Interop
                         throw new MiUserException(methodName, "Only one instance of the custom frame Addin can be created.");
                 }
 
-                // _addInIndex takes the new object's id after every constructor call, whether or
-                // not the class is an add-in.
+                // _addInIndex takes the new object's id only when the constructed class is an
+                // add-in.
                 mInvoker.CreateInstance(classType, args, returnArg);
                 // save a reference to this, so we don't create more than one
                 // Essentially, MiPro owns the singleton, and tells us about it and when we can start creating managed frame addins
-                _addInIndex = (int)returnArg.Data;
+                if (inter != null)
+                    _addInIndex = (int)returnArg.Data;
             }
             else if (string.Compare(methodName, "F_GenAddEventHandler", StringComparison.CurrentCultureIgnoreCase) == 0)
             {
