@@ -80,13 +80,16 @@ namespace TeltaTro.MelsaNex.Base
 			// Items lazily.
 			var sortedItemsList = sortedItems.ToList();
 
+			var target = 0;
 			foreach (var item in sortedItemsList)
 			{
 				// Items are placed in sorted order, one position per step, so the front of the
 				// collection is already sorted before each move. Each Move raises its own
-				// CollectionChanged event. IndexOf compares with Equals and returns the first
-				// match.
-				Move(IndexOf( item), sortedItemsList.IndexOf( item));
+				// CollectionChanged event. The search starts at the current position and
+				// compares with Equals.
+				var source = target;
+				while (!EqualityComparer<T>.Default.Equals(Items[source], item)) source++;
+				Move(source, target++);
 			}
 		}
 	}
