@@ -164,19 +164,10 @@ namespace TeltaTro.MelsaNex.Base
 		{
 			double decimalminutes = ConvertToMintuesWithDecimal(decimalDegrees);
 
-            //Compute the point where rounding must occur.
-            double dAbs1 = Math.Abs(decimalminutes);
-            // The precision here is always 0 or less, so rounding uses a step of 1 or larger.
-            // Example: 30.49 minutes has one digit above the units place, Min(3, 0) = 0, the step
-            // is 10^0 = 1, and the result is 30.
-            int iNumDigits1 = dAbs1 > 0 ? (int)Math.Log10(dAbs1) : 0;
-            int iLimitPrecision = 5;
-            int iPrecision1 = Math.Min(iLimitPrecision - iNumDigits1 - 1, 0);
+			// truncate here
+			decimalminutes = Math.Truncate(decimalminutes);
 
-			// round here
-			decimalminutes = mi_round(decimalminutes, Math.Pow(10, -iPrecision1));
-
-			// Rounding can reach 60 (59.7 rounds to 60), and that is reported as 0 minutes.
+			// A value of 60 is reported as 0 minutes.
 			if ((int)decimalminutes != 60)
 			{
 				return (int)decimalminutes;
@@ -191,7 +182,7 @@ namespace TeltaTro.MelsaNex.Base
 		{
 			var minutes = ConvertToMinutes(decimalDegrees);
 			var decimalMinutes = ConvertToMintuesWithDecimal(decimalDegrees);
-			// Seconds come from the gap between the exact and the rounded minutes. The gap is
+			// Seconds come from the gap between the exact and the whole minutes. The gap is
 			// taken as an absolute value, so the result is never negative.
 			double decimalseconds = Math.Abs(decimalMinutes - minutes) * 60;
 
