@@ -254,7 +254,7 @@ namespace TeltaTro.MelsaNex.Base
 			try
 			{
 				// The file must already exist. A missing file or any read error gives false.
-				using (System.IO.Stream fs = new System.IO.FileStream(path, System.IO.FileMode.Open))
+				using (System.IO.Stream fs = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 				{
 					bSuccess = PrintXps(hdc, fs, smoothImages, printTransparenciesAsPng);
 				}
