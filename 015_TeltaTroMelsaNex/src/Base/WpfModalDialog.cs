@@ -116,7 +116,7 @@ namespace TeltaTro.MelsaNex.Base
 			// until after the dialog was destroyed, another application's window could be
 			// activated instead of the owner.
 			base.OnClosing(e);
-			if (HWND.NULL != _ownerHwnd && _reenable)
+			if (!e.Cancel && HWND.NULL != _ownerHwnd && _reenable)
 				NativeMethods.EnableWindow(_ownerHwnd, true);
 		}
 
