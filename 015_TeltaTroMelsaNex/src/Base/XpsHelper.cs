@@ -22,8 +22,8 @@ namespace TeltaTro.MelsaNex.Base
         /// <returns>The memory stream based on the visual.</returns>
         public static MemoryStream CreateXpsMemoryStream(FrameworkElement element)
         {
-            // Any exception below is swallowed. The caller always gets a stream, which may be
-            // empty or hold a partial package, and cannot tell that the write failed.
+            // Any exception below is caught. The stream is then disposed and null is returned,
+            // so the caller can tell that the write failed.
             MemoryStream xpsMemStream = new MemoryStream();
             XpsDocument xpsDoc;
             try
@@ -46,7 +46,9 @@ namespace TeltaTro.MelsaNex.Base
             }
             catch (Exception)
             {
-                // Failed to load pagePreview element into xps stream. Ignore.
+                // Failed to load pagePreview element into xps stream.
+                xpsMemStream.Dispose();
+                return null;
             }
 
             return xpsMemStream;
@@ -102,7 +104,7 @@ namespace TeltaTro.MelsaNex.Base
             string strXpsFileName = null;
 
             // get memory stream 
-            var xpsMemStream = CreateXpsMemoryStream(element);
+            var xpsMemStream = CreateXpsMemoryStream(element, pt);
 
             if (xpsMemStream != null)
             {
