@@ -327,12 +327,12 @@ namespace TeltaTro.MelsaNex.micm
 
         private bool ValidateRemoteCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors policyErrors)
         {
-            var result = false;
+            var result = policyErrors == SslPolicyErrors.None;
             var hash = certificate.GetCertHashString();
 
             if (hash != null)
             {
-                result = _certificateCache.Contains(hash);
+                result = result || _certificateCache.Contains(hash);
                 if (!result && _cryptUi)
                 {
                     try
