@@ -72,7 +72,7 @@ namespace TeltaTro.MelsaNex.micm
             if (_bytes != null || _postFile != null)
             {
                 webRequest.ContentType = "text/xml";
-                webRequest.ContentLength = _bytes?.Length ?? _postFile.Length;
+                webRequest.ContentLength = _bytes != null ? _bytes.Length : new FileInfo(_postFile).Length;
             }
 
             AuthenticationHandler?.SetAuthentication(webRequest);
