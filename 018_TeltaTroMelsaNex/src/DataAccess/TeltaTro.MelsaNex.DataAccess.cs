@@ -120,7 +120,7 @@ namespace TeltaTro.MelsaNex.DataAccess
                         NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, row);
                         // The grid is notified before the cache, and both receive the same Add
                         // args.
-                        CollectionChanged(this, args);
+                        if (CollectionChanged != null) CollectionChanged(this, args);
                         _rowCache.CollectionChanged(this, args);
                     }
 
@@ -158,13 +158,13 @@ namespace TeltaTro.MelsaNex.DataAccess
                                 {
                                     NotifyCollectionChangedEventArgs arg = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, UiRow, UiRow, _currentRow);
                                     // Notify consumer of the event. 
-                                    CollectionChanged(this, arg);
+                                    if (CollectionChanged != null) CollectionChanged(this, arg);
                                 }
                                 else
                                 {
                                     NotifyCollectionChangedEventArgs arg = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
                                     // Notify consumer of the event. 
-                                    CollectionChanged(this, arg);
+                                    if (CollectionChanged != null) CollectionChanged(this, arg);
                                     _rowCache.CollectionChanged(this, arg);
                                 }
                              
@@ -180,7 +180,7 @@ namespace TeltaTro.MelsaNex.DataAccess
                         else
                         {
                             NotifyCollectionChangedEventArgs arg = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset); ;
-                            CollectionChanged(this, arg);
+                            if (CollectionChanged != null) CollectionChanged(this, arg);
                             _rowCache.CollectionChanged(this, arg);
                         }
                     }
@@ -229,8 +229,8 @@ namespace TeltaTro.MelsaNex.DataAccess
                     catch (ArgumentException)
                     {
                         //The data already exists in the cache. Calling GetValue has probably
-                        //forced a whole page onto the cache. So remove what we fetched
-                        ret = null;
+                        //forced a whole page onto the cache. So return the cached row instead
+                        ret = _rowCache.GetValue(index);
                     }
                 }
                 return ret;
