@@ -179,7 +179,9 @@ namespace TeltaTro.MelsaNex.Interop
         #region Public Methods
 
         /// <summary>
-        /// Add keeps existing cached rows. Replace swaps one cached row in place. Every other
+        /// Add keeps existing cached rows unless rows are inserted at or before a cached row index,
+        /// in which case it clears the cache; an Add without an index is a row appended at the end.
+        /// Replace swaps one cached row in place. Every other
         /// action (Remove, Move, Reset) clears the whole cache, because keys are row indices that
         /// may no longer match.
         /// </summary>
@@ -188,6 +190,15 @@ namespace TeltaTro.MelsaNex.Interop
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
+                    bool shifted = false;
+                    foreach (int key in _cacheMap.Keys)
+                    {
+                        shifted |= e.NewStartingIndex >= 0 && key >= e.NewStartingIndex;
+                    }
+                    if (shifted)
+                    {
+                        CollectionChangedReset();
+                    }
                     break;
 
                 case NotifyCollectionChangedAction.Replace:
@@ -406,6 +417,10 @@ namespace TeltaTro.MelsaNex.Interop
                         _bindingStateObserver.UpdateItem(node.Value.Key, ref node.Value.Value);
                         node = node.Previous;
                     }
+                }
+                else
+                {
+                    node = node.Previous;
                 }
             }
         }
