@@ -85,6 +85,10 @@ namespace TeltaTro.MelsaNex.Interop
                         node = node.Previous;
                     }
                 }
+                else
+                {
+                    node = node.Previous;
+                }
             }
         }
     }
