@@ -181,6 +181,8 @@ namespace MIGIS4Mobile
                                 sType = "Integer";
                             else if (fldi.g4mType == "dateTime")
                                 sType = "DateTime";
+                            else if (fldi.g4mType == "double")
+                                sType = "Float";
                             else
                                 sType = "char(50)";
 
@@ -192,9 +194,9 @@ namespace MIGIS4Mobile
 
                             OpenTable(tabFile, tab, true);
 
-                            // The column is added under G4MName even when GisName was used for the
+                            // The column is added under the same name that was used for the
                             // lookup above.
-                            sCmd = "alter table " + tab + " (add " + fldi.G4MName + " " + sType + ")";
+                            sCmd = "alter table " + tab + " (add " + sName + " " + sType + ")";
                             _teltaTroApp.Do(sCmd);
                         }
                     }
