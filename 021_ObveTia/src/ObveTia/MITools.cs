@@ -293,6 +293,7 @@ namespace ObveTia
 
                         cmd = "Close Table " + val;
                         miWrap.Do(cmd);
+                        break;
                     }
 				}
 
