@@ -161,13 +161,15 @@ namespace ObveTia
 
             if (resp == null) return null;
 
-            StreamReader sr = new StreamReader(resp.GetResponseStream());
-
-            string s = "";
-            string r;
-            while ((r = sr.ReadLine()) != null)
-                s += r + System.Environment.NewLine;
-            return s;
+            using (resp)
+            using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
+            {
+                string s = "";
+                string r;
+                while ((r = sr.ReadLine()) != null)
+                    s += r + System.Environment.NewLine;
+                return s;
+            }
         }
 
 
@@ -462,7 +464,9 @@ namespace ObveTia
                 string src = s;
                 string pars = "0123456789,.-";
 
-                int pos = src.IndexOfAny(pars.ToCharArray());
+                int pos = src.IndexOfAny("0123456789".ToCharArray());
+                while (pos > 0 && pars.IndexOf(src[pos - 1]) >= 0)
+                    pos--;
 
                 if (pos > 0)
                     src = src.Substring(pos);
@@ -512,7 +516,7 @@ namespace ObveTia
 
             // Walks up one parent folder at a time until the path is 5 characters or shorter.
             // Example: "C:\a\b" is checked, then "C:\a".
-            if (path.Length > 5)
+            if (path.Length > 5 && Path.GetDirectoryName(path) != null)
                 return FindFileInPath(Path.GetDirectoryName(path), file);
 
             return "";
