@@ -20,14 +20,14 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         /// </summary>
         public static readonly DependencyProperty ForegroundProperty =
             DependencyProperty.Register("Foreground", typeof(Brush), typeof(HaloEffectControl),
-                new PropertyMetadata(new SolidColorBrush(Colors.Black)));
+                new FrameworkPropertyMetadata(new SolidColorBrush(Colors.Black), FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
         /// The halo pen property
         /// </summary>
         public static readonly DependencyProperty HaloPenProperty =
             DependencyProperty.Register("HaloPen", typeof(Pen), typeof(HaloEffectControl),
-                new PropertyMetadata(null));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
         /// Gets/sets the halo text.
@@ -70,8 +70,8 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             // The callback is registered only on this control's HaloText property, so the sender
             // is always a HaloEffectControl.
             var control = (HaloEffectControl) dependencyObject;
-            // Only HaloText has a change callback. Changes to Foreground or HaloPen show up on the
-            // next render from some other cause.
+            // Only HaloText has a change callback. Foreground and HaloPen are registered with
+            // AffectsRender, so changes to them trigger a re-render as well.
             control?.InvalidateVisual();
         }
 
