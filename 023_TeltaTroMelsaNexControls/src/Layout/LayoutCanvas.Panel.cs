@@ -175,6 +175,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             }
 
             var viewport = new Rect(ScrollOwner.HorizontalOffset, ScrollOwner.VerticalOffset, ScrollOwner.ViewportWidth, ScrollOwner.ViewportHeight);
+            rectangle = visual.TransformToAncestor(this).TransformBounds(rectangle);
             rectangle.Inflate(5, 5);
 
             // An axis scrolls only when the grown rectangle fits inside the viewport on that axis.
@@ -187,7 +188,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                 }
                 else if (rectangle.Right > viewport.Right)
                 {
-                    SetHorizontalOffset(rectangle.Right);
+                    SetHorizontalOffset(rectangle.Right - viewport.Width);
                 }
             }
             if (rectangle.Height < viewport.Height)
@@ -198,7 +199,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                 }
                 else if (rectangle.Bottom > viewport.Bottom)
                 {
-                    SetVerticalOffset(rectangle.Bottom);
+                    SetVerticalOffset(rectangle.Bottom - viewport.Height);
                 }
             }
             return rectangle;
