@@ -99,6 +99,8 @@ namespace TeltaTro.MelsaNex.Controls.Layout
 
 			if (numMenuItems == 0 || numMenuItems < numGridSizes)
 			{
+				GridSizeIndex = currentGridSizeIndex;
+				_echoGridSizeMapBasic = currentEchoValue;
 				return;
 			}
 
