@@ -625,8 +625,8 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         {
             bool rc = false;
             // Arrow keys go to the controller only while a map frame is active, so the map can use
-            // them. CurrentPage must not be null here.
-            if (CurrentPage.HasActiveMapFrame)
+            // them. With no page open, no arrow key is wanted.
+            if (CurrentPage != null && CurrentPage.HasActiveMapFrame)
             {
                 switch (key)
                 {
