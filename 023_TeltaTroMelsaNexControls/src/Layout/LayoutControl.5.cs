@@ -152,13 +152,12 @@ namespace TeltaTro.MelsaNex.Controls.Layout
 
         private void LayoutPagesViewCurrentChanged(object sender, EventArgs e)
         {
-            if (LayoutPages != null && LayoutPagesView != null)
+            if (LayoutPages != null && LayoutPagesView != null && LayoutPages.Count > 0)
             {
                 int index = Math.Max(0, LayoutPagesView.CurrentPosition);
-                // Clamps to Count rather than Count - 1, so an index is in range only while
-                // CurrentPosition stays below the page count; a position of -1 (no current item)
-                // is raised to 0, the first page.
-                index = Math.Min(index, LayoutPages.Count);
+                // Clamps to Count - 1, so a position past the last page selects the last page; a
+                // position of -1 (no current item) is raised to 0, the first page.
+                index = Math.Min(index, LayoutPages.Count - 1);
                 // Returns early when the page's scroll viewer is already shown, so a repeated
                 // CurrentChanged does not re-parent the viewer or redo the layout and adorner work
                 // below.
