@@ -588,13 +588,12 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             // Enable/Disable 'New' menu items
             if (frameType == FrameType.Map)
             {
-                // Controller is used here before the null check further down, so it must already
-                // be set when the menu is refreshed.
-                MenuItemNewMapFrame.IsEnabled = Controller.GetMappableTableCount() > 0;
+                // With no controller attached, the 'New' item is disabled.
+                MenuItemNewMapFrame.IsEnabled = Controller?.GetMappableTableCount() > 0;
             }
             else if (frameType == FrameType.Browser)
             {
-                MenuItemNewBrowserFrame.IsEnabled = Controller.GetBrowseableTableCount() > 0;
+                MenuItemNewBrowserFrame.IsEnabled = Controller?.GetBrowseableTableCount() > 0;
             }
 
             // After the loop this holds the last item checked, not always the marker. If no tagged
