@@ -1305,7 +1305,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             var hasInvisibleItems = false;
             // account for translation of layout canvas when arrange was used
             var visibleExtents = new Size(LayoutCanvas.PageWidth, LayoutCanvas.PageHeight);
-            foreach (DesignerItem designerItem in LayoutCanvas.Children)
+            foreach (var designerItem in LayoutCanvas.Children.OfType<DesignerItem>())
             {
                 if (designerItem.IsVisible)
                 {
@@ -2170,7 +2170,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             var maxIndex = int.MinValue;
             if (LayoutCanvas != null)
             {
-                maxIndex = LayoutCanvas.Children.Count > 0 ? Panel.GetZIndex(GetDesignerItem(0)) : maxIndex;
+                maxIndex = GetDesignerItem(0) != null ? Panel.GetZIndex(GetDesignerItem(0)) : maxIndex;
                 for (var i = 1; i < LayoutCanvas.Children.Count; i++)
                 {
                     var designerItem = GetDesignerItem(i);
@@ -2195,7 +2195,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             var minIndex = int.MaxValue;
             if (LayoutCanvas != null)
             {
-                minIndex = LayoutCanvas.Children.Count > 0 ? Panel.GetZIndex(GetDesignerItem(0)) : minIndex;
+                minIndex = GetDesignerItem(0) != null ? Panel.GetZIndex(GetDesignerItem(0)) : minIndex;
                 for (var i = 1; i < LayoutCanvas.Children.Count; i++)
                 {
                     var designerItem = GetDesignerItem(i);
