@@ -188,11 +188,14 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                             returnCode = true;
                         }
                     }
-                    _updatingInactiveContent = false;
                 }
                 catch (ArgumentNullException)
                 {
                     returnCode = false;
+                }
+                finally
+                {
+                    _updatingInactiveContent = false;
                 }
             }
             return returnCode;
