@@ -428,9 +428,9 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                     if (canUndo && canUndoFrame)
                     {
                         // The delete action is recorded before the frame leaves the page. It is
-                        // built with PageIndex, the current page, not the layoutPageIndex
-                        // argument.
-                        undoRedoAction.Add(new DesignerItemUndoRedoAction(this, item.Item1, PageIndex, DesignerItemUndoRedoAction.UndoAction.Delete, Resource.Layout_Action_RemoveFrames));
+                        // built with the layoutPageIndex argument, the page the frame is removed
+                        // from.
+                        undoRedoAction.Add(new DesignerItemUndoRedoAction(this, item.Item1, layoutPageIndex, DesignerItemUndoRedoAction.UndoAction.Delete, Resource.Layout_Action_RemoveFrames));
                     }
 
                     // Legend frames are removed through the controller rather than the page. They
