@@ -640,7 +640,7 @@ namespace TeltaTro.MelsaNex.Controls
 		/// </summary>
 		public bool TitleFontPropertiesEdited
 		{
-			get { return (_titleFontPropertiesEdited || TitleFontProperties.IsEdited); }
+			get { return (_titleFontPropertiesEdited || TitleFontProperties?.IsEdited == true); }
 			set { _titleFontPropertiesEdited = value; }
 		}
 
@@ -648,7 +648,7 @@ namespace TeltaTro.MelsaNex.Controls
 
 		public bool SubtitleFontPropertiesEdited
 		{
-			get { return (_subtitleFontPropertiesEdited || SubtitleFontProperties.IsEdited); }
+			get { return (_subtitleFontPropertiesEdited || SubtitleFontProperties?.IsEdited == true); }
 			set { _subtitleFontPropertiesEdited = value; }
 		}
 
@@ -656,7 +656,7 @@ namespace TeltaTro.MelsaNex.Controls
 
 		public bool LabelFontPropertiesEdited
 		{
-			get { return (_labelFontPropertiesEdited || LabelFontProperties.IsEdited); }
+			get { return (_labelFontPropertiesEdited || LabelFontProperties?.IsEdited == true); }
 			set { _labelFontPropertiesEdited = value; }
 		}
 
