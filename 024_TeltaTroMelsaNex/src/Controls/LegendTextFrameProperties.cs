@@ -99,7 +99,7 @@ namespace TeltaTro.MelsaNex.Controls
         {
             // Counts as edited when the whole object was replaced or when the object itself
             // reports IsEdited.
-            get { return _titleFontPropertiesEdited || TextFontProperties.IsEdited; }
+            get { return _titleFontPropertiesEdited || (TextFontProperties != null && TextFontProperties.IsEdited); }
             set { _titleFontPropertiesEdited = value; }
         }
 
