@@ -352,8 +352,7 @@ namespace TeltaTro.MelsaNex.Mws
                 return;
             }
             xmlReader.ReadStartElement();
-            // Children other than LineStyle and CalloutTarget are not skipped here, so this loop
-            // depends on only those two appearing.
+            // Children other than LineStyle and CalloutTarget are skipped so the loop moves forward.
             while (xmlReader.IsStartElement())
             {
                 if ("LineStyle".Equals(xmlReader.Name))
@@ -388,6 +387,10 @@ namespace TeltaTro.MelsaNex.Mws
                         // skipped.
                         xmlReader.ReadEndElement();
                     }
+                }
+                else
+                {
+                    xmlReader.Skip();
                 }
             }
             xmlReader.ReadEndElement();
