@@ -76,6 +76,7 @@ namespace TeltaTro.MelsaNex.Mws
         }
       }
 
+      xmlReader.MoveToElement();
       if (xmlReader.IsEmptyElement)   // <Element />
       {
         xmlReader.Skip();
