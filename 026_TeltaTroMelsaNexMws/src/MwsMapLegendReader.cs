@@ -133,12 +133,14 @@ namespace TeltaTro.MelsaNex.Mws
 						}
 						xmlReader.ReadEndElement();
 					}
-					xmlReader.Skip();
+					while (xmlReader.IsStartElement())
+						xmlReader.Skip();
+					xmlReader.ReadEndElement();
 				}
 				else if ("LegendLayout".Equals(xmlReader.Name))
 				{
 					xmlReader.ReadStartElement("LegendLayout", "http://www.teltatro.com/mxp");
-					if ("LegendFrameSpacing".Equals(xmlReader.Name))
+					if (xmlReader.IsStartElement())
 					{
 						while (xmlReader.IsStartElement())
 						{
