@@ -550,9 +550,8 @@ namespace TeltaTro.MelsaNex.Mws
                     rowVisibility[rowInt - 1] = false;
                   }
                 }
-                // Read, not Skip, moves past the override; this advances correctly only for an
-                // empty element.
-                xmlReader.Read();
+                // Skip moves past the whole override, whether empty or with content.
+                xmlReader.Skip();
               }
               else
                 xmlReader.Skip();
