@@ -252,13 +252,16 @@ namespace TeltaTro.MelsaNex.Mws
                 {
                     xmlReader.ReadStartElement();
 
-                    // Non-LabelSource children are never skipped, so this loop depends on the list
-                    // holding only LabelSource elements.
+                    // Non-LabelSource children are skipped, so only LabelSource elements are read.
                     while (xmlReader.IsStartElement())
                     {
                         if ("LabelSource".Equals(xmlReader.Name))
                         {
                             _mLlsList.Add(new MwsLabelSourceReader(xmlReader, _mFlList));
+                        }
+                        else
+                        {
+                            xmlReader.Skip();
                         }
                     }
                     xmlReader.ReadEndElement();
