@@ -106,10 +106,10 @@ namespace TeltaTro.MelsaNex.Mws
       internal const string delimitNumeric = " ";
       /// <summary>
       /// These are .NET custom format strings. "fffffff" writes seven fractional-second digits,
-      /// which is the full resolution of a DateTime tick. "hh" writes the hour as 01 to 12.
+      /// which is the full resolution of a DateTime tick. "HH" writes the hour as 00 to 23.
       /// </summary>
       internal const string dateFormat = @"yyyy-MM-dd";
-      internal const string timeFormat = @"hh:mm:ss.fffffff";
+      internal const string timeFormat = @"HH:mm:ss.fffffff";
       internal const string attrType = "type";
       internal const string attrX = "x";
       internal const string attrY = "y";
@@ -404,11 +404,11 @@ namespace TeltaTro.MelsaNex.Mws
       internal const string tagLatitudeLocation = "LatitudeLabelLocation";
       internal const string tagLongitudeLocation = "LongitudeLabelLocation";
       internal const string valLeftOutside = "leftOutside";
-      internal const string valLeftInside = "leftOutside";
+      internal const string valLeftInside = "leftInside";
       internal const string valRightOutside = "rightOutside";
       internal const string valRightInside = "rightInside";
       internal const string valTopOutside = "topOutside";
-      internal const string valTopInside = "topOutside";
+      internal const string valTopInside = "topInside";
       internal const string valBottomOutside = "bottomOutside";
       internal const string valBottomInside = "bottomInside";
       /// <summary>
@@ -517,7 +517,7 @@ namespace TeltaTro.MelsaNex.Mws
       internal const string valTextEffectGlyphOutline = "glyph-outline";
       internal const string valTextEffectNone = "none";
       internal const string attrHeight = "height";
-      internal const string attrWidth = "height";
+      internal const string attrWidth = "width";
       internal const string attrUnit = "unit";
       internal const string valNonWhite = "nonWhite";
 
