@@ -459,9 +459,8 @@ namespace MiProAddInHelpers
 			if (winId > 0 && frameIndex > 0 && pageIndex > 0)
 			{
 				string EvalCommand = string.Format("LayoutPageItemInfo({0},{1},{2},1)", winId, pageIndex, frameIndex);
-				// This parse uses the current culture, unlike the scale and zoom parses that use
-				// InvariantCulture.
-				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out posX);
+				// This parse uses InvariantCulture, like the scale and zoom parses.
+				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), NumberStyles.Any, CultureInfo.InvariantCulture, out posX);
 			}
 
 			return posX;
@@ -481,7 +480,7 @@ namespace MiProAddInHelpers
 			if (winId > 0 && frameIndex > 0 && pageIndex > 0)
 			{
 				string EvalCommand = string.Format("LayoutPageItemInfo({0},{1},{2}, 2)", winId, pageIndex, frameIndex);
-				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out posY);
+				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), NumberStyles.Any, CultureInfo.InvariantCulture, out posY);
 			}
 			return posY;
 		}
@@ -500,7 +499,7 @@ namespace MiProAddInHelpers
 			if (winId > 0 && frameIndex > 0 && pageIndex > 0)
 			{
 				string EvalCommand = string.Format("LayoutPageItemInfo({0},{1},{2},3)", winId, pageIndex, frameIndex);
-				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out width);
+				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), NumberStyles.Any, CultureInfo.InvariantCulture, out width);
 			}
 
 			return width;
@@ -522,7 +521,7 @@ namespace MiProAddInHelpers
 			if (winId > 0 && frameIndex > 0)
 			{
 				string EvalCommand = string.Format("LayoutPageItemInfo({0},{1},{2},4)", winId, pageIndex, frameIndex);
-				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out height);
+				Double.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), NumberStyles.Any, CultureInfo.InvariantCulture, out height);
 			}
 
 			return height;
