@@ -159,7 +159,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
         public BingCapabilities(string cache, BingTileServerInfo.TileType type)
         {
             if (cache == null) throw new ArgumentNullException("cache");
-            switch (_tileType)
+            switch (type)
             {
                 default:
                     throw new BingMetadataException(Resources.TS_Bing_Metadata_Tile_Type);
@@ -592,7 +592,20 @@ namespace TeltaTro.MelsaNex.MiTileServer
                 // Streams are closed in the finally block so a failed copy still releases the
                 // output file and the connection.
                 if (outputStream != null)
+                {
                     outputStream.Close();
+                    // A partly written file is removed so it is not taken as a current copy.
+                    if (!bSuccessful)
+                    {
+                        try
+                        {
+                            File.Delete(outputFilename);
+                        }
+                        catch (IOException)
+                        {
+                        }
+                    }
+                }
                 if (responseStream != null)
                     responseStream.Close();
                 if (response != null)
