@@ -135,13 +135,13 @@ namespace TeltaTro.MelsaNex.MiTileServer
                 // Every handle in the batch must be signalled before the timeout of RequestTimeout
                 // plus ReadTimeout seconds, converted to milliseconds; with 10 and 20 seconds the
                 // wait is 30000 ms. On timeout, every tile in the batch that still has a request
-                // is marked and aborted, including tiles that had already completed.
+                // and has not yet been signalled is marked and aborted.
                 if (!MtaWaitAllWrapper.WaitAll((_tsInfo.RequestTimeout + _tsInfo.ReadTimeout) * 1000, handles))
                 {
                     for (int wTile = 0; wTile < batchSize; wTile++)
                     {
                         TileDef tileDef = (TileDef)tileDefArray[tileStart + wTile];
-                        if (tileDef != null && tileDef.Request != null)
+                        if (tileDef != null && tileDef.Request != null && !tileDef.Wait.WaitOne(0))
                         {
                             // The exception is set before Abort so that the callback raised by the
                             // abort finds it already in place; a RequestCanceled WebException from
