@@ -544,9 +544,10 @@ namespace TeltaTro.MelsaNex.MiTileServer
                                     this.KvpFeatureInfoResourceForHttpGet = endPointResource.GetAttributeValue(XName.Get("href", "http://www.w3.org/1999/xlink"));
                                     supportedServiceModes.Add(WmtsServiceMode.Kvp);
                                     break;
-                                // For GetFeatureInfo the REST value matched is "REST", whereas for
-                                // GetTile it is "RESTful".
+                                // For GetFeatureInfo both "REST" and "RESTful" are matched, whereas
+                                // for GetTile only "RESTful" is.
                                 case "REST":
+                                case "RESTful":
                                     supportedServiceModes.Add(WmtsServiceMode.Rest);
                                     break;
                             }
