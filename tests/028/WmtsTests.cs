@@ -147,7 +147,7 @@ namespace Tests.TileServer
                 Assert.Equal("feature 7", File.ReadAllText(dir + "fi.txt"));
                 Assert.Equal(WmtsFeatureInfo.EResultType.ResultTextFile, WmtsFeatureInfo.ResultType);
                 Assert.EndsWith("request=getfeatureinfo&version=1.0.0&layer=roads&style=default&format=image/png&tileMatrixSet=g" +
-                                "&tileMatrix=2&TileRow=0&TileCol=1&j=20&i=10&infoFormat=text/plain&time=2019", server.Requests.Last());
+                                "&tileMatrix=2&TileRow=1&TileCol=3&j=20&i=10&infoFormat=text/plain&time=2019", server.Requests.Last());
 
                 format = "text/html";
                 Assert.Throws<WfsCommunicate.WfsExceptionReportException>(() =>

@@ -88,13 +88,16 @@ namespace TeltaTro.MelsaNex.MiTileServer
                 string style = wmtsInfo.Style;
 
                 if (wmtsInfo.TileMatrixSetLinkInfo?.TileMatrixLimits != null && wmtsInfo.TileMatrixSetLinkInfo.TileMatrixLimits.Any() && 
-                    curLevel > wmtsInfo.MinLevel && curLevel < wmtsInfo.MaxLevel)
+                    curLevel >= wmtsInfo.MinLevel && curLevel <= wmtsInfo.MaxLevel)
                 {
-                    // Limits are indexed by curLevel like Matrices, so the two lists must share
-                    // one order and count. Offsets apply only strictly between MinLevel and
-                    // MaxLevel; at either bound the tile row and column are sent without offset.
-                    colOffset = wmtsInfo.TileMatrixSetLinkInfo.TileMatrixLimits.ElementAt(curLevel).MinTileCol;
-                    rowOffset = wmtsInfo.TileMatrixSetLinkInfo.TileMatrixLimits.ElementAt(curLevel).MinTileRow;
+                    // The limits of the level's tile matrix are found by its identifier, as for
+                    // GetTile. Offsets apply from MinLevel to MaxLevel, both bounds included.
+                    var tileMatrixLimits = wmtsInfo.TileMatrixSetLinkInfo.TileMatrixLimits.FirstOrDefault(p => p.TileMatrix == tileMatrix);
+                    if (tileMatrixLimits != null)
+                    {
+                        colOffset = tileMatrixLimits.MinTileCol;
+                        rowOffset = tileMatrixLimits.MinTileRow;
+                    }
                 }
 
                 //This matrixDim(X - row, Y - Column) represents Matrix dimension of a tile
