@@ -874,10 +874,12 @@ namespace TeltaTro.MelsaNex.MiTileServer
                         {
                             WmtsCapabilities.WmtsLayerInfo layerToBeSelected =
                                 _currentServerCapabilities.LayerInfos.FirstOrDefault(p => p.Identifier == TsServerInfo.Layer);
-                            // The saved layer is found by identifier, but the list entry is
-                            // matched on title, because LayerName holds the title whenever the
-                            // title is not blank.
-                            Layer = LayerList.FirstOrDefault(p => p.LayerName == layerToBeSelected?.Title);
+                            // The saved layer is found by identifier, and the list entry is
+                            // matched on title, or on identifier when the title is blank, the
+                            // same way LayerName was built.
+                            Layer = LayerList.FirstOrDefault(p => p.LayerName == (string.IsNullOrWhiteSpace(layerToBeSelected?.Title)
+                                ? layerToBeSelected?.Identifier
+                                : layerToBeSelected.Title));
                         }
                     }
 
@@ -1289,7 +1291,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
             // accept a null collection.
             DimensionsData = null;
             var newCurrentLayerInfos =
-                _currentServerCapabilities?.LayerInfos.FirstOrDefault(p => p.Identifier.Equals(LayerIdentifier));
+                _currentServerCapabilities?.LayerInfos?.FirstOrDefault(p => p.Identifier != null && p.Identifier == LayerIdentifier);
             if (newCurrentLayerInfos != null && newCurrentLayerInfos.DimensionInfos.Any())
             {
                 DimensionsData = new ObservableCollection<Dimension>();
