@@ -1943,7 +1943,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                 // The empty-element flag is read before the member's start tag is consumed.
                 bool isMember = xmlReader.IsEmptyElement;
 
-                // Children that are not polygonMember are not consumed by this loop.
+                // Children that are not polygonMember are skipped as a whole.
                 if (xmlReader.IsStartElement("polygonMember", wfsNamespaces.GmlUri))
                 {
                     xmlReader.ReadStartElement("polygonMember", wfsNamespaces.GmlUri);
@@ -1955,6 +1955,10 @@ namespace TeltaTro.MelsaNex.MiWFS
                         xmlReader.MoveToContent();
                         xmlReader.ReadEndElement();
                     }
+                }
+                else
+                {
+                    xmlReader.Skip();
                 }
 
                 xmlReader.MoveToContent();
@@ -2204,7 +2208,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             }
 
             xmlReader.MoveToContent(); // position the reader onto the <Multigeometry> element
-            xmlReader.ReadStartElement("MultiGeometry", wfsNamespaces.GmlUri);
+            xmlReader.ReadStartElement(xmlReader.LocalName == "GeometryCollection" ? "GeometryCollection" : "MultiGeometry", wfsNamespaces.GmlUri);
             xmlReader.MoveToContent();
 
             int dim = ParseSrsDimension(xmlReader, parentDimension);
