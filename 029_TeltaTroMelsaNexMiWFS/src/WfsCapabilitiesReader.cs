@@ -137,7 +137,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             }
 
             // FileMode.Open means a missing file throws rather than creating one.
-            using (FileStream fStream = new FileStream(fileName, FileMode.Open))
+            using (FileStream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 using (XmlReader reader = XmlReader.Create(fStream))
                 {
