@@ -58,6 +58,8 @@ namespace TeltaTro.MelsaNex.MiWFS
             if (reader.IsEmptyElement)
             {
                 reader.Skip(); // Then there is no data we need to deal with 
+                reader.Close();
+                fStream.Close();
             }
             else
             {
