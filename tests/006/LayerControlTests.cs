@@ -245,5 +245,13 @@ namespace Tests.App006
             rule.Preview(true);
             Assert.Equal(2, lines.LabelProps.Orientation_Type.Value);
         }
+
+        // New gridline spacing for a grid layer of a given map window.
+        [Fact]
+        public void GridlineSpacingReachesTheLayerOfItsMapWindow()
+        {
+            Assert.True(GridlineController.Instance.UpdateGridline(21, 2, 1000, 500, 0, "km", 0, "km", false));
+            Assert.StartsWith("Set Map Window 21 Layer 2 gridline spacing ", LastRun);
+        }
     }
 }
