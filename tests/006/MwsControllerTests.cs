@@ -38,6 +38,13 @@ namespace Tests.App006
                 Assert.Equal("Do Map From Cities Height 5 Units \"in\" Width 10 Units \"in\"", done[1]);
                 Assert.Equal(before, Directory.GetCurrentDirectory());
 
+                // A workspace named by a path relative to the current folder is read as well.
+                CoreDomain.Host.Calls.Clear();
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(folder));
+                Assert.True(new MwsController(Path.Combine(Path.GetFileName(folder), "Cities.mws")).readMwsFileName());
+                Assert.Equal("Do Open Table \"Cities.tab\" as Cities Interactive", CoreDomain.Host.Calls.First().Trim());
+                Directory.SetCurrentDirectory(before);
+
                 // A workspace that cannot be read is reported to MapBasic as error 1368, with the reader's message.
                 CoreDomain.Host.Calls.Clear();
                 Assert.True(new MwsController(Path.Combine(folder, "missing.mws")).readMwsFileName());
@@ -47,6 +54,7 @@ namespace Tests.App006
             }
             finally
             {
+                Directory.SetCurrentDirectory(before);
                 Directory.Delete(folder, true);
             }
         }
