@@ -43,6 +43,26 @@ namespace Tests.App006
         }
 
         [Fact]
+        public void EachLibraryServicePreferenceHasItsOwnOrdinal()
+        {
+            var controller = PreferenceController.GetPreferenceController();
+            var view = ProPrefs.LibService.ViewMetadataOfManagedTable;
+            var open = ProPrefs.LibService.OpenManagedTable;
+            try
+            {
+                ProPrefs.LibService.ViewMetadataOfManagedTable = true;
+                ProPrefs.LibService.OpenManagedTable = false;
+                Assert.Equal(true, controller.GetPreference(62, 5));
+                Assert.Equal(false, controller.GetPreference(62, 6));
+            }
+            finally
+            {
+                ProPrefs.LibService.ViewMetadataOfManagedTable = view;
+                ProPrefs.LibService.OpenManagedTable = open;
+            }
+        }
+
+        [Fact]
         public void WithoutAPreferencesFileTheDefaultsStay()
         {
             var moved = PreferencesFile + ".test";
