@@ -123,6 +123,16 @@ namespace Tests.App006
             {
                 Assert.False(LegendXMLParser.LoadSchema(Path.Combine(Path.GetTempPath(), "no-such-schema.xsd")));
                 Assert.Throws<ApplicationException>(() => new LegendXMLParser());
+                // A schema whose folder is missing fails as well, and leaves no empty schema behind.
+                try
+                {
+                    LegendXMLParser.LoadSchema(Path.Combine("no-such-folder", LegendXMLParser.SchemaFileName));
+                }
+                catch (IOException)
+                {
+                }
+                Assert.False(LegendXMLParser.SchemaLoaded());
+                Assert.Throws<ApplicationException>(() => new LegendXMLParser());
             }
             finally
             {
