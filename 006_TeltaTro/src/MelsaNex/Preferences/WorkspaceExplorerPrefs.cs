@@ -144,11 +144,7 @@ namespace TeltaTro.MelsaNex.Preferences
             set { _windowsHeight = value; }
         }
 
-        /// <summary>
-        /// ConnectionsHeight has the same order number, 8, as WindowsHeight, and number 9 is used
-        /// by no setting in this class.
-        /// </summary>
-        [ProPreferenceAttribute(8)]
+        [ProPreferenceAttribute(9)]
         public string ConnectionsHeight
         {
             get { return _connectionsHeight; }
