@@ -329,9 +329,8 @@ namespace TeltaTro.MelsaNex.Controls.Layout
                 return null;
             }
 
-            // Every child of the canvas must be a DesignerItem. The foreach casts each child, and
-            // a child of any other type throws InvalidCastException.
-            foreach (DesignerItem element in layoutCanvas.Children)
+            // Only the DesignerItem children are searched; a child of any other type is skipped.
+            foreach (var element in layoutCanvas.Children.OfType<DesignerItem>())
             {
                 // The match is by reference on Content, so only the very legend instance passed in
                 // is found.
