@@ -90,8 +90,7 @@ namespace TeltaTro.MelsaNex.Mws
       {
         xmlReader.ReadStartElement();
 
-        // Only the two alignment children are consumed; any other child element is never skipped,
-        // so this loop would not advance past it.
+        // Only the two alignment children are read; any other child element is skipped.
         while (xmlReader.IsStartElement())
         {
           if (xmlReader.IsStartElement("HorizontalAlignment", "http://www.teltatro.com/mxp"))
@@ -118,6 +117,8 @@ namespace TeltaTro.MelsaNex.Mws
               _mVerticalAlignment = "Below";
             }
           }
+          else
+            xmlReader.Skip();
         }
 
         xmlReader.ReadEndElement();
