@@ -137,6 +137,18 @@ namespace Tests.Mws
         }
 
         [Fact]
+        public void MapLegendListingTwoLegendsIsFollowedByTheNextMapLegend()
+        {
+            string xml = Workspace.Replace("</ModifierThemeLegend>",
+                "</ModifierThemeLegend>\n            <ModifierThemeLegend ref=\"t1\"><LegendTitle><Text>Again</Text></LegendTitle></ModifierThemeLegend>")
+                .Replace("</MapLegend>", "</MapLegend>\n        <MapLegend id=\"lg2\"><LegendList><ModifierThemeLegend ref=\"t1\"><LegendTitle><Text>Second</Text></LegendTitle></ModifierThemeLegend></LegendList></MapLegend>");
+
+            string themes = Read(xml)[5];
+            Assert.Contains("Set Legend Layer 2 Display On  Title \"Population\" ", themes);
+            Assert.Contains("Set Legend Layer 2  Title \"Second\" ", themes);
+        }
+
+        [Fact]
         public void EachStyleWritesItsClause()
         {
             string xml = Head + @"
