@@ -178,6 +178,29 @@ namespace Tests.AddInHelpers
         }
 
         [Fact]
+        public void FramePositionAndSizeAreReadWithTheirDecimalPointInAnyCulture()
+        {
+            var host = Start();
+            host.Answers["LayoutPageItemInfo(3,1,2,1)"] = "2.5";
+            host.Answers["LayoutPageItemInfo(3,1,2, 2)"] = "0.75";
+            host.Answers["LayoutPageItemInfo(3,1,2,3)"] = "4.25";
+            host.Answers["LayoutPageItemInfo(3,1,2,4)"] = "1.5";
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(2.5, TeltaTroProAddInUtilities.GetLayoutFrameXPosition(3, 1, 2));
+                Assert.Equal(0.75, TeltaTroProAddInUtilities.GetLayoutFrameYPosition(3, 1, 2));
+                Assert.Equal(4.25, TeltaTroProAddInUtilities.GetLayoutFrameWindowWidth(3, 1, 2));
+                Assert.Equal(1.5, TeltaTroProAddInUtilities.GetLayoutFrameWindowHeight(3, 1, 2));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void SessionUnitsAreNormalisedAndPageZoomIsAFraction()
         {
             var host = Start("cm");
