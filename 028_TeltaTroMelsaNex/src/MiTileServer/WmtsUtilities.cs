@@ -265,6 +265,11 @@ namespace TeltaTro.MelsaNex.MiTileServer
             }
             catch (WfsCommunicate.WfsCommunicateException)
             {
+                // A reply cut off in transfer is removed, so it is not taken as a current cached copy.
+                if (File.Exists(outputFilename))
+                {
+                    File.Delete(outputFilename);
+                }
                 throw;
             }
             catch (Exception)
