@@ -79,7 +79,7 @@ namespace TeltaTro.MelsaNex.MiWFS
         }
 
         public WfsExceptionReport(string fileName)
-            : this(new FileStream(fileName,FileMode.Open),true)
+            : this(new FileStream(fileName,FileMode.Open,FileAccess.Read,FileShare.Read),true)
         {
         }
 
