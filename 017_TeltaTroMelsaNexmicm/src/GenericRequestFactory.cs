@@ -23,7 +23,7 @@ namespace TeltaTro.MelsaNex.micm
                 if (_bytes != null)
                     return new MemoryStream(_bytes);
                 if (_postFile != null)
-                    return new FileStream(_postFile, FileMode.Open);
+                    return new FileStream(_postFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 return null;
             }
