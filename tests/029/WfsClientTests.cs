@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
+using System.Xml;
 using TeltaTro.MelsaNex.MiWFS;
 using Tests.Micm;
 using Xunit;
@@ -133,6 +135,27 @@ namespace Tests.MiWfs
                 var roads = MiWfsClient.GetFeature(file, "app:roads", columns, "http://example.org/app", null, new Version(1, 1, 0)).Cast<Feature>().ToList();
                 Assert.Equal(("Station Road", (object)(short)4), (roads.Single()["name"], roads.Single()["lanes"]));
             }
+        }
+
+        // A geometry element on its own, with the GML namespace declared on it.
+        static XmlReader Gml(string element, string content) =>
+            XmlReader.Create(new StringReader("<gml:" + element + " xmlns:gml=\"http://www.opengis.net/gml\">" + content + "</gml:" + element + ">"));
+
+        [Fact]
+        public void AMultiPolygonWithANameAndANestedGeometryCollectionAreRead()
+        {
+            var cs = Tests.MiGeometry.FakeGeometryEngine.CoordSys;
+            var ns = new WfsNamespaces(new Version(1, 1, 0));
+            const string polygon = "<gml:Polygon><gml:exterior><gml:LinearRing><gml:posList>0 0 0 1 1 1 1 0 0 0</gml:posList></gml:LinearRing></gml:exterior></gml:Polygon>";
+
+            var read = Task.Run(() => GmlReader.ParseMultiPolygon(Gml("MultiPolygon",
+                "<gml:name>fields</gml:name><gml:polygonMember>" + polygon + "</gml:polygonMember>"), cs, 2, ns));
+            Assert.True(read.Wait(10000));
+            Assert.NotNull(read.Result);
+
+            var collection = GmlReader.ParseMultiGeometry(Gml("MultiGeometry",
+                "<gml:geometryMember><gml:GeometryCollection><gml:geometryMember>" + polygon + "</gml:geometryMember></gml:GeometryCollection></gml:geometryMember>"), cs, 2, ns);
+            Assert.NotNull(collection);
         }
     }
 }
