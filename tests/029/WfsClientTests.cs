@@ -72,6 +72,17 @@ namespace Tests.MiWfs
             }
         }
 
+        [Fact]
+        public void ACapabilitiesFileOpenForReadingElsewhereIsRead()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, Data("caps110.xml"));
+            using (File.OpenRead(file))
+            {
+                Assert.Equal(new Version(1, 1, 0), new WfsCapabilitiesReader(file).Version);
+            }
+        }
+
         [Theory]
         [InlineData("exception.xml", 200, "Unknown feature type app:lakes")]
         [InlineData("service_exception.xml", 400, "Could not parse the filter")]
