@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using TeltaTro.MelsaNex.MiTileServer;
 using TeltaTro.MelsaNex.MiWFS;
 using Xunit;
@@ -89,6 +90,12 @@ namespace Tests.TileServer
                     WmtsCapabilities.GetCapabilities(Server(server.Url + "broken"), null, dir, WmtsCapabilities.WmtsOverrideCoordinateOrderSetting.Off));
                 Assert.Contains("layer gone", e.Message);
             }
+
+            // a server offering GetFeatureInfo in RESTful encoding only
+            var restInfo = new WmtsCapabilities { GetFeatureInfoServiceMode = WmtsCapabilities.WmtsServiceMode.Kvp };
+            restInfo.ParseCapabilities(XDocument.Parse(Capabilities("http://127.0.0.1/")
+                .Replace(Op("GetFeatureInfo", Get("http://127.0.0.1/info?", "KVP")), Op("GetFeatureInfo", Get("http://127.0.0.1/rest/", "RESTful")))));
+            Assert.Equal(WmtsCapabilities.WmtsServiceMode.Rest, restInfo.GetFeatureInfoServiceMode);
         }
 
         static WmtsInfo Layer(string url, string dir)
