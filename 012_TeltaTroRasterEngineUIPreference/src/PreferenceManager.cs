@@ -199,7 +199,7 @@ namespace TeltaTro.RasterEngine.UI.Preferences
                 path = GetPreferencesFilePath();
             }
             var xmlSerializer = new XmlSerializer(typeof(Preferences));
-            var readStream = new FileStream(path, FileMode.Open);
+            var readStream = new FileStream(path, FileMode.Open, FileAccess.Read);
             var preferences = (Preferences)(xmlSerializer.Deserialize(readStream));
             readStream.Close();
             return preferences;
