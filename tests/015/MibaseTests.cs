@@ -35,6 +35,14 @@ namespace Tests.Mibase
         }
 
         [Fact]
+        public void MinutesAreTruncatedNotRounded()
+        {
+            // 10.51 degrees = 10 deg 30.6 min = 10 deg 30 min 36 s
+            Assert.Equal(30, UnitConversion.ConvertToMinutes(10.51));
+            Assert.Equal(36, UnitConversion.ConvertToSeconds(10.51, 3, 0));
+        }
+
+        [Fact]
         public void MiRoundRoundsHalvesUp()
         {
             Assert.Equal(3, UnitConversion.mi_round(2.5, 1));
