@@ -94,6 +94,14 @@ namespace Tests.Mibase
         }
 
         [Fact]
+        public void SortableCollectionSortsDuplicates()
+        {
+            var c = new SortableObservableCollection<string>(new List<string> { "b", "a", "b", "a" });
+            c.Sort(x => x, ListSortDirection.Ascending);
+            Assert.Equal(new[] { "a", "a", "b", "b" }, c.ToArray());
+        }
+
+        [Fact]
         public void EnglishFlagLivesInTheProcessEnvironment()
         {
             GlobalEnvironmentVariableProcessor.IsEnglishMiPro(true);
