@@ -30,6 +30,13 @@ namespace Tests.Interop
     public interface ICustomFrameAddIn { }
     public class Frame : ICustomFrameAddIn { }
 
+    public class Segment
+    {
+        public Segment(Vec end) { End = end; }
+        public Segment(string name) { }
+        public Vec End;
+    }
+
     public class DispatchTests
     {
         const string Cls = "Tests.Interop.Calc";
@@ -104,6 +111,29 @@ namespace Tests.Interop
             Assert.Throws<MiUserException>(() => New(m, "Tests.Interop.Frame"));
             m.DestroyObjectInstance(frame);
             New(m, "Tests.Interop.Frame");
+        }
+
+        [Fact]
+        public void ConstructionFindsTheFrameAddInNestedGenericsAndStructConstructors()
+        {
+            // Other objects made before the custom frame add-in do not count as the add-in.
+            var m = new ProAppDomainManager { IsNewUx = true };
+            New(m, Cls);
+            int frame = New(m, "Tests.Interop.Frame");
+            Assert.Equal(frame, m.GetAddInObjectInstanceIndex());
+
+            // A generic argument that is itself generic, over a type of the add-in's assembly.
+            const string dict = "System.Collections.Generic.Dictionary`2[[System.String, mscorlib],[System.Collections.Generic.List`1[[Tests.Interop.Vec, Tests]], mscorlib]]";
+            var dictId = A(MbParamType.This, New(_m, dict));
+            var count = A(MbParamType.Integer, null);
+            _m.CallMethod("Tests", dict, "get_Count", null, count, dictId);
+            Assert.Equal(0, count.Data);
+
+            // A constructor taking a struct matches even when a later constructor does not.
+            var r = A(MbParamType.This, null);
+            var end = new StructArg { Members = new Arg[] { A(MbParamType.Float, 3.0), A(MbParamType.Float, 4.0) } };
+            _m.CallMethod("Tests", "Tests.Interop.Segment", "Ctor_CreateInstance", new Arg[] { end }, r, null);
+            Assert.Equal(4.0, ((Segment)_m.MInvoker._clrObjectList[(int)r.Data]).End.Y);
         }
     }
 }
