@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Threading.Tasks;
 using TeltaTro.MelsaNex.Interop;
 using Xunit;
 
@@ -73,6 +74,30 @@ namespace Tests.BrowserData
 
             cache.CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             Assert.Equal(0, cache.Count);
+        }
+
+        [Fact]
+        public void InsertBeforeCachedRowsDropsThemAndAppendKeepsThem()
+        {
+            var cache = new DataCache<Row>(new Observer());
+            Fill(cache, 3);
+            cache.CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new Row()));
+            Assert.Equal(3, cache.Count);
+
+            cache.CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new Row(), 1));
+            Assert.Null(cache.GetValue(2));
+        }
+
+        [Fact]
+        public async Task RefreshWithoutObserverEnds()
+        {
+            var cache = new DataCache<Row>(null);
+            var live = new LiveDataCache<Row>(null);
+            Fill(cache, 3);
+            Fill(live, 3);
+            var refresh = Task.Run(() => { cache.RefreshAll(); live.Refresh(0, 2, false); });
+            Assert.Same(refresh, await Task.WhenAny(refresh, Task.Delay(5000)));
+            Assert.Equal(3, cache.Count);
         }
 
         [Fact]
