@@ -526,6 +526,7 @@ namespace MIGIS4Mobile
                     }
                     sCmd = "Close Table " + sname;
                     _teltaTroApp.Do(sCmd);
+                    break;
                 }
             }
 
