@@ -509,6 +509,7 @@ namespace MIGIS4Mobile
                         return 1;
                     sCmd = "Close Table " + sTab;
                     _teltaTroApp.Do(sCmd);
+                    break;
                 }
             }
 
