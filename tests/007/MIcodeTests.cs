@@ -122,6 +122,19 @@ namespace Tests.GIS4Mobile
         }
 
         [Fact]
+        public void VerifyAddsAMissingNumberColumnUnderItsGisNameAsFloat()
+        {
+            var file = Table("trees");
+            TreesWithNameAndShortG4MID(file);
+            var fields = new List<myField> { new myField("CROWN_WIDTH", DbType.Double, 0) { G4MName = "WIDTH", g4mType = "double" } };
+
+            using (new MessageBoxes(System.Windows.Forms.DialogResult.OK))
+                MIcode.VerifyFeature(file, fields, 0);
+
+            Assert.Contains("alter table trees (add CROWN_WIDTH Float)", _host.Done);
+        }
+
+        [Fact]
         public void VerifyStopsAtTheFirstHostError()
         {
             var file = Table("trees");
