@@ -17,6 +17,13 @@ namespace Tests.ObveTia
         }
 
         [Fact]
+        public void DateTimeStampsTellMorningFromEvening()
+        {
+            Assert.Equal("20090422081541000", MITools.GetDateValueForFieldType("38", 0, new DateTime(2009, 4, 22, 8, 15, 41)));
+            Assert.Equal("20090422201541000", MITools.GetDateValueForFieldType("38", 0, new DateTime(2009, 4, 22, 20, 15, 41)));
+        }
+
+        [Fact]
         public void GonBearingsAndDegreesConvertBothWaysWithinTheirRange()
         {
             Assert.Equal(90, Tools.grad2deg(100), 9);
@@ -42,6 +49,12 @@ namespace Tests.ObveTia
             Assert.Equal(-3.25, Tools.MyParse("height -3.25"));
             Assert.Equal(0, Tools.MyParse(""));
             Assert.Equal(0, Tools.MyParse("none"));
+        }
+
+        [Fact]
+        public void ParseSkipsAPeriodBeforeTheNumber()
+        {
+            Assert.Equal(12.5, Tools.MyParse("ca. 12,5 m"));
         }
 
         [Fact]
