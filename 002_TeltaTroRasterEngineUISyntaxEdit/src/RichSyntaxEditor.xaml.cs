@@ -345,6 +345,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                                   exprRTB.Document.ContentEnd;
             int indexInText = new TextRange(exprRTB.Document.ContentStart, pointer).Text.Length;
             var prevPointer = pointer;
+            LogicalDirection? lastDirection = null;
             while (indexInText != caretPos)
             {
                 prevPointer = pointer;
@@ -353,6 +354,9 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                 {
                     direction = LogicalDirection.Backward;
                 }
+                // A change of direction means caretPos lies inside a multi-character break.
+                if (lastDirection.HasValue && lastDirection.Value != direction) break;
+                lastDirection = direction;
 
                 pointer = pointer.GetNextInsertionPosition(direction);
                 if (pointer == null)
