@@ -130,7 +130,7 @@ namespace TeltaTro.MelsaNex.MiGeometry
                 {
                     // If the incoming nodes belong to a hole and nodes were added to the external ring, load the hole(s)
                     int holeCount = 0;
-                    for (int i = resultIndex; i <= lastHoleIndex; i++)
+                    for (int i = resultIndex; i <= lastHoleIndex && bSuccess; i++)
                     {
                         IGeoObject holeObj = rings[i].GetInternal();
                         if (holeObj == null)
