@@ -221,7 +221,7 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             }
 
             // Add all other raster format supported
-            fileFormatType2 = fileFormatType1 + "|" + fileFormatExtensions;
+            fileFormatType2 = fileFormatExtensions != string.Empty ? fileFormatType1 + "|" + fileFormatExtensions : fileFormatType1;
 
             // Add the teltatro table extension.
             fileFormatType2 = fileFormatType2 + "|" + "TeltaTro Table (*.tab)|*.tab";
