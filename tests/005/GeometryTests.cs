@@ -66,6 +66,28 @@ namespace Tests.MiGeometry
         }
 
         [Fact]
+        public void MultiPolygonSkipsHolesWithoutAnEngineObject()
+        {
+            // A ring whose engine object could not be made has none.
+            Ring NoObject(Ring r)
+            {
+                typeof(Geometry).GetMethod("SetInvalid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(r, null);
+                return r;
+            }
+            var rings = new[]
+            {
+                new Ring(Cs, CurveSegmentType.Linear, Square(0, 0, 10), false),
+                NoObject(new Ring(Cs, CurveSegmentType.Linear, Square(5, 5, 1), true)),
+                new Ring(Cs, CurveSegmentType.Linear, Square(1, 1, 1), true),
+                NoObject(new Ring(Cs, CurveSegmentType.Linear, Square(6, 6, 1), true)),
+                new Ring(Cs, CurveSegmentType.Linear, Square(3, 3, 1), true),
+                new Ring(Cs, CurveSegmentType.Linear, Square(20, 20, 2), false),
+            };
+            var obj = Internal(new MultiPolygon(Cs, rings));
+            Assert.Equal(new[] { 0, 100, 300, 2000 }, obj.Polys.Select(p => p[0].X));
+        }
+
+        [Fact]
         public void CurvesAndCollectionsCopyTheirPartsInOrder()
         {
             var a = new LineString(Cs, new[] { new DPoint(0, 0), new DPoint(1, 1) });
