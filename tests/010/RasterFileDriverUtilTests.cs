@@ -42,6 +42,17 @@ namespace Tests.RasterHelpers
                 entries.Skip(1).Take(entries.Count - 2).Select(e => e[0]).OrderBy(n => n));
         }
 
+        [Fact]
+        public void ReadFilterWithNoMatchingDriverPairsEachLabelWithAPattern()
+        {
+            RasterFileDriverUtil.GetAllReadFormatsDrivers(new List<RasterFieldType>(), out var filter);
+
+            var entries = Entries(filter);
+            Assert.Equal(new[] { "All Raster Formats ()", "" }, entries.First());
+            Assert.Equal(new[] { "TeltaTro Table (*.tab)", "*.tab" }, entries.Last());
+            Assert.Equal(2, entries.Count);
+        }
+
         // The filter index the user picks selects the driver at the same index.
         [Fact]
         public void WriteFilterEntriesFollowTheDriversReturned()
