@@ -84,6 +84,33 @@ namespace Tests.RasterOM
         }
 
         [Fact]
+        public void MapWindowLayersFollowTheHostFromEmptyToAfterARemove()
+        {
+            var host = FakeRasterHost.Install();
+            foreach (var alias in new[] { "Roads", "Rivers", "Lakes" })
+                new TableUtility().AddNewTable(alias);
+            host["MapperInfo(7,9)"] = "0";
+
+            var map = new MiWindow(new FakeWindow { WindowId = 7, WindowType = WindowType.Mapper });
+            Assert.Empty(map.AssociatedLayers);
+            Assert.Equal("", map.WindowDocumentName);
+            MiUtility.Instance.AddWindow(map);
+
+            host["MapperInfo(7,9)"] = "3";
+            host["LayerInfo(7,1,1)"] = "Roads";
+            host["LayerInfo(7,2,1)"] = "Rivers";
+            host["LayerInfo(7,3,1)"] = "Lakes";
+            new MapperUtility().UpdateMapperWindowForLayerAdd(7);
+            // The host removes layer 1; the others move up.
+            host["MapperInfo(7,9)"] = "2";
+            host["LayerInfo(7,1,1)"] = "Rivers";
+            host["LayerInfo(7,2,1)"] = "Lakes";
+            new MapperUtility().UpdateMapperWindowForLayerRemove(7, 1);
+
+            Assert.Equal(new[] { "1:Rivers", "2:Lakes" }, map.AssociatedLayers.Select(l => l.LayerNumber + ":" + l.LayerName));
+        }
+
+        [Fact]
         public void TableReadsItsInfoColumnsExtentsAndCoordSysFromTheHost()
         {
             var host = FakeRasterHost.Install();
