@@ -32,7 +32,7 @@ internal partial class Module1
             bool show;
             // Any ID other than -1 wins and names the pad by its decimal text, e.g. 12 becomes
             // "12". Only -1 falls back to ButtonPadName, and a null name then fails with 0.
-            if (nID != (short)-1)
+            if (nID != -1)
                 buttonPadName = nID.ToString();
             else if (ButtonPadName == null)
                 return 0;
@@ -55,7 +55,7 @@ internal partial class Module1
         {
             string buttonPadName;
 
-            if (nID != (short)-1)
+            if (nID != -1)
             {
                 buttonPadName = nID.ToString();
             }
@@ -76,7 +76,7 @@ internal partial class Module1
         if (ti != null && ti.TeltaTroExtensibility != null)
         {
             string buttonPadName;
-            if (nID != (short)-1)
+            if (nID != -1)
                 buttonPadName = nID.ToString();
             else if (ButtonPadName == null)
                 return 0;
@@ -99,7 +99,7 @@ internal partial class Module1
         if (ti != null && ti.TeltaTroExtensibility != null)
         {
             string buttonPadName;
-            if (nID != (short)-1)
+            if (nID != -1)
                 buttonPadName = nID.ToString();
             else if (ButtonPadName == null)
                 return 0;
@@ -120,7 +120,7 @@ internal partial class Module1
             string buttonPadName;
             var passport = (UIntPtr)hCurProgram;
 
-            if (*pdwPadID != (int)-1)
+            if (*pdwPadID != -1)
                 buttonPadName = pdwPadID->ToString();
             else if (ButtonPadName == null)
                 return 0;

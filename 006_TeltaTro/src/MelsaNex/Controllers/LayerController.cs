@@ -251,10 +251,10 @@ namespace TeltaTro.MelsaNex.Controllers
       if (InteropUtility.GetWindowType(winID) != 1L)
       {
         winID = InteropUtility.GetActiveMapWindow(1);
-        InteropUtility.EnableMenu(2510, (short)0);
+        InteropUtility.EnableMenu(2510, 0);
       }
       else
-        InteropUtility.EnableMenu(2510, (short)1);
+        InteropUtility.EnableMenu(2510, 1);
 
       // Label priority needs at least two table or thematic layers in the map.
       InteropUtility.EnableMenu(2522, (short)((this.DoesMapSupportPriority(winID) == true) ? 1 : 0));

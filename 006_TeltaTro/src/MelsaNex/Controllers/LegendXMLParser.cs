@@ -49,15 +49,14 @@ namespace TeltaTro.MelsaNex.Controllers
             m_bValid = false;
             m_readerSettings = null;
             m_stringReader = null;
-            m_rasterLegendType = (RASTERLEGEND_TYPE) RASTERLEGEND_TYPE.RG_UNKNOWN;
+            m_rasterLegendType = RASTERLEGEND_TYPE.RG_UNKNOWN;
 
             // LoadXmlSettings fails when no schema set has been loaded, so a parser cannot exist
             // without schema validation.
             if (!LoadXmlSettings())
                 throw new System.ApplicationException("Unable to load XmlReaderSettings.");
 
-            List<LegendItem> tmpVector = new List<LegendItem>();
-            m_resultsCache = tmpVector;
+            m_resultsCache = new List<LegendItem>();
             if (m_resultsCache == null)
                 throw new System.ApplicationException("Unable to create internal cache.");
         }

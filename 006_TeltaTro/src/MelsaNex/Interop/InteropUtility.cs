@@ -187,7 +187,7 @@ namespace TeltaTro.MelsaNex.Interop
 		public static bool IsValidDocumentWindowId(long winId)
 		{
 			// A window id of zero means no window; any other value counts as valid.
-			return (sbyte)((winId != 0L) ? 1 : 0) != 0;
+			return ((winId != 0L) ? 1 : 0) != 0;
 		}
 
 		public static IntPtr StringToHGlobal(string str)
@@ -261,13 +261,13 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool CheckEsc()
 		{
-			return (sbyte)((Module1.CheckEsc() != 0) ? 1 : 0) != 0;
+			return ((Module1.CheckEsc() != 0) ? 1 : 0) != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool CheckEsc4Update([MarshalAs(UnmanagedType.U1)] bool bReset)
 		{
-			return (sbyte)((Module1.CheckEsc4Update((short)(bReset ? 1 : 0)) != 0) ? 1 : 0) != 0;
+			return ((Module1.CheckEsc4Update((short)(bReset ? 1 : 0)) != 0) ? 1 : 0) != 0;
 		}
 
 		public static void ShowWaitCursor()
@@ -424,7 +424,7 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsBaseTableClosing(ulong hBaseTable)
 		{
-			return (sbyte)((Module1.BaseTableIsClosing(hBaseTable) != 0 || Module1.bInteractiveTableClose != 0) ? 1 : 0) != 0;
+			return ((Module1.BaseTableIsClosing(hBaseTable) != 0 || Module1.bInteractiveTableClose != 0) ? 1 : 0) != 0;
 		}
 
 		public unsafe static IntPtr ObtainDialogOwner(e_win_type wtype)
@@ -512,13 +512,13 @@ namespace TeltaTro.MelsaNex.Interop
 				Module1.ChangeMenuText(203, Module1.strres(2142));
 				Module1.ChangeMenuText(204, Module1.strres(2144));
 				bool flag2 = ApplicationCommands.Cut.CanExecute(null, inputElement);
-				Module1.EnableMenu(202, (short)((sbyte)(flag2 ? 1 : 0)));
+				Module1.EnableMenu(202, (short)(flag2 ? 1 : 0));
 				bool flag3 = ApplicationCommands.Copy.CanExecute(null, inputElement);
-				Module1.EnableMenu(203, (short)((sbyte)(flag3 ? 1 : 0)));
+				Module1.EnableMenu(203, (short)(flag3 ? 1 : 0));
 				bool flag4 = ApplicationCommands.Paste.CanExecute(null, inputElement);
-				Module1.EnableMenu(204, (short)((sbyte)(flag4 ? 1 : 0)));
+				Module1.EnableMenu(204, (short)(flag4 ? 1 : 0));
 				bool flag5 = ApplicationCommands.Delete.CanExecute(null, inputElement);
-				Module1.EnableMenu(205, (short)((sbyte)(flag5 ? 1 : 0)));
+				Module1.EnableMenu(205, (short)(flag5 ? 1 : 0));
 				bool flag6 = ApplicationCommands.Undo.CanExecute(null, inputElement);
 				bool flag7 = ApplicationCommands.Redo.CanExecute(null, inputElement);
 				// Item 201 serves as both Undo and Redo. Its checked state picks the mode, and
@@ -750,7 +750,7 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsDrawingSomething()
 		{
-			return (sbyte)((Module1.IsDrawingPoly() == 0 && Module1.IsDrawingRuler() == 0) ? 0 : 1) != 0;
+			return ((Module1.IsDrawingPoly() == 0 && Module1.IsDrawingRuler() == 0) ? 0 : 1) != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
