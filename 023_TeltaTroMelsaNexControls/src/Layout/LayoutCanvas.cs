@@ -366,7 +366,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             var isAltDown = (Keyboard.Modifiers & ModifierKeys.Alt) > 0;
 
             //We need to unselect the frames in the layout view as soon as we click on the mouse.
-            //Ref: Issue7335 - Text frame does not get selected as soon as we do a single mouse click over it.
+            //Otherwise a text frame does not get selected as soon as we do a single mouse click over it.
             if (designerItem != null && designerItem.IsDragDisabled == false)
             {
                 if ((!IsZoomMode && !IsPanMode) || isAltDown)

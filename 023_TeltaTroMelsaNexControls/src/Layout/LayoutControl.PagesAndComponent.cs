@@ -354,7 +354,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             // LayoutPagesViewOnRemove is about to set as the selected item in the case of the delete.  But
             // this code fires while the item is still in the list, minimizing the delete
             // delay caused by the extra screen update.  Also, setting the selection in the marked
-            // code in LayoutPagesViewOnRemove would cause the window flicker seen in defect 4696.
+            // code in LayoutPagesViewOnRemove would make the window flicker.
             if ((PageThumbnails.SelectedItem == null) && e.RemovedItems != null && e.RemovedItems.Count > 0)
             {
                 object firstItem = e.RemovedItems[0];
