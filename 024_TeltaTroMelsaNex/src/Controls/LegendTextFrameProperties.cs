@@ -20,7 +20,7 @@ namespace TeltaTro.MelsaNex.Controls
 
         private string _frameText;
         private IFontProperties _textFontProperties;
-        private bool _titleFontPropertiesEdited;
+        private bool _textFontPropertiesEdited;
 
         public ILegendTextFramePropertiesController Controller { get; set; }
 
@@ -99,8 +99,8 @@ namespace TeltaTro.MelsaNex.Controls
         {
             // Counts as edited when the whole object was replaced or when the object itself
             // reports IsEdited.
-            get { return _titleFontPropertiesEdited || (TextFontProperties != null && TextFontProperties.IsEdited); }
-            set { _titleFontPropertiesEdited = value; }
+            get { return _textFontPropertiesEdited || (TextFontProperties != null && TextFontProperties.IsEdited); }
+            set { _textFontPropertiesEdited = value; }
         }
 
        
