@@ -866,8 +866,8 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             {
                 // The default is the preset nearest to 25 WPF pixels in the current unit, returned
                 // in inches. At 96 pixels per inch, 25 pixels is about 0.26 inch.
-                int clossestGridIndex = GridSizeHelper.GetClosestGridSizeIndex(25, GridUnit);
-                return WpfHelper.WpfPixelsToInches(GridSizeHelper.GetGridSize(GridUnit, clossestGridIndex));
+                int closestGridIndex = GridSizeHelper.GetClosestGridSizeIndex(_initialGridSize, GridUnit);
+                return WpfHelper.WpfPixelsToInches(GridSizeHelper.GetGridSize(GridUnit, closestGridIndex));
             }
         }
 
