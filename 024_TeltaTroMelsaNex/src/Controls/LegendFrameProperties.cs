@@ -137,14 +137,14 @@ namespace TeltaTro.MelsaNex.Controls
 			IFontProperties fontProperties = null;
 			bool okay;
 		    if (textObjectType == TextObjectType.Title)
-		        okay = legendControl.GetTitleFont(out fontName, out fontSizePoints, out isBold, out isItalic, out fontColor);
+		        okay = legendControl.GetTitleFont(out fontName, out fontSizePoints, out isItalic, out isBold, out fontColor);
 		    else if (textObjectType == TextObjectType.Subtitle)
-		        okay = legendControl.GetSubtitleFont(out fontName, out fontSizePoints, out isBold, out isItalic, out fontColor);
+		        okay = legendControl.GetSubtitleFont(out fontName, out fontSizePoints, out isItalic, out isBold, out fontColor);
 		    else
-		        okay = legendControl.GetRowsFont(out fontName, out fontSizePoints, out isBold, out isItalic, out fontColor);
+		        okay = legendControl.GetRowsFont(out fontName, out fontSizePoints, out isItalic, out isBold, out fontColor);
 
 		    if (okay)
-				fontProperties = new FontProperties(fontName, fontSizePoints, isBold, isItalic, fontColor);
+				fontProperties = new FontProperties(fontName, fontSizePoints, isItalic, isBold, fontColor);
 			return fontProperties;
 		}
 
