@@ -44,8 +44,8 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
         /// </summary>
         public virtual bool DisplayFeed()
         {
-            bool throwAway1, displayedFeed;
-            throwAway1 = displayedFeed = false;
+            bool skipFeed, displayedFeed;
+            skipFeed = displayedFeed = false;
 
             try
             {
@@ -58,16 +58,16 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
                     {
                         if (!_showNotification)
                         {
-                            throwAway1 = true;
+                            skipFeed = true;
                         }
-                        if (!throwAway1)
+                        if (!skipFeed)
                         {
                             // Days counts whole days only. Example: with a frequency of 1, a check
                             // made 23 hours ago still waits.
                             if ((DateTime.Now.Subtract(_lastCheck).Days < _checkFrequency) || //please wait for _frequency to check new version
                                 (DateTime.Now.Subtract(_lastAttemptedButFailed).Days < Settings.Default.MinDelayAfterFailedCheck)) //please wait for failed attempt retry
                             {
-                                throwAway1 = true;
+                                skipFeed = true;
                             }
                         }
                     }
@@ -75,7 +75,7 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
 
                 checkResults();
 
-                if (!throwAway1)
+                if (!skipFeed)
                 {
                     setupRSS(_rssUrl);
 
@@ -88,13 +88,13 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
                         {
                             if ((_rssFeed.Items == null) || (_rssFeed.Items.Count == 0))
                             {
-                                throwAway1 = true;
+                                skipFeed = true;
                             }
                         }
                     }
                     checkData();
 
-                    if (!throwAway1)
+                    if (!skipFeed)
                     {
                         // This counts as a successful check even when nothing new is found, so the
                         // frequency wait starts again.
