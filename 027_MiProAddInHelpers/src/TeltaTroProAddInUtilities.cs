@@ -280,7 +280,7 @@ namespace MiProAddInHelpers
 		public static int GetMapWindowIdFromFrame(int winId, int frameIndex)
 		{
 			// winId = 0 is valid if only one page exists in the layout.
-			int addInTeltaTroProID = 0;
+			int mapWinId = 0;
 
 			if (winId > 0 && frameIndex > 0)
 			{
@@ -290,10 +290,10 @@ namespace MiProAddInHelpers
 				{
 					string EvalCommand = string.Format("LayoutItemInfo({0},{1},5)", winId, frameIndex);
 
-					Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out addInTeltaTroProID);
+					Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out mapWinId);
 				}
 
-				return addInTeltaTroProID;
+				return mapWinId;
 			}
 
 			return 0;
@@ -701,7 +701,7 @@ namespace MiProAddInHelpers
 			var evalMapScale = 0.0;
 			var mapWndDistanceUnits = "";
 			var mapName = "";
-			var teltaTro = new LayoutMapFrameInfo();
+			var mapFrameInfo = new LayoutMapFrameInfo();
 
 			if (mapWinId > 0)
 			{
@@ -735,7 +735,7 @@ namespace MiProAddInHelpers
 					TeltaTroApplication.RunMapBasicCommand(EvalCommand, false);
 				}
 
-				teltaTro = new LayoutMapFrameInfo
+				mapFrameInfo = new LayoutMapFrameInfo
 				{
 					MapWindowName = mapName,
 					MapWindowID = mapWinId,
@@ -743,7 +743,7 @@ namespace MiProAddInHelpers
 					MapScale = evalMapScale,
 				};
 			}
-			return teltaTro;
+			return mapFrameInfo;
 		}
 
 		/// <summary>
