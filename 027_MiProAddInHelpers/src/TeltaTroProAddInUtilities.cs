@@ -716,7 +716,7 @@ namespace MiProAddInHelpers
 					string currentMapDistanceUnits = TeltaTroProAddInUtilities.GetCurrentDistanceUnits();
 
 					// MapperInfo scale is reported in the session distance units. This switches
-					// them to the map's own units for the scale read, then restores them at 698.
+					// them to the map's own units for the scale read, then restores them after it.
 					// If anything throws in between, the session units stay changed.
 					EvalCommand = string.Format("Set Distance Units \"{0}\"", mapWndDistanceUnits);
 					TeltaTroApplication.RunMapBasicCommand(EvalCommand, false);
