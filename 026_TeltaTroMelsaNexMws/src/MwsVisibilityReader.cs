@@ -501,16 +501,16 @@ namespace TeltaTro.MelsaNex.Mws
                             // This is where there are 2 lists and we zip them up together.... yuck!
                             var tempList = new List<MwsAbstractThemeLayerReader>();
                             // And join them together to compensate all mess into a single list. 
-                            foreach (MwsFeatureLayerReader tmpfl in _mFlList)
+                            foreach (MwsFeatureLayerReader featureLayer in _mFlList)
                             {
-                                foreach (MwsAbstractThemeLayerReader xtmpfl in tmpfl._mFeatureThemeList)
+                                foreach (MwsAbstractThemeLayerReader theme in featureLayer._mFeatureThemeList)
                                 {
-                                    tempList.Add(xtmpfl);
+                                    tempList.Add(theme);
                                 }
                             }
-                            foreach (MwsObjectThemeLayerReader xtmpfl in _mObjectThemeList)
+                            foreach (MwsObjectThemeLayerReader objectTheme in _mObjectThemeList)
                             {
-                                tempList.Add(xtmpfl);
+                                tempList.Add(objectTheme);
                             }
                             _mlegendsList.Add(new MwsMapLegendReader(xmlReader, tempList));
                         }
@@ -688,11 +688,11 @@ namespace TeltaTro.MelsaNex.Mws
             // Assigns IDs to layers. IDs are needed for applying style changes.
             foreach (var fl in _mFlList)
             {
-                int aktid = fl._layerId;
+                int layerId = fl._layerId;
                 for (int j = fl._mFeatureThemeList.Count - 1; j >= 0; j--)
                 {
-                    aktid--;
-                    fl._mFeatureThemeList[j]._layerId = aktid;
+                    layerId--;
+                    fl._mFeatureThemeList[j]._layerId = layerId;
                 }
             }
         }
@@ -876,13 +876,13 @@ namespace TeltaTro.MelsaNex.Mws
                                                     {
                                                         // Split the window of j out of the i display window:
                                                         // Build a copy of i first:
-                                                        var temp = new MwsLabelSourceReader(_mAllLabelSources[i]);
-                                                        if (temp._visibility != null)
+                                                        var upperPart = new MwsLabelSourceReader(_mAllLabelSources[i]);
+                                                        if (upperPart._visibility != null)
                                                         {
-                                                            temp._visibility._minRange = _mAllLabelSources[j]._visibility._maxRange;
-                                                            temp._visibility._maxRange = _mAllLabelSources[i]._visibility._maxRange;
+                                                            upperPart._visibility._minRange = _mAllLabelSources[j]._visibility._maxRange;
+                                                            upperPart._visibility._maxRange = _mAllLabelSources[i]._visibility._maxRange;
                                                         }
-                                                        _mAllLabelSources.Insert(i + 1, temp);
+                                                        _mAllLabelSources.Insert(i + 1, upperPart);
                                                     }
                                                     else if (tempMaxRange > -1.0d)
                                                     {
