@@ -111,7 +111,7 @@ namespace TeltaTro.MelsaNex.Mws
     {
       // Legend flag for the all-others row. It stays false unless a LegendRowOverride is present
       // there, and then follows its visible attribute.
-      var dOverride = false;
+      var allOthersRowVisible = false;
       ReadAttributes(xmlReader);
       // Required children (RangeValueExpression, RangeThemeBinSet) are read directly, so XML
       // without them throws XmlException. Optional children are tested first.
@@ -175,10 +175,10 @@ namespace TeltaTro.MelsaNex.Mws
 
         if (xmlReader.IsStartElement() && "LegendRowOverride".Equals(xmlReader.Name))
         {
-          dOverride = true;
-          var vizible = xmlReader.GetAttribute("visible");
-          if (vizible != null)
-            dOverride = (vizible.Trim().ToLower().Equals("true"));
+          allOthersRowVisible = true;
+          var visible = xmlReader.GetAttribute("visible");
+          if (visible != null)
+            allOthersRowVisible = (visible.Trim().ToLower().Equals("true"));
 
           xmlReader.Skip();
         }
@@ -187,7 +187,7 @@ namespace TeltaTro.MelsaNex.Mws
 
       // Inserted at the front after the bins have added theirs, so the all-others row comes first.
       // Bin flags [true, false] with a hidden all-others row give [false, true, false].
-      _mLegendRowOverrideList.Insert(0, dOverride);
+      _mLegendRowOverrideList.Insert(0, allOthersRowVisible);
 
       xmlReader.ReadEndElement();
 
