@@ -77,7 +77,7 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
 
             // Places the popup at the owner window's bottom right, inset 6 px horizontally and 8
             // px vertically. Example: with rect.right 1920 and Width 300, X is 1614.
-            Location = new Point((int)(rect.right - Width - _widthAdjust), (int)(rect.bottom - Height - _heightAdjust));
+            Location = new Point(rect.right - Width - _widthAdjust, rect.bottom - Height - _heightAdjust);
 
             // Content is filled in after placement and before Show, so it is already set when the
             // popup appears.
