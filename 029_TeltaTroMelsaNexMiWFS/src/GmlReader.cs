@@ -1298,7 +1298,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             {
                 // IsEmptyElement is read before the member's start tag is consumed, because an
                 // empty element such as <lineStringMember/> has no end tag to read afterwards.
-                bool isMember = xmlReader.IsEmptyElement;
+                bool isEmpty = xmlReader.IsEmptyElement;
 
                 // Children that are not lineStringMember are skipped without setting contentRead.
                 if (!xmlReader.IsStartElement("lineStringMember", wfsNamespaces.GmlUri))
@@ -1320,7 +1320,7 @@ namespace TeltaTro.MelsaNex.MiWFS
 
                 // The end tag of lineStringMember is read only when the member was not written as
                 // an empty element.
-                if (!isMember)
+                if (!isEmpty)
                 {
                     xmlReader.MoveToContent();
                     xmlReader.ReadEndElement();
@@ -1465,7 +1465,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             {
                 // The empty-element flag must be read before ReadStartElement, because an empty
                 // curveMember has no end tag.
-                bool isMember = xmlReader.IsEmptyElement;
+                bool isEmpty = xmlReader.IsEmptyElement;
 
                 xmlReader.ReadStartElement("curveMember", wfsNamespaces.GmlUri);
                 xmlReader.MoveToContent();
@@ -1478,7 +1478,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                     ParseCurve(xmlReader, curveList, csys, parentDimension, wfsNamespaces);
                 }
 
-                if (!isMember)
+                if (!isEmpty)
                 {
                     xmlReader.MoveToContent();
                     xmlReader.ReadEndElement();
@@ -1529,7 +1529,7 @@ namespace TeltaTro.MelsaNex.MiWFS
 
             while (xmlReader.LocalName.Equals("curveMember"))
             {
-                bool isMember = xmlReader.IsEmptyElement;
+                bool isEmpty = xmlReader.IsEmptyElement;
 
                 xmlReader.ReadStartElement("curveMember", wfsNamespaces.GmlUri);
                 xmlReader.MoveToContent();
@@ -1554,7 +1554,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                     ParseCompositeCurve(xmlReader, segmentList, csys, dim, wfsNamespaces);
                 }
 
-                if (!isMember)
+                if (!isEmpty)
                 {
                     xmlReader.MoveToContent();
                     xmlReader.ReadEndElement();
@@ -1634,7 +1634,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             int depth = xmlReader.Depth;
             // The empty-element flag is read before the start tag is consumed, because <Polygon/>
             // has no end tag to read.
-            bool isMember = xmlReader.IsEmptyElement;
+            bool isEmpty = xmlReader.IsEmptyElement;
 
             if (!xmlReader.IsStartElement("Polygon", wfsNamespaces.GmlUri))
             {
@@ -1676,7 +1676,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                 xmlReader.MoveToContent();
             }
 
-            if (!isMember)
+            if (!isEmpty)
             {
                 xmlReader.MoveToContent();
                 xmlReader.ReadEndElement();
@@ -1941,7 +1941,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             while (xmlReader.Depth > depth)
             {
                 // The empty-element flag is read before the member's start tag is consumed.
-                bool isMember = xmlReader.IsEmptyElement;
+                bool isEmpty = xmlReader.IsEmptyElement;
 
                 // Children that are not polygonMember are skipped as a whole.
                 if (xmlReader.IsStartElement("polygonMember", wfsNamespaces.GmlUri))
@@ -1950,7 +1950,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                     xmlReader.MoveToContent();
                     ParsePolygon(xmlReader, ringList, csys, dim, wfsNamespaces);
 
-                    if (!isMember)
+                    if (!isEmpty)
                     {
                         xmlReader.MoveToContent();
                         xmlReader.ReadEndElement();
@@ -2219,7 +2219,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             {
                 // The empty-element flag is read before the start tag is consumed, because
                 // <geometryMember/> has no end tag.
-                bool isMember = xmlReader.IsEmptyElement;
+                bool isEmpty = xmlReader.IsEmptyElement;
                 xmlReader.ReadStartElement("geometryMember", wfsNamespaces.GmlUri);
                 xmlReader.MoveToContent();
                 // The switch matches on the local name only, so the namespace of each member
@@ -2284,7 +2284,7 @@ namespace TeltaTro.MelsaNex.MiWFS
                         xmlReader.Skip();
                         break;
                 }
-                if (!isMember)
+                if (!isEmpty)
                 {
                     xmlReader.MoveToContent();
                     xmlReader.ReadEndElement();
