@@ -56,10 +56,10 @@ namespace TeltaTro.MelsaNex.MiTileServer
 
             int col = GetColumnForUrl (tileX);
             int row = GetRowForUrl (tileY, level);
-            int tileforurlx = GetLevelForUrl (level);
+            int levelForUrl = GetLevelForUrl (level);
 
             // Set up all of our string substitution variables
-            sReturn = sReturn.Replace ("{LEVEL}", tileforurlx.ToString ());
+            sReturn = sReturn.Replace ("{LEVEL}", levelForUrl.ToString ());
 
             // Both numbers are padded to seven digits, so tileX 12 and tileY 345 give "0000012"
             // followed by "0000345", and index 7 is always the first digit of Y.

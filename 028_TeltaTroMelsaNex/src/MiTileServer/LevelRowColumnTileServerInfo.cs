@@ -51,14 +51,14 @@ namespace TeltaTro.MelsaNex.MiTileServer
 
             string sReturn = TileServerUrl;
 
-            int iTileForURLX2 = GetColumnForUrl (tileX);
-            int iTileForURLY2 = GetRowForUrl (tileY, level);
+            int columnForUrl = GetColumnForUrl (tileX);
+            int rowForUrl = GetRowForUrl (tileY, level);
 
             // The column value fills {ROW} and the row value fills {COL}; templates depend on this
             // mapping.
             return sReturn.Replace ("{LEVEL}", GetLevelForUrl (level).ToString ())
-            .Replace ("{ROW}", iTileForURLX2.ToString())
-            .Replace ("{COL}", iTileForURLY2.ToString());
+            .Replace ("{ROW}", columnForUrl.ToString())
+            .Replace ("{COL}", rowForUrl.ToString());
         }
         #endregion //Overrides
 
