@@ -15,14 +15,14 @@ namespace TeltaTro.MelsaNex.MiWFS
         /// One tick is 100 ns, so 10,000 per millisecond and 10,000,000 per second.
         /// </summary>
         private const int _hundredNanosecondsPerMillisec = (int)TimeSpan.TicksPerMillisecond;
-        private const int _hundredNanosecondsPerSec = (int)(TimeSpan.TicksPerMillisecond * (long)1000);
-        private const long _hundredNanosecondsPerMin = TimeSpan.TicksPerMillisecond * (long)60000;
-        private const long _hundredNanosecondsPerHour = TimeSpan.TicksPerMillisecond * (long)3600000;
-        private const long _hundredNanosecondsPerDay = TimeSpan.TicksPerMillisecond * (long)86400000;
+        private const int _hundredNanosecondsPerSec = (int)TimeSpan.TicksPerSecond;
+        private const long _hundredNanosecondsPerMin = TimeSpan.TicksPerMinute;
+        private const long _hundredNanosecondsPerHour = TimeSpan.TicksPerHour;
+        private const long _hundredNanosecondsPerDay = TimeSpan.TicksPerDay;
         /// <summary>
         /// 863,999,999,999 ticks, the last tick before midnight.
         /// </summary>
-        private const long _maxTimeValue = TimeSpan.TicksPerMillisecond * (long)86400000 - 1;
+        private const long _maxTimeValue = TimeSpan.TicksPerDay - 1;
 
         #endregion // Constants
 
