@@ -141,7 +141,7 @@ namespace TeltaTro.MelsaNex.MiWFS
             // A SmallInt widens to int here, but a Boolean or Double does not.
             if (_type == MiDbType.Int || _type == MiDbType.SmallInt)
             {
-                return (int)_intValue;
+                return _intValue;
             }
             else { throw new Exception("UnconvertableType"); }
         }

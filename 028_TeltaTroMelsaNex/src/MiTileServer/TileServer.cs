@@ -212,7 +212,7 @@ namespace TeltaTro.MelsaNex.MiTileServer
                 {
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(strUrl));
                     request.PreAuthenticate = true;
-                    request.Credentials = (ICredentials)CredentialManager.DefaultCredentialManager.Credentials;
+                    request.Credentials = CredentialManager.DefaultCredentialManager.Credentials;
                     request.Proxy = CredentialManager.DefaultCredentialManager.Proxy;
                     request.ReadWriteTimeout = _tsInfo.ReadTimeout * 1000;
 
