@@ -176,10 +176,10 @@ namespace TeltaTro.MelsaNex.Dialogs
                 else
                 {
                     // With no selection, both mapId and newMapName stay null.
-                    ComboBoxItem teltaTroRecord = cbMapNames.SelectedItem as ComboBoxItem;
-                    if (teltaTroRecord != null)
+                    ComboBoxItem selectedMapItem = cbMapNames.SelectedItem as ComboBoxItem;
+                    if (selectedMapItem != null)
                     {
-                        mapId = teltaTroRecord.Tag as string;
+                        mapId = selectedMapItem.Tag as string;
                     }
                 }
             }
@@ -270,18 +270,18 @@ namespace TeltaTro.MelsaNex.Dialogs
         private void AddLayerCheckedChanged(object sender, RoutedEventArgs e)
         {
             // True when at least one existing map is listed.
-            bool bNewMapAvailable = cbMapNames.Items != null && cbMapNames.Items.Count > 0;
+            bool bExistingMapAvailable = cbMapNames.Items != null && cbMapNames.Items.Count > 0;
 
             if (cboxAddLayer.IsChecked == true)
             {
                 rbNewMap.IsEnabled = true;
                 txtMapName.IsEnabled = true;
 
-                rbExistingMap.IsEnabled = bNewMapAvailable;
-                cbMapNames.IsEnabled = bNewMapAvailable;
+                rbExistingMap.IsEnabled = bExistingMapAvailable;
+                cbMapNames.IsEnabled = bExistingMapAvailable;
 
                 // With no existing maps to pick, New map is the only valid choice.
-                if (!bNewMapAvailable)
+                if (!bExistingMapAvailable)
                 {
                     rbNewMap.IsChecked = true;
                 }
