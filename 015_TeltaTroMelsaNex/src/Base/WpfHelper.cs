@@ -200,7 +200,7 @@ namespace TeltaTro.MelsaNex.Base
         {
             // 96 WPF pixels at 144 dpi are 144 device pixels. A dpi of zero gives 0 here, and
             // Infinity or NaN in ConvertFromDeviceToWpf.
-            double devScaleFactor = (double)(dpi / GetWpfDeviceIndPixel);
+            double devScaleFactor = dpi / GetWpfDeviceIndPixel;
             double devSize = wpfSize * devScaleFactor;
             return devSize;
         }
@@ -239,7 +239,7 @@ namespace TeltaTro.MelsaNex.Base
         /// <param name="dpi"></param>
         public static double ConvertFromDeviceToWpf(double deviceSize, double dpi)
         {
-            double devScaleFactor = (double)(dpi / GetWpfDeviceIndPixel);
+            double devScaleFactor = dpi / GetWpfDeviceIndPixel;
             double wpfSize = deviceSize / devScaleFactor;
             return wpfSize;
         }
@@ -370,15 +370,15 @@ namespace TeltaTro.MelsaNex.Base
             if (presentationSource != null && presentationSource.CompositionTarget != null)
             {
                 Matrix matrix = presentationSource.CompositionTarget.TransformToDevice;
-                double dres = matrix.M11;
-                double dres_1 = matrix.M22;
+                double deviceScaleX = matrix.M11;
+                double deviceScaleY = matrix.M22;
 
-                if (dres > 0 && dres_1 > 0)
+                if (deviceScaleX > 0 && deviceScaleY > 0)
                 {
                     // The reciprocal of the device scale, so 1.25 gives 0.8. Non-positive factors
                     // leave both values at 1.
-                    dpiDx = 1/dres;
-                    dpiDy = 1/dres_1;
+                    dpiDx = 1/deviceScaleX;
+                    dpiDy = 1/deviceScaleY;
                 }
             }
         }
@@ -629,30 +629,30 @@ namespace TeltaTro.MelsaNex.Base
             SolidColorBrush newBrush= null;
             if (!string.IsNullOrEmpty(rgbString))
             {
-                Int32 int32;
+                Int32 rgb;
                 // Text that is not an integer gives 0, which is black. Bits 16-23 are red, 8-15
                 // green and 0-7 blue, the reverse of ClrColorToRgbValue. Higher bits are ignored.
-                if (!Int32.TryParse(rgbString, out int32))
+                if (!Int32.TryParse(rgbString, out rgb))
                 {
-                    int32 = 0;
+                    rgb = 0;
                 }
                 //get individual int values for ARGB
-                int red = ((int32 >> 16) & 0xFF);
-                int green = ((int32 >> 8) & 0xFF);
-                int blue = ((int32) & 0xFF);
+                int red = ((rgb >> 16) & 0xFF);
+                int green = ((rgb >> 8) & 0xFF);
+                int blue = ((rgb) & 0xFF);
 
                 //Alpha 
-                int alpha;
-                int alpha_Mb = 0;
+                int pattern;
+                int alpha = 0;
                 // Only pattern 2 gives an opaque colour. Pattern 1 and any other or unparseable
                 // pattern give alpha 0, which is fully transparent. Example: ("16744448", "2")
                 // gives opaque (255, 128, 0).
-                if (Int32.TryParse(mbPattern, out alpha) && alpha == 2)
+                if (Int32.TryParse(mbPattern, out pattern) && pattern == 2)
                 {
-                    alpha_Mb = 255;
+                    alpha = 255;
                 }
 
-                newBrush = new SolidColorBrush(Color.FromArgb((byte) alpha_Mb, (byte) red, (byte) green, (byte) blue));
+                newBrush = new SolidColorBrush(Color.FromArgb((byte) alpha, (byte) red, (byte) green, (byte) blue));
             }
 
             return newBrush;
