@@ -147,7 +147,7 @@ namespace TeltaTro.MelsaNex.Base
 		/// </summary>
 		/// <param name="decimalDegrees"></param>
 		/// <returns></returns>
-		private static double ConvertToMintuesWithDecimal(double decimalDegrees)
+		private static double ConvertToMinutesWithDecimal(double decimalDegrees)
 		{
 			var degrees = ConvertToDegrees(decimalDegrees);
 			double decimalminutes = (decimalDegrees - degrees) * 60;
@@ -162,7 +162,7 @@ namespace TeltaTro.MelsaNex.Base
 
 		public static int ConvertToMinutes(double decimalDegrees)
 		{
-			double decimalminutes = ConvertToMintuesWithDecimal(decimalDegrees);
+			double decimalminutes = ConvertToMinutesWithDecimal(decimalDegrees);
 
 			// truncate here
 			decimalminutes = Math.Truncate(decimalminutes);
@@ -181,7 +181,7 @@ namespace TeltaTro.MelsaNex.Base
         public static int ConvertToSeconds(double decimalDegrees, int sigFigs, int maxPrecision)
 		{
 			var minutes = ConvertToMinutes(decimalDegrees);
-			var decimalMinutes = ConvertToMintuesWithDecimal(decimalDegrees);
+			var decimalMinutes = ConvertToMinutesWithDecimal(decimalDegrees);
 			// Seconds come from the gap between the exact and the whole minutes. The gap is
 			// taken as an absolute value, so the result is never negative.
 			double decimalseconds = Math.Abs(decimalMinutes - minutes) * 60;
