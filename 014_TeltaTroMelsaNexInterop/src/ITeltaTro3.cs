@@ -171,6 +171,6 @@ namespace TeltaTro.MelsaNex.Interop
             [In] [Optional] int domainid);
 
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
-        void UnregisterDockWindow([In] [MarshalAs(UnmanagedType.IDispatch)] object midlITeltaTro20000);
+        void UnregisterDockWindow([In] [MarshalAs(UnmanagedType.IDispatch)] object dockWindow);
     }
 }
