@@ -146,7 +146,7 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
             _historyResult = new SortedDictionary<RequestAddress, ObservableCollection<MiLocation>>();
 
         private static readonly ObservableCollection<string>
-            _candidateRequsts = new ObservableCollection<string>();
+            _candidateRequests = new ObservableCollection<string>();
 
         public string ErrorMsg { get; set; }
 
@@ -191,19 +191,19 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
         public ObservableCollection<MiLocation> GetLocation(string address, long connTimeout, long sendTimeout, long receiveTimeout, out bool bSuccess)
         {
             var lang = CultureInfo.CurrentCulture.Name;
-            var opt = GetLocationFromCache(address, lang);
+            var locations = GetLocationFromCache(address, lang);
             bSuccess = true;
-            if (opt == null)
-                opt = GetLocation(address, lang, connTimeout, sendTimeout, receiveTimeout, out bSuccess);
-            return opt;
+            if (locations == null)
+                locations = GetLocation(address, lang, connTimeout, sendTimeout, receiveTimeout, out bSuccess);
+            return locations;
         }
 
         public ObservableCollection<MiLocation> GetLocationFromCache(string address, string lang)
         {
             var request = new RequestAddress(address, lang);
-            ObservableCollection<MiLocation> opt;
-            _historyResult.TryGetValue(request, out opt);
-            return opt;
+            ObservableCollection<MiLocation> locations;
+            _historyResult.TryGetValue(request, out locations);
+            return locations;
         }
 
         private HttpWebRequest CreateWebRequest(string uri, int timeout, int readWriteTimeOut)
@@ -288,9 +288,9 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
                                 // -122.4, 47.7, -122.2] gives SouthWest (-122.4, 47.5) and
                                 // NorthEast (-122.2, 47.7).
                                 var bestView = new MiRectangle(new MiPoint(
-                                                    (double)location.BBox[1], (double)location.BBox[0]), new MiPoint(
-                                                     (double)location.BBox[3], (double)location.BBox[2]));
-                                var loc = new MiLocation(location.Address.FormattedAddress, new MiPoint((double)location.Point.Coordinates[1], (double)location.Point.Coordinates[0]), bestView);
+                                                    location.BBox[1], location.BBox[0]), new MiPoint(
+                                                     location.BBox[3], location.BBox[2]));
+                                var loc = new MiLocation(location.Address.FormattedAddress, new MiPoint(location.Point.Coordinates[1], location.Point.Coordinates[0]), bestView);
                                 locationCollection.Add(loc);
                             }
 
@@ -332,12 +332,12 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
         /// </summary>
         public ObservableCollection<string> GetHistoryRequests(string address, string lang)
         {
-            _candidateRequsts.Clear();
+            _candidateRequests.Clear();
             foreach (var request in _historyResult.Keys.Where(ra => ra.Lang.Equals(lang) && ra.Address.StartsWith(address, StringComparison.CurrentCultureIgnoreCase)))
             {
-                _candidateRequsts.Add(request.Address);
+                _candidateRequests.Add(request.Address);
             }
-            return _candidateRequsts;
+            return _candidateRequests;
         }
 
         private class RequestAddress : IComparable<RequestAddress>
