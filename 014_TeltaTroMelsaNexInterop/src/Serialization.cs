@@ -253,8 +253,8 @@ namespace TeltaTro.MelsaNex.Interop
 				{
 					// Each struct element is rebuilt through the copy constructor so its GetObject
 					// runs down the managed path.
-					StructArg marg = new StructArg((ComplexArg)((StructArg)arg));
-					targetArray.Add(marg.GetObject(elementType));
+					StructArg structArg = new StructArg((StructArg)arg);
+					targetArray.Add(structArg.GetObject(elementType));
 				}
 				else if (elementType.FullName == "System.UIntPtr")
 				{
@@ -290,7 +290,7 @@ namespace TeltaTro.MelsaNex.Interop
 			// reconstruction happens on a copy.
 			if (!_bCreatedInManaged)
 			{
-				StructArg newStruct = new StructArg((ComplexArg)this);
+				StructArg newStruct = new StructArg(this);
 				return newStruct.GetObject(t);
 			}
 
