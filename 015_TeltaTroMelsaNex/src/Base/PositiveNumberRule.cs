@@ -8,7 +8,7 @@ namespace TeltaTro.MelsaNex.Base
         {
             double allowedDouble = 0;
 
-            bool ValidationValue = true;
+            bool isValid = true;
 
             try
             {
@@ -24,15 +24,15 @@ namespace TeltaTro.MelsaNex.Base
             }
             catch (System.Exception)
             {
-                ValidationValue = false;
+                isValid = false;
             }
 
             if (allowedDouble <= 0)
             {
-                ValidationValue = false;
+                isValid = false;
             }
 
-            if (!ValidationValue)
+            if (!isValid)
             {
           
                 return new ValidationResult(false, mibase.Properties.Resources.Warning_Positive); ;
