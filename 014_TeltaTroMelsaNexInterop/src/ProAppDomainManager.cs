@@ -757,14 +757,14 @@ namespace TeltaTro.MelsaNex.Interop
 
             foreach (string asmName in assemblyNames)
             {
-                string asmName2 = Path.GetFileNameWithoutExtension(asmName);
+                string simpleName = Path.GetFileNameWithoutExtension(asmName);
 
                 // FIX FOR MPF-6966 added bindingRedirect oldVersion=9.5.0.0-{2}
                 mergedConfigString += string.Format("<dependentAssembly> " +
                                                     "<assemblyIdentity name=\"{0}\" publicKeyToken=\"{1}\" culture=\"neutral\" /> " +
                                                     "<codeBase version=\"{2}\" href=\"{3}{4}\" />" + 
                                                     "<bindingRedirect oldVersion=\"9.5.0.0-{2}\" newVersion=\"{2}\"/>" +
-                                                    "</dependentAssembly> ", asmName2, assemblyKeyToken, assemblyVersion, assemblyCodebase, asmName);
+                                                    "</dependentAssembly> ", simpleName, assemblyKeyToken, assemblyVersion, assemblyCodebase, asmName);
             }
 
             mergedConfigString += "</assemblyBinding> </runtime> </configuration>";
