@@ -82,12 +82,12 @@ namespace TeltaTro.MelsaNex.Base
 					Size deviceDescendantSize = WpfHelper.ConvertFromWpfToDevice(descendantBounds.Size, dpiX, dpiY);
 					int renderWidth = (int)Math.Ceiling(deviceDescendantSize.Width);
 					int renderHeight = (int)Math.Ceiling(deviceDescendantSize.Height);
-					double adjustWpfToWindow = WpfHelper.GetWpfDeviceIndPixel / dpiX;
+					double adjustWpfToWindowX = WpfHelper.GetWpfDeviceIndPixel / dpiX;
 					double adjustWpfToWindowY = WpfHelper.GetWpfDeviceIndPixel / dpiY;
 
 					// The rounded device size is converted back to 96-per-inch units so the brush
 					// rectangle covers whole device pixels.
-					Size indSize = new Size(renderWidth * adjustWpfToWindow, renderHeight * adjustWpfToWindowY);
+					Size indSize = new Size(renderWidth * adjustWpfToWindowX, renderHeight * adjustWpfToWindowY);
 					ScaleTransform zoomTransform = new ScaleTransform(scale, scale);
 					// Content that extends above or left of the origin gives negative bounds; it
 					// is shifted by that amount, while positive offsets are ignored.
