@@ -133,7 +133,6 @@ namespace TeltaTro.MelsaNex.Interop
             // manager type.
             var appDomainMgr = (ProAppDomainManager)newDomain.DomainManager;
 
-            // Temporary work around suggested in MPF-5228.
             appDomainMgr.SetPrimaryDomain(_primaryDomain);      // primary domain isn't determined until after base.CreateDomain.  Manually wire things up, otherwise get chicken and egg problem.
 
             // If on the main thread (generally only occurs if Addin created during DevEnv).  Need to connect things up, since IDispatch only works
@@ -363,7 +362,6 @@ namespace TeltaTro.MelsaNex.Interop
                 RemotingServices.Disconnect(this);
                 foreach (var clrObject in _clrObjectList)
                 {
-                    // Fix for MPF-7921, is this causing marshalling to be performed?
                     if (clrObject.Value != null && clrObject.Value is MarshalByRefObject &&
                         !RemotingServices.IsTransparentProxy(clrObject.Value as MarshalByRefObject))
                         RemotingServices.Disconnect(clrObject.Value as MarshalByRefObject);
@@ -759,7 +757,7 @@ namespace TeltaTro.MelsaNex.Interop
             {
                 string simpleName = Path.GetFileNameWithoutExtension(asmName);
 
-                // FIX FOR MPF-6966 added bindingRedirect oldVersion=9.5.0.0-{2}
+                // The bindingRedirect sends versions 9.5.0.0 to this one ({2}) to this one.
                 mergedConfigString += string.Format("<dependentAssembly> " +
                                                     "<assemblyIdentity name=\"{0}\" publicKeyToken=\"{1}\" culture=\"neutral\" /> " +
                                                     "<codeBase version=\"{2}\" href=\"{3}{4}\" />" + 
