@@ -284,11 +284,11 @@ namespace MIGIS4Mobile
                 {
                     // ColumnInfo code 4 is the column width; int.Parse throws if the result is not
                     // a number.
-                    string sType = _teltaTroApp.Eval("ColumnInfo(" + strFeatureName + ",G4MID,4)");
-                    string sPrimar = _teltaTroApp.Eval("ColumnInfo(" + strFeatureName + ",G4MID,3)");
+                    string sWidth = _teltaTroApp.Eval("ColumnInfo(" + strFeatureName + ",G4MID,4)");
+                    string sColType = _teltaTroApp.Eval("ColumnInfo(" + strFeatureName + ",G4MID,3)");
                     // The column is widened to char(40) when it is shorter than 36 or not a
                     // character column.
-                    if (int.Parse(sType) < 36 || sPrimar != "1")
+                    if (int.Parse(sWidth) < 36 || sColType != "1")
                     {
                         sCmd = "alter table " + strFeatureName + " (Modify G4MID char(40))";
                         _teltaTroApp.Do(sCmd); CheckResult(sCmd);
