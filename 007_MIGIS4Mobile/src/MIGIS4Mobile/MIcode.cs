@@ -305,7 +305,7 @@ namespace MIGIS4Mobile
         //=================================================================================
         //===findClosest
         //=================================================================================
-        static double GetClosetPoint(ref double outX, ref double outY, double Ax, double Ay, double Bx, double By, double Px, double Py, bool segmentClamp)
+        static double GetClosestPoint(ref double outX, ref double outY, double Ax, double Ay, double Bx, double By, double Px, double Py, bool segmentClamp)
         {
             // Projects P onto line AB and returns the distance from P to the projected point,
             // which is written to outX and outY.

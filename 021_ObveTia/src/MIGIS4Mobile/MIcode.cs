@@ -296,7 +296,7 @@ namespace MIGIS4Mobile
         /// Projects P onto the line through A and B and returns the distance from P to that
         /// projected point. When A equals B, magnitudeAB is 0 and distance becomes NaN.
         /// </summary>
-        private static double GetClosetPoint(ref double outX, ref double outY, double Ax,
+        private static double GetClosestPoint(ref double outX, ref double outY, double Ax,
         double Ay, double Bx, double By, double Px, double Py, bool segmentClamp)
         {
             // Points to line segment
