@@ -396,7 +396,6 @@ namespace MIGIS4Mobile
                     sCmd = _teltaTroApp.Eval("ColumnInfo(" + sTable + ",col" + i.ToString() + ",1)");
                     string type = _teltaTroApp.Eval("ColumnInfo(" + sTable + ",col" + i.ToString() + ",3)");
                     string size = _teltaTroApp.Eval("ColumnInfo(" + sTable + ",col" + i.ToString() + ",4)");
-                    DataColumn wCol = new DataColumn();
                     DbType dbType = GetDBType(type);
                     // An empty width is stored as 0.
                     myField fld = new myField(sCmd, dbType, size == "" ? 0 : int.Parse(size));

@@ -404,7 +404,6 @@ namespace MIGIS4Mobile
                     string sMiType = _teltaTroApp.Eval("ColumnInfo(" + tab + ",col" + n.ToString() + ",3)");
                     string sLen = _teltaTroApp.Eval("ColumnInfo(" + tab + ",col" + n.ToString() + ",4)");
 
-                    DataColumn dc = new DataColumn();
                     DbType t = GetDBType(sMiType);
                     // An empty width string is stored as size 0.
                     myField fld = new myField(sCmd, t, sLen == "" ? 0 : int.Parse(sLen));
