@@ -255,7 +255,7 @@ namespace ObveTia
             cmd = "ObjectGeography(" + objName + ",2)";
             y = MyDouble(TeltaTroApplication.Eval(cmd));
 
-            return "POINT(" + x.ToString("0.000000", cultureUS.NumberFormat) + " " + y.ToString("0.000000", cultureUS.NumberFormat) + ")";
+            return "POINT(" + x.ToString("0.000000", invariantCulture.NumberFormat) + " " + y.ToString("0.000000", invariantCulture.NumberFormat) + ")";
         }
 
         private static string GetLineAsWKT(string objName)
@@ -280,12 +280,12 @@ namespace ObveTia
                 x = MyDouble(TeltaTroApplication.Eval(cmd));
                 cmd = "ObjectGeography(" + objName + ",2)";
                 y = MyDouble(TeltaTroApplication.Eval(cmd));
-                line1.Append(x.ToString(form, cultureUS.NumberFormat) + " " + y.ToString(form, cultureUS.NumberFormat) + ",");
+                line1.Append(x.ToString(form, invariantCulture.NumberFormat) + " " + y.ToString(form, invariantCulture.NumberFormat) + ",");
                 cmd = "ObjectGeography(" + objName + ",3)";
                 x = MyDouble(TeltaTroApplication.Eval(cmd));
                 cmd = "ObjectGeography(" + objName + ",4)";
                 y = MyDouble(TeltaTroApplication.Eval(cmd));
-                line1.Append(x.ToString(form, cultureUS.NumberFormat) + " " + y.ToString(form, cultureUS.NumberFormat) + ",");
+                line1.Append(x.ToString(form, invariantCulture.NumberFormat) + " " + y.ToString(form, invariantCulture.NumberFormat) + ",");
             }
             else //Polyline
             {
@@ -298,7 +298,7 @@ namespace ObveTia
                     x = MyDouble(TeltaTroApplication.Eval(cmd));
                     cmd = "ObjectNodeY(" + objName + ",1," + i.ToString() + ")";
                     y = MyDouble(TeltaTroApplication.Eval(cmd));
-                    line1.Append(x.ToString(form, cultureUS.NumberFormat) + " " + y.ToString(form, cultureUS.NumberFormat) + ",");
+                    line1.Append(x.ToString(form, invariantCulture.NumberFormat) + " " + y.ToString(form, invariantCulture.NumberFormat) + ",");
                 }
             }
             // TrimEnd removes the comma after the last coordinate pair.
@@ -343,11 +343,11 @@ namespace ObveTia
 
                 // The rectangle corners are traced as (1,2), (3,2), (3,4), (1,4), and back to
                 // (1,2) so the ring is closed. The second value is written with two decimals.
-                line1.Append(ya.ToString(forma, cultureUS.NumberFormat) + " " + yo.ToString("0.00", cultureUS.NumberFormat) + ",");
-                line1.Append(x1.ToString(forma, cultureUS.NumberFormat) + " " + yo.ToString("0.00", cultureUS.NumberFormat) + ",");
-                line1.Append(x1.ToString(forma, cultureUS.NumberFormat) + " " + x2.ToString("0.00", cultureUS.NumberFormat) + ",");
-                line1.Append(ya.ToString(forma, cultureUS.NumberFormat) + " " + x2.ToString("0.00", cultureUS.NumberFormat) + ",");
-                line1.Append(ya.ToString(forma, cultureUS.NumberFormat) + " " + yo.ToString("0.00", cultureUS.NumberFormat) + ",");
+                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(x1.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(x1.ToString(forma, invariantCulture.NumberFormat) + " " + x2.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + x2.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
                 multi.Add(line1.ToString().TrimEnd(','));
             }
             else
@@ -381,7 +381,7 @@ namespace ObveTia
                                 string[] pnt = b.Split(';');
                                 x = MyDouble(pnt[0]);
                                 yo = MyDouble(pnt[1]);
-                                line1.Append(x.ToString(forma, cultureUS.NumberFormat) + " " + yo.ToString("0.00", cultureUS.NumberFormat) + ",");
+                                line1.Append(x.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
                             }
                             cmd = "";
                         }
@@ -997,7 +997,7 @@ namespace ObveTia
         /// Holds the invariant culture, so the WKT numbers always use "." whatever the user's
         /// locale.
         /// </summary>
-        static System.Globalization.CultureInfo cultureUS = System.Globalization.CultureInfo.InvariantCulture;
+        static System.Globalization.CultureInfo invariantCulture = System.Globalization.CultureInfo.InvariantCulture;
     }
 
 

@@ -19,7 +19,7 @@ namespace MIGIS4Mobile
         bool openedByMe = false;
         int newAndUpd = 0;
         CultureInfo us = new CultureInfo("en-US");
-        CultureInfo cultureUS = CultureInfo.InvariantCulture;
+        CultureInfo invariantCulture = CultureInfo.InvariantCulture;
         
         public TeltatroWrap _teltaTroApp;
 
@@ -539,7 +539,7 @@ namespace MIGIS4Mobile
             {
                 double valX = this.MyParse(valArr[0]);
                 double valY = this.MyParse(valArr[1]);
-                geoWKT = "POINT(" + valX.ToString(geoType, cultureUS.NumberFormat) + " " + valY.ToString(geoType, cultureUS.NumberFormat) + ")";
+                geoWKT = "POINT(" + valX.ToString(geoType, invariantCulture.NumberFormat) + " " + valY.ToString(geoType, invariantCulture.NumberFormat) + ")";
             }
             return geoWKT;
         }
@@ -572,14 +572,14 @@ namespace MIGIS4Mobile
                 cmd = "format$(ObjectGeography(" + objName + ",2),\"00.000000\")";
                 val = _teltaTroApp.Eval(cmd);
                 lastx = this.MyParse(val);
-                sb.Append(lasty.ToString(geoType, cultureUS.NumberFormat) + " " + lastx.ToString(geoType, cultureUS.NumberFormat) + ",");
+                sb.Append(lasty.ToString(geoType, invariantCulture.NumberFormat) + " " + lastx.ToString(geoType, invariantCulture.NumberFormat) + ",");
                 cmd = "format$(ObjectGeography(" + objName + ",3),\"00.000000\")";
                 val = _teltaTroApp.Eval(cmd);
                 y = this.MyParse(val);
                 cmd = "format$(ObjectGeography(" + objName + ",4),\"00.000000\")";
                 val = _teltaTroApp.Eval(cmd);
                 x = this.MyParse(val);
-                sb.Append(y.ToString(geoType, cultureUS.NumberFormat) + " " + x.ToString(geoType, cultureUS.NumberFormat) + ",");
+                sb.Append(y.ToString(geoType, invariantCulture.NumberFormat) + " " + x.ToString(geoType, invariantCulture.NumberFormat) + ",");
                 geoWKT += "(" + sb.ToString().TrimEnd(',') + "),";
             }
             else
@@ -598,7 +598,7 @@ namespace MIGIS4Mobile
                         // because lastx and lasty carry over.
                         if ((lastx != x) || (lasty != y))
                         {
-                            sb.Append(x.ToString(geoType, cultureUS.NumberFormat) + " " + y.ToString(geoType, cultureUS.NumberFormat) + ",");
+                            sb.Append(x.ToString(geoType, invariantCulture.NumberFormat) + " " + y.ToString(geoType, invariantCulture.NumberFormat) + ",");
                             lastx = x;
                             lasty = y;
                         }
@@ -658,7 +658,7 @@ namespace MIGIS4Mobile
                 for (int j = 1; j <= numPoints; j++)
                 {
                     this.GetXY(ref x, ref y, objName, i, j);
-                    sb.Append(x.ToString(geoType, cultureUS.NumberFormat) + " " + y.ToString(geoType, cultureUS.NumberFormat) + ",");
+                    sb.Append(x.ToString(geoType, invariantCulture.NumberFormat) + " " + y.ToString(geoType, invariantCulture.NumberFormat) + ",");
                 }
                 geoWKT += "(" + sb.ToString().TrimEnd(',') + "),";
             }
