@@ -314,10 +314,10 @@ namespace ObveTia
             string forma = "0.000000";
 
             double x = 0;
-            double yo = 0;
-            double ya = 0;
-            double x1 = 0;
-            double x2 = 0;
+            double y = 0;
+            double minX = 0;
+            double maxX = 0;
+            double maxY = 0;
 
             string cmd = "";
             StringBuilder line1 = new StringBuilder();
@@ -330,24 +330,24 @@ namespace ObveTia
                 // Format$ rounds the value to six decimals inside TeltaTro before MyDouble parses
                 // it.
                 cmd = "Format$(ObjectGeography(" + objName + ",1),\"0.000000\")";
-                ya = MyDouble(TeltaTroApplication.Eval(cmd));
+                minX = MyDouble(TeltaTroApplication.Eval(cmd));
 
                 cmd = "Format$(ObjectGeography(" + objName + ",2),\"0.000000\")";
-                yo = MyDouble(TeltaTroApplication.Eval(cmd));
+                y = MyDouble(TeltaTroApplication.Eval(cmd));
 
                 cmd = "Format$(ObjectGeography(" + objName + ",3),\"0.000000\")";
-                x1 = MyDouble(TeltaTroApplication.Eval(cmd));
+                maxX = MyDouble(TeltaTroApplication.Eval(cmd));
 
                 cmd = "Format$(ObjectGeography(" + objName + ",4),\"0.000000\")";
-                x2 = MyDouble(TeltaTroApplication.Eval(cmd));
+                maxY = MyDouble(TeltaTroApplication.Eval(cmd));
 
                 // The rectangle corners are traced as (1,2), (3,2), (3,4), (1,4), and back to
                 // (1,2) so the ring is closed. The second value is written with two decimals.
-                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
-                line1.Append(x1.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
-                line1.Append(x1.ToString(forma, invariantCulture.NumberFormat) + " " + x2.ToString("0.00", invariantCulture.NumberFormat) + ",");
-                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + x2.ToString("0.00", invariantCulture.NumberFormat) + ",");
-                line1.Append(ya.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(minX.ToString(forma, invariantCulture.NumberFormat) + " " + y.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(maxX.ToString(forma, invariantCulture.NumberFormat) + " " + y.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(maxX.ToString(forma, invariantCulture.NumberFormat) + " " + maxY.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(minX.ToString(forma, invariantCulture.NumberFormat) + " " + maxY.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                line1.Append(minX.ToString(forma, invariantCulture.NumberFormat) + " " + y.ToString("0.00", invariantCulture.NumberFormat) + ",");
                 multi.Add(line1.ToString().TrimEnd(','));
             }
             else
@@ -380,8 +380,8 @@ namespace ObveTia
                             {
                                 string[] pnt = b.Split(';');
                                 x = MyDouble(pnt[0]);
-                                yo = MyDouble(pnt[1]);
-                                line1.Append(x.ToString(forma, invariantCulture.NumberFormat) + " " + yo.ToString("0.00", invariantCulture.NumberFormat) + ",");
+                                y = MyDouble(pnt[1]);
+                                line1.Append(x.ToString(forma, invariantCulture.NumberFormat) + " " + y.ToString("0.00", invariantCulture.NumberFormat) + ",");
                             }
                             cmd = "";
                         }
