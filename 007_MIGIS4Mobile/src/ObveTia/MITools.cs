@@ -882,11 +882,11 @@ namespace ObveTia
                 if (path.Length > 0)
                 {
                     var di = new DirectoryInfo(path);
-                    foreach (var nextDi in di.GetFiles("*.tab"))
+                    foreach (var tabFile in di.GetFiles("*.tab"))
                     {
                         // The ".tab" filter makes sure a dot exists, so dotpos is never -1.
-                        var dotpos = nextDi.Name.LastIndexOf('.');
-                        var name = nextDi.Name.Substring(0, dotpos);
+                        var dotpos = tabFile.Name.LastIndexOf('.');
+                        var name = tabFile.Name.Substring(0, dotpos);
                         cmbBox.Items.Add(name);
                     }
                 }
@@ -934,10 +934,10 @@ namespace ObveTia
                 if (path.Length > 0)
                 {
                     var di = new DirectoryInfo(path);
-                    foreach (var nextDi in di.GetFiles("*.tab"))
+                    foreach (var tabFile in di.GetFiles("*.tab"))
                     {
-                        var dotpos = nextDi.Name.LastIndexOf('.');
-                        var name = nextDi.Name.Substring(0, dotpos);
+                        var dotpos = tabFile.Name.LastIndexOf('.');
+                        var name = tabFile.Name.Substring(0, dotpos);
                         DataRow dr = dtFiles.NewRow();
                         // "name" finds the column "Name" because DataRow column lookup ignores
                         // case.
