@@ -67,7 +67,6 @@ namespace ObveTia
                     int error = WNetGetConnection(originalPath.Substring(0, 2), sb, ref size);
                     if (error == 0)
                     {
-                        DirectoryInfo dir = new DirectoryInfo(originalPath);
                         string pathRoot = Path.GetPathRoot(originalPath);
                         string pathSuffix = Path.GetFullPath(originalPath).Substring(pathRoot.Length);
                         return Path.Combine(sb.ToString().TrimEnd(), pathSuffix);
