@@ -79,7 +79,6 @@ namespace MIGIS4Mobile
                 while (_teltaTroApp.Eval("EOT(" + this.Name + ")") == "F")
                 {
                     counter++;
-                    DateTime tiu = DateTime.Now;
                     // The divisor is the object count from TableInfo; if that count is 0 while
                     // rows exist, this division throws.
                     percentage(100 * counter / nrObj);
@@ -123,9 +122,7 @@ namespace MIGIS4Mobile
                         }
                         if (geoWKT.Length > 0)
                             geoTransf.GML2Geo(geoWKT, ref geo);
-                        int ix = geoWKT.IndexOf("MUL");
 
-                        TimeSpan t = DateTime.Now - tiu;
                         // A row is added only when the WKT could be turned into a geometry.
                         if (geo != null)
                         {
@@ -165,8 +162,6 @@ namespace MIGIS4Mobile
                                     }
                                 }
                             }
-                            actTime = DateTime.Now;
-                            TimeSpan b = actTime - tiu;
                             dt.Rows.Add(dr);
                         }
                     }
