@@ -6,7 +6,6 @@ using System.Data;
 using System.IO;
 using System.Globalization;
 using System.Text;
-using System.Windows.Forms;
 
 using GIS4Mobile;
 using ObveTia;
