@@ -107,55 +107,55 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
     /// Recursive insert that returns the possibly new subtree root, so callers must assign the
     /// result back to the child link.
     /// </summary>
-    private static Node Insert(Node node, Point2D point, int levelX, AxisAlignedRect axisAlignedRectX)
+    private static Node Insert(Node node, Point2D point, int level, AxisAlignedRect rect)
     {
       if (node == null)
-        return new Node(point, levelX, axisAlignedRectX);
+        return new Node(point, level, rect);
 
-      int candiate;
-      double minX = axisAlignedRectX.XMin;
-      double maxX = axisAlignedRectX.XMax;
-      double minY = axisAlignedRectX.YMin;
-      double maxY = axisAlignedRectX.YMax;
+      int cmp;
+      double minX = rect.XMin;
+      double maxX = rect.XMax;
+      double minY = rect.YMin;
+      double maxY = rect.YMax;
 
-      AxisAlignedRect axisAlignedRectLb;
+      AxisAlignedRect childRect;
 
       // The child region is this node's rectangle cut at the node's coordinate on the split axis,
       // e.g. rect 0..10 by X with node X = 4 gives 0..4 left and 4..10 right.
       if (node.IsLevelEven)//vertical 
       {
-        candiate = Point2D.X_ORDER.Compare(point, node.Point2D);
-        if (candiate < 0)//left
+        cmp = Point2D.X_ORDER.Compare(point, node.Point2D);
+        if (cmp < 0)//left
         {
-          axisAlignedRectLb = new AxisAlignedRect(minX, minY, node.Point2D.X, maxY);
+          childRect = new AxisAlignedRect(minX, minY, node.Point2D.X, maxY);
         }
         else//right
         {
-          axisAlignedRectLb = new AxisAlignedRect(node.Point2D.X, minY, maxX, maxY);
+          childRect = new AxisAlignedRect(node.Point2D.X, minY, maxX, maxY);
         }
       }
       else
       {
-        candiate = Point2D.Y_ORDER.Compare(point, node.Point2D);
-        if (candiate < 0)//left
+        cmp = Point2D.Y_ORDER.Compare(point, node.Point2D);
+        if (cmp < 0)//left
         {
-          axisAlignedRectLb = new AxisAlignedRect(minX, minY, maxX, node.Point2D.Y);
+          childRect = new AxisAlignedRect(minX, minY, maxX, node.Point2D.Y);
         }
         else//right
         {
-          axisAlignedRectLb = new AxisAlignedRect(minX, node.Point2D.Y, maxX, maxY);
+          childRect = new AxisAlignedRect(minX, node.Point2D.Y, maxX, maxY);
         }
 
       }
 
       // A tie on the split axis goes right unless the other coordinate also ties, so an exact
       // duplicate is dropped and Count does not grow.
-      if (candiate < 0)
-        node.LbTree = Insert(node.LbTree, point, levelX + 1, axisAlignedRectLb);
-      else if (candiate > 0)
-        node.RtTree = Insert(node.RtTree, point, levelX + 1, axisAlignedRectLb);
+      if (cmp < 0)
+        node.LbTree = Insert(node.LbTree, point, level + 1, childRect);
+      else if (cmp > 0)
+        node.RtTree = Insert(node.RtTree, point, level + 1, childRect);
       else if ((node.IsLevelEven && Point2D.Y_ORDER.Compare(point, node.Point2D) != 0) || (!node.IsLevelEven && Point2D.X_ORDER.Compare(point, node.Point2D) != 0))
-        node.RtTree = Insert(node.RtTree, point, levelX + 1, axisAlignedRectLb);
+        node.RtTree = Insert(node.RtTree, point, level + 1, childRect);
       // Recomputed on every path, including the duplicate case, so counts stay consistent.
       node.Count = 1 + GetCount(node.LbTree) + GetCount(node.RtTree);
       return node;
@@ -206,20 +206,20 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
     /// </summary>
     public IEnumerable<Point2D> Range(AxisAlignedRect rect)
     {
-      Queue<Point2D> q = new Queue<Point2D>();
-      Queue<Node> s = new Queue<Node>();
-      s.Enqueue(_root);
-      while (s.Count > 0)
+      Queue<Point2D> points = new Queue<Point2D>();
+      Queue<Node> nodes = new Queue<Node>();
+      nodes.Enqueue(_root);
+      while (nodes.Count > 0)
       {
-        Node node = s.Dequeue();
+        Node node = nodes.Dequeue();
         if (node == null)
           continue;
         if (rect.Contains(node.Point2D))
-          q.Enqueue(node.Point2D);
-        s.Enqueue(node.LbTree);
-        s.Enqueue(node.RtTree);
+          points.Enqueue(node.Point2D);
+        nodes.Enqueue(node.LbTree);
+        nodes.Enqueue(node.RtTree);
       }
-      return q;
+      return points;
     }
     #endregion
 
