@@ -108,7 +108,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                 }
                 else
                 {
-                    childToReturn = childType as T;
+                    childToReturn = childType;
                     break;
                 }
             }

@@ -30,7 +30,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             FrameworkElement element = container as FrameworkElement;
             // With no FrameworkElement there is no resource tree to search, so default selection
             // runs on the property's value.
-            if ((object)element == null)
+            if (element == null)
             {
                 return base.SelectTemplate(propertyGridItem.PropertyValue, container);
             }
@@ -125,13 +125,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
         //find the correct template
-		if((object)template == null && property != null && property.IsArray)
+		if(template == null && property != null && property.IsArray)
         {
             // Arrays get the array template only when no panel type supplied one. The
             // application's resources are searched before the theme dictionary, so an
             // application-level "ArrayGridItem" takes precedence.
             template = TryFindDataTemplate(element, "ArrayGridItem");
-            if ((object)template == null)
+            if (template == null)
             {
                 try
                 {
@@ -145,7 +145,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             
         // This is the last fallback, reached when neither a panel type nor the array step produced
         // a template.
-        if ((object)template == null)
+        if (template == null)
         {
             template = base.SelectTemplate(property, element);
         }
