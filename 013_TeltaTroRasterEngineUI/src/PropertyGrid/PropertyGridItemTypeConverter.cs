@@ -47,8 +47,7 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
             {
                 // The checks below must agree with the span and value-visibility converters, which
                 // repeat the same editor lookup.
-                var gridItem = item;
-                if (gridItem.IsExpandable)
+                if (item.IsExpandable)
                 {
                     return 0;
                 }
@@ -58,14 +57,14 @@ namespace TeltaTro.RasterEngine.UI.PropertyGrid
                 CustomTypeEditor typeEditor = null;
                 try
                 {
-                    var attribt = (CustomTypeEditorAttribute)gridItem.Attributes[typeof(CustomTypeEditorAttribute)];
+                    var attribt = (CustomTypeEditorAttribute)item.Attributes[typeof(CustomTypeEditorAttribute)];
                     if (attribt != null)
                     {
                         typeEditor = attribt.CustomEditor;
                     }
-                    if (typeEditor == null && gridItem.Owner != null)
+                    if (typeEditor == null && item.Owner != null)
                     {
-                        typeEditor = gridItem.Owner.FindEditor(gridItem.PropertyType);
+                        typeEditor = item.Owner.FindEditor(item.PropertyType);
                     }
                     if (typeEditor != null && typeEditor.PanelType != ItemDisplayPanelType.Default)
                     {
