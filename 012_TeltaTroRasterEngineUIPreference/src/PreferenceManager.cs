@@ -69,21 +69,21 @@ namespace TeltaTro.RasterEngine.UI.Preferences
             key = fullKey.Substring(fullKey.LastIndexOf('\\') + 1);
             location = Registry.CurrentUser.OpenSubKey(valueKey);
 
-            string str = null;
+            string value = null;
             if (location != null)
-                str = location.GetValue(key) as string;
+                value = location.GetValue(key) as string;
             // A missing value under the current user falls back to the machine-wide key; a value
             // present under the user key wins even if the machine key differs.
-            if (str == null)
+            if (value == null)
             {
                 // no current user version found, check the machine
                 location = Registry.LocalMachine.OpenSubKey(valueKey);
 
                 if (location != null)
-                    str = location.GetValue(key) as string;
+                    value = location.GetValue(key) as string;
             }
 
-            return str;
+            return value;
         }
 
         /// <summary>
@@ -94,10 +94,10 @@ namespace TeltaTro.RasterEngine.UI.Preferences
         {
             // If the registry has no entry, the null concatenates as empty, so the result
             // collapses to the ApplicationData folder itself plus a trailing backslash.
-            string strRet = GetRegistryEntry(GetCurrentRasterVersion() + "\\ConfigDirectory") + "\\";
+            string directory = GetRegistryEntry(GetCurrentRasterVersion() + "\\ConfigDirectory") + "\\";
 
-            strRet = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + strRet;
-            return strRet;
+            directory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + directory;
+            return directory;
         }
 
         /// <summary>
