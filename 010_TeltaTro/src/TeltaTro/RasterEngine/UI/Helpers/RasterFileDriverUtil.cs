@@ -158,14 +158,14 @@ namespace TeltaTro.RasterEngine.UI.Helpers
                 // Turns ".a;.b" into "*.a;*.b" for dialog patterns. A trailing ';' leaves an empty
                 // entry, which the check below drops. Every '.' is replaced, so an extension such
                 // as ".tar.gz" would become "*.tar*.gz".
-                string[] tempList = RasterDriverUtil.GetDriverCapabilities(i).ExtensionList.Replace(".", "*.").Split(';');
-                foreach (string TemptempList in tempList)
+                string[] extensionPatterns = RasterDriverUtil.GetDriverCapabilities(i).ExtensionList.Replace(".", "*.").Split(';');
+                foreach (string extensionPattern in extensionPatterns)
                 {
                     // The dictionary is used only as a set, so an extension shared by several
                     // drivers is listed once in the "All" entry.
-                    if ((!string.IsNullOrEmpty(TemptempList)) && !allExtensionsUnique.ContainsKey(TemptempList))
+                    if ((!string.IsNullOrEmpty(extensionPattern)) && !allExtensionsUnique.ContainsKey(extensionPattern))
                     {
-                        allExtensionsUnique[TemptempList] = true;
+                        allExtensionsUnique[extensionPattern] = true;
                     }
                 }
             }
@@ -205,10 +205,10 @@ namespace TeltaTro.RasterEngine.UI.Helpers
                 // order. Read filters can't be mapped back to drivers by position.
                 var sortedDriverNameExtenstion = driverNameExtension.OrderBy(key => key.Key);
                 string fileFormat = string.Empty;
-                foreach (var tempList in sortedDriverNameExtenstion)
+                foreach (var driverEntry in sortedDriverNameExtenstion)
                 {
-                    string extensions = tempList.Value.Replace(".", "*.");
-                    fileFormat = string.Format("{0} ({1})|{2}", tempList.Key, extensions, extensions);
+                    string extensions = driverEntry.Value.Replace(".", "*.");
+                    fileFormat = string.Format("{0} ({1})|{2}", driverEntry.Key, extensions, extensions);
                     if (fileFormatExtensions != string.Empty)
                     {
                         fileFormatExtensions = fileFormatExtensions + "|" + fileFormat;
@@ -285,12 +285,12 @@ namespace TeltaTro.RasterEngine.UI.Helpers
 
                 if (addRasterFormat)
                 {
-                    string[] tempList = rasterCapabilities.ExtensionList.Replace(".", "*.").Split(';');
-                    foreach (string TemptempList in tempList)
+                    string[] extensionPatterns = rasterCapabilities.ExtensionList.Replace(".", "*.").Split(';');
+                    foreach (string extensionPattern in extensionPatterns)
                     {
-                        if ((!string.IsNullOrEmpty(TemptempList)) && !allExtensionsUnique.ContainsKey(TemptempList))
+                        if ((!string.IsNullOrEmpty(extensionPattern)) && !allExtensionsUnique.ContainsKey(extensionPattern))
                         {
-                            allExtensionsUnique[TemptempList] = true;
+                            allExtensionsUnique[extensionPattern] = true;
                         }
                     }
                 }
@@ -362,18 +362,18 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             if (driverNameExtension.Count > 0)
             {
                 var sortedDriverNameExtenstion = driverNameExtension.OrderBy(key => key.Key);
-                string TemptempList = string.Empty;
-                foreach (var tempList in sortedDriverNameExtenstion)
+                string fileFormat = string.Empty;
+                foreach (var driverEntry in sortedDriverNameExtenstion)
                 {
-                    string extensions = tempList.Value.Replace(".", "*.");
-                    TemptempList = string.Format("{0} ({1})|{2}", tempList.Key, extensions, extensions);
+                    string extensions = driverEntry.Value.Replace(".", "*.");
+                    fileFormat = string.Format("{0} ({1})|{2}", driverEntry.Key, extensions, extensions);
                     if (fileFormatExtensions != string.Empty)
                     {
-                        fileFormatExtensions = fileFormatExtensions + "|" + TemptempList;
+                        fileFormatExtensions = fileFormatExtensions + "|" + fileFormat;
                     }
                     else
                     {
-                        fileFormatExtensions = TemptempList;
+                        fileFormatExtensions = fileFormat;
                     }
                 }
             }
