@@ -88,7 +88,7 @@ namespace TeltaTro.RasterEngine.UI.Addin
 
             // Handlers are attached last because they dereference _colorMenuViewModel, which
             // CreateColorSection has just created.
-            AttacheEventHandlers();
+            AttachEventHandlers();
 
             InitLocalizationCall();
             
@@ -112,7 +112,7 @@ namespace TeltaTro.RasterEngine.UI.Addin
         }
 
 
-        private void AttacheEventHandlers()
+        private void AttachEventHandlers()
         {
 
             // Each event is unsubscribed before it is subscribed, so calling this method again
@@ -152,7 +152,7 @@ namespace TeltaTro.RasterEngine.UI.Addin
         #region Create Raster Controls
 
         private T AddChildRasterControls<T>(IControlGroup group, ControlType controlType, string name, string captionId,
-            string tooltipTextId, string tooltipDescId, string largIcon, string smallIcon, HelpTopic topicId, string keyTip = "", string tooltipDisabledDescID="", bool isLargeIconDisplay = true) where T : class, IRibbonItem
+            string tooltipTextId, string tooltipDescId, string largeIcon, string smallIcon, HelpTopic topicId, string keyTip = "", string tooltipDisabledDescID="", bool isLargeIconDisplay = true) where T : class, IRibbonItem
         {
             string tooltipText = Strings.ResourceManager.GetString(tooltipTextId);
             string tooltipDesc = Strings.ResourceManager.GetString(tooltipDescId);
@@ -167,10 +167,10 @@ namespace TeltaTro.RasterEngine.UI.Addin
 			
             T t = group.Controls.Add(name, caption, controlType) as T;
 
-            var irmc = t as ITeltaTroControl;
-            if (irmc != null)
+            var teltaTroControl = t as ITeltaTroControl;
+            if (teltaTroControl != null)
             {
-                irmc.ContextHelpIdentifier = new Tuple<string, int>("RasterHelp", (int)topicId);
+                teltaTroControl.ContextHelpIdentifier = new Tuple<string, int>("RasterHelp", (int)topicId);
             }
 
 
@@ -189,7 +189,7 @@ namespace TeltaTro.RasterEngine.UI.Addin
                 var control = t as IImageControl;
                 if (control != null)
                 {
-                    control.LargeIcon = Helpers.Helper.GetImagePathUri(largIcon);
+                    control.LargeIcon = Helpers.Helper.GetImagePathUri(largeIcon);
                     control.SmallIcon = Helpers.Helper.GetImagePathUri(smallIcon);
                     // Gallery items keep their own size setting. All other image controls take
                     // isLargeIconDisplay.
@@ -368,13 +368,13 @@ namespace TeltaTro.RasterEngine.UI.Addin
 
             if (controlTypeString.Equals("GalleryGroup"))
             {
-                var rgg = (parent as IRibbonGalleryControl).Groups.Add(el.Attribute("Name").Value,
+                var galleryGroup = (parent as IRibbonGalleryControl).Groups.Add(el.Attribute("Name").Value,
                     Strings.ResourceManager.GetString(el.Attribute("Caption").Value)) as IRibbonGalleryGroup;
                 (parent as IRibbonGalleryControl)?.AddFilter(Strings.ResourceManager.GetString(el.Attribute("Caption").Value));
                 // The group's filter range runs from 0 to the group count taken after this group
                 // was added. For example, the second gallery group gets { 0, 2 }.
-                rgg.FilterIndex = new[] { 0, (parent as IRibbonGalleryControl).Groups.Count };
-                return rgg;
+                galleryGroup.FilterIndex = new[] { 0, (parent as IRibbonGalleryControl).Groups.Count };
+                return galleryGroup;
             }
 
             var controlType = (ControlType)Enum.Parse(typeof(ControlType), controlTypeString);
@@ -836,8 +836,8 @@ namespace TeltaTro.RasterEngine.UI.Addin
             customCommand.CanExecuteValidator = CanExecuteColorTable;
             advColorButton.Command = CommandAdapters.ViewToContractAdapter(customCommand);
 
-            AdvColorOptionsCommand<IRibbonButtonControl> clittionOptionsCommand = new AdvColorOptionsCommand<IRibbonButtonControl>(_thisAddIn,MiApplication.MiApp, null);
-            _colorMenuViewModel = _colorMenuViewModel ?? new ColorViewModel(clittionOptionsCommand) { HelpInvoker = _helpInvoker };
+            AdvColorOptionsCommand<IRibbonButtonControl> advColorOptionsCommand = new AdvColorOptionsCommand<IRibbonButtonControl>(_thisAddIn,MiApplication.MiApp, null);
+            _colorMenuViewModel = _colorMenuViewModel ?? new ColorViewModel(advColorOptionsCommand) { HelpInvoker = _helpInvoker };
 
             _colorMenuViewModel.PropertyChanged += (sender, e) =>
               {
@@ -869,8 +869,8 @@ namespace TeltaTro.RasterEngine.UI.Addin
              colordropdown.DataContext = _colorMenuViewModel;
 
             // Insulate the WPF control outside the AppDomain
-            var contr = FrameworkElementAdapters.ViewToContractAdapter(colordropdown);
-            var supportedContent = new NativeHandleContractInsulator(contr);
+            var contract = FrameworkElementAdapters.ViewToContractAdapter(colordropdown);
+            var supportedContent = new NativeHandleContractInsulator(contract);
             stackMenu.SetContent(supportedContent);
 
         }
@@ -904,8 +904,8 @@ namespace TeltaTro.RasterEngine.UI.Addin
 
             colorstretchmenu.DataContext = colorMenuViewModel;
             // Insulate the WPF control outside the AppDomain.
-            var contr = FrameworkElementAdapters.ViewToContractAdapter(colorstretchmenu);
-            var supportedContent = new NativeHandleContractInsulator(contr);
+            var contract = FrameworkElementAdapters.ViewToContractAdapter(colorstretchmenu);
+            var supportedContent = new NativeHandleContractInsulator(contract);
             stackMenu.SetContent(supportedContent);
         }
 
@@ -939,8 +939,8 @@ namespace TeltaTro.RasterEngine.UI.Addin
             hillShadeMenu.DataContext = viewmodel;
 
             // Insulate the WPF control outside AppDomain
-            var contr = FrameworkElementAdapters.ViewToContractAdapter(hillShadeMenu);
-            var supportedContent = new NativeHandleContractInsulator(contr);
+            var contract = FrameworkElementAdapters.ViewToContractAdapter(hillShadeMenu);
+            var supportedContent = new NativeHandleContractInsulator(contract);
             stackMenu.SetContent(supportedContent);
         }
 
