@@ -185,8 +185,8 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
        
         foreach (RasterAddInWindowType windowType in  MiProAddInBase.RasterUserControlList.Keys)
         {
-          ViewModelBase _viewmodel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ViewModelBase;
-          if (_viewmodel == null)
+          ViewModelBase viewModel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ViewModelBase;
+          if (viewModel == null)
           {
             MergeViewModel mergevm = MiProAddInBase.RasterUserControlList[windowType].DataContext as MergeViewModel;
             if(mergevm != null)
@@ -197,29 +197,29 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
             }
             continue;
           }
-          _viewmodel.ClearOpenedFiles();
-          var shedvalVm = _viewmodel as ViewShedViewModel;
+          viewModel.ClearOpenedFiles();
+          var shedvalVm = viewModel as ViewShedViewModel;
           if (shedvalVm != null)
           {
             shedvalVm.VectorTables.Clear();
           }
-          var cellvalVm = _viewmodel as CellValueViewModel;
+          var cellvalVm = viewModel as CellValueViewModel;
           if (cellvalVm != null)
           {
             cellvalVm.ResetData();
           }
-          var gridCreationVm = _viewmodel as GridCreationViewModel;
+          var gridCreationVm = viewModel as GridCreationViewModel;
           if (gridCreationVm != null)
           {
             gridCreationVm.ResetData();
           }
 
-          var rastervm = _viewmodel as RasterInformationVM;
+          var rastervm = viewModel as RasterInformationVM;
           if (rastervm != null)
           {
             rastervm.ResetRasterInfoData();
           }
-          var calViewModel = _viewmodel as CalculatorViewModel;
+          var calViewModel = viewModel as CalculatorViewModel;
           if (calViewModel != null)
           {
             foreach (var item in calViewModel.Inputs)
@@ -250,38 +250,38 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
       {
         foreach (RasterAddInWindowType windowType in MiProAddInBase.RasterUserControlList.Keys)
         {
-          ViewModelBase _viewmodel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ViewModelBase;
-          if (_viewmodel != null)
+          ViewModelBase viewModel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ViewModelBase;
+          if (viewModel != null)
           {
-            if (_viewmodel is ViewShedViewModel && args.SelectedObjectType == MapBasicEnums.OBJ_INFO_TYPE.OBJ_INFO_MARKER)
+            if (viewModel is ViewShedViewModel && args.SelectedObjectType == MapBasicEnums.OBJ_INFO_TYPE.OBJ_INFO_MARKER)
             {
               // A marker selection is expected to arrive as point event arguments. A different
               // type throws InvalidCastException, which is logged below.
               MiPointObjectSelectionChangeEventArgs pointEventArgs = (MiPointObjectSelectionChangeEventArgs)args;
-              ((ViewShedViewModel)_viewmodel).ViewShedSinglePointXy.XCoordinate = double.Parse(pointEventArgs.PointX, CultureInfo.GetCultureInfo("en-US"));
-              ((ViewShedViewModel)_viewmodel).ViewShedSinglePointXy.YCoordinate = double.Parse(pointEventArgs.PointY, CultureInfo.GetCultureInfo("en-US"));
+              ((ViewShedViewModel)viewModel).ViewShedSinglePointXy.XCoordinate = double.Parse(pointEventArgs.PointX, CultureInfo.GetCultureInfo("en-US"));
+              ((ViewShedViewModel)viewModel).ViewShedSinglePointXy.YCoordinate = double.Parse(pointEventArgs.PointY, CultureInfo.GetCultureInfo("en-US"));
             }
 
           }
           else
           {
-            BaseVm bdc = MiProAddInBase.RasterUserControlList[windowType].DataContext as BaseVm;
-            if (bdc != null)
+            BaseVm baseVm = MiProAddInBase.RasterUserControlList[windowType].DataContext as BaseVm;
+            if (baseVm != null)
             {
-              if (bdc is ContoursViewModel && args.SelectedObjectType == MapBasicEnums.OBJ_INFO_TYPE.OBJ_INFO_RECT)
+              if (baseVm is ContoursViewModel && args.SelectedObjectType == MapBasicEnums.OBJ_INFO_TYPE.OBJ_INFO_RECT)
               {
-                var _viewModel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ContoursViewModel;
+                var contoursViewModel = MiProAddInBase.RasterUserControlList[windowType].DataContext as ContoursViewModel;
                 MiRectangleObjectSelectionChangeEventArgs rectangleEventArgs = (MiRectangleObjectSelectionChangeEventArgs)args;
-                if (_viewModel != null)
+                if (contoursViewModel != null)
                 {
                   // The region bounds are only overwritten while the region area selection value
                   // is 1. Otherwise the earlier bounds stay.
-                  if (_viewModel.ContourMoreOption.ContourRegionArea.SelectedValue.Value == 1)
+                  if (contoursViewModel.ContourMoreOption.ContourRegionArea.SelectedValue.Value == 1)
                   {
-                    _viewModel.ContourMoreOption.ContourRegionDetails.XMin = double.Parse(rectangleEventArgs.MinX, CultureInfo.GetCultureInfo("en-US"));
-                    _viewModel.ContourMoreOption.ContourRegionDetails.YMin = double.Parse(rectangleEventArgs.MinY, CultureInfo.GetCultureInfo("en-US"));
-                    _viewModel.ContourMoreOption.ContourRegionDetails.XMax = double.Parse(rectangleEventArgs.MaxX, CultureInfo.GetCultureInfo("en-US"));
-                    _viewModel.ContourMoreOption.ContourRegionDetails.YMax = double.Parse(rectangleEventArgs.MaxY, CultureInfo.GetCultureInfo("en-US"));
+                    contoursViewModel.ContourMoreOption.ContourRegionDetails.XMin = double.Parse(rectangleEventArgs.MinX, CultureInfo.GetCultureInfo("en-US"));
+                    contoursViewModel.ContourMoreOption.ContourRegionDetails.YMin = double.Parse(rectangleEventArgs.MinY, CultureInfo.GetCultureInfo("en-US"));
+                    contoursViewModel.ContourMoreOption.ContourRegionDetails.XMax = double.Parse(rectangleEventArgs.MaxX, CultureInfo.GetCultureInfo("en-US"));
+                    contoursViewModel.ContourMoreOption.ContourRegionDetails.YMax = double.Parse(rectangleEventArgs.MaxY, CultureInfo.GetCultureInfo("en-US"));
                   }
                 }
               }

@@ -77,8 +77,8 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                         Name = RasterAddInConstants.RASTERADDIN_WINDOWNAME_COLOR
                     };
 
-                    var capion = Strings.WindowCaption_Color;
-                    var teltaTroWindow = new MiWindow(TeltaTroApplication.DockingManager.DockUserControl(newControl, capion, dockingProperties), filename, RasterAddInWindowType.CMD_COLOR, RasterAddInConstants.RASTERADDIN_WINDOWNAME_COLOR);
+                    var caption = Strings.WindowCaption_Color;
+                    var teltaTroWindow = new MiWindow(TeltaTroApplication.DockingManager.DockUserControl(newControl, caption, dockingProperties), filename, RasterAddInWindowType.CMD_COLOR, RasterAddInConstants.RASTERADDIN_WINDOWNAME_COLOR);
   
                     // Only a newly docked panel is added to the add-in window list; a re-shown one
                     // is already in it.
