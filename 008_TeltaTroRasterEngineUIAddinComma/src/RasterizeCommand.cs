@@ -29,7 +29,7 @@ namespace TeltaTro.RasterEngine.UI.Addin.Commands
                 // Clears stale entries from the window list so the lookup below does not return a
                 // panel that was closed.
                 InValidateAddInWindowList();
-                var uc = (UserControl)null;
+                UserControl uc = null;
 
                 // A null uc here means the rasterize panel must be built and docked.
                 RasterUserControlList.TryGetValue(RasterAddInWindowType.Rasterize, out uc);
