@@ -24,7 +24,7 @@ namespace TeltaTro.RasterEngine.OM
         /// empty answer from the host is never cached.
         /// </summary>
         private string _coOrdinateName = string.Empty;
-        private string _cooordsysClause = string.Empty;
+        private string _coordsysClause = string.Empty;
         private string _tableName;
         private string _fileName;
         private string _imageFileName;
@@ -32,7 +32,7 @@ namespace TeltaTro.RasterEngine.OM
         private string _parentTableId;
         private TableDataFormat _tableDataFormat;
         private TableType _tableType;
-        private bool? _isMappble;
+        private bool? _isMappable;
         private bool? _isReadOnly;
         private bool? _isTemporary;
         private bool? _isTableSeamless;
@@ -201,10 +201,10 @@ namespace TeltaTro.RasterEngine.OM
                     {
                         var cmd = string.Format(TableInfocmd, TableAlias, 47);
                         int dataFormat;
-                        bool isDataForamtValid = int.TryParse(MiMapBasicUtility.EvalMapBasicCommand(cmd), out dataFormat);
+                        bool isDataFormatValid = int.TryParse(MiMapBasicUtility.EvalMapBasicCommand(cmd), out dataFormat);
                         // An unparsable answer returns None without caching it, so the next read
                         // asks the host again.
-                        if (!isDataForamtValid)
+                        if (!isDataFormatValid)
                             return TableDataFormat.None;
 
                         // This is a direct cast, so the enum's numeric values must match the
@@ -294,10 +294,10 @@ namespace TeltaTro.RasterEngine.OM
         {
             get
             {
-                if (!_isMappble.HasValue)
+                if (!_isMappable.HasValue)
                 {
                     // Default to false.
-                    _isMappble = false;
+                    _isMappable = false;
                     // The false default is stored before the query runs. If the query throws, this
                     // read throws, but later reads return the cached false without retrying.
                     try
@@ -307,7 +307,7 @@ namespace TeltaTro.RasterEngine.OM
                         // and anything else, including an empty answer, is false.
                         if (MiMapBasicUtility.EvalMapBasicCommand(cmd).ToUpper().StartsWith("T"))
                         {
-                            _isMappble = true;
+                            _isMappable = true;
                         }
                     }
                     catch (Exception ex)
@@ -320,7 +320,7 @@ namespace TeltaTro.RasterEngine.OM
                         throw new Exception(message);
                     }
                 }
-                return _isMappble.GetValueOrDefault();
+                return _isMappable.GetValueOrDefault();
             }
         }
 
@@ -438,14 +438,14 @@ namespace TeltaTro.RasterEngine.OM
         {
             get
             {
-                if (string.IsNullOrEmpty(_cooordsysClause))
+                if (string.IsNullOrEmpty(_coordsysClause))
                 {
                     // UnitName reads the same attribute 29 and takes its third comma-separated
                     // field.
                     string cmd = string.Format("TableInfo({0},{1})", TableAlias, 29);
-                    _cooordsysClause = MiMapBasicUtility.EvalMapBasicCommand(cmd);
+                    _coordsysClause = MiMapBasicUtility.EvalMapBasicCommand(cmd);
                 }
-                return _cooordsysClause;
+                return _coordsysClause;
             }
         }
 
@@ -458,13 +458,13 @@ namespace TeltaTro.RasterEngine.OM
                 if (string.IsNullOrWhiteSpace(_unitName))
                 {
                     string cmd = string.Format("TableInfo({0},{1})", TableAlias, 29);
-                    var cStr = MiMapBasicUtility.EvalMapBasicCommand(cmd).Split(',');
+                    var coordsysFields = MiMapBasicUtility.EvalMapBasicCommand(cmd).Split(',');
                     // A clause with fewer than three comma-separated fields falls back to
                     // "Degree". With "A, B, 7", the field " 7" (leading space included) is passed
                     // to UnitName$.
-                    if (cStr.Length >= 3)
+                    if (coordsysFields.Length >= 3)
                     {
-                        var value = cStr[2];
+                        var value = coordsysFields[2];
                         _unitName = MiMapBasicUtility.EvalMapBasicCommand("UnitName$(" + value + ")");
                     }
                     else

@@ -303,10 +303,10 @@ namespace TeltaTro.RasterEngine.OM
                 {
                     // Windows in the "Tools" and "Maps" groups are not closed, yet all entries are
                     // removed from the list at the end.
-                    List<MiWindow> tgList = _windowList.Where(v => v.WindowGroup != "Tools" && v.WindowGroup != "Maps").ToList();
+                    List<MiWindow> windowsToClose = _windowList.Where(v => v.WindowGroup != "Tools" && v.WindowGroup != "Maps").ToList();
                     // Ids are copied first so closing windows cannot change the collection while
                     // it is being walked.
-                    var list = tgList.Select(v => v.WindowId).ToList();
+                    var list = windowsToClose.Select(v => v.WindowId).ToList();
                     var count = list.Count();
                     for (var i = 0; i < count; ++i)
                     {

@@ -37,8 +37,8 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             double xMax = rasterUIObject.XMax;
             double yMin = rasterUIObject.YMin;
             double yMax = rasterUIObject.YMax;
-            RasterEnvelope reenvelop = new RasterEnvelope(xMin, yMin, xMax, yMax);
-            return reenvelop;
+            RasterEnvelope envelope = new RasterEnvelope(xMin, yMin, xMax, yMax);
+            return envelope;
         }
     }
 }
