@@ -1,9 +1,9 @@
 namespace TeltaTro.RasterEngine.OM
 {
     /// <summary>
-    /// Codes of MapBasic functions' attributes and values. Where the add-in also sends a code as a
-    /// literal (MapperInfo 9 and 17, LayerInfo 1, RasterTableInfo 1, object types 5 and 7) the
-    /// member has that number; the host's numbers for the others are not in the tree.
+    /// Codes of MapBasic functions' attributes and values. Where the add-in's MapBasic shows a
+    /// code's number (MapperInfo 9 and 17, LayerInfo 1, RasterTableInfo 1, object types 5 and 7)
+    /// the member has that number; the host's numbers for the others are not in the tree.
     /// </summary>
     public static class MapBasicEnums
     {

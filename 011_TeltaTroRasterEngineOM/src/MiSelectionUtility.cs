@@ -67,7 +67,7 @@ namespace TeltaTro.RasterEngine.OM
                 }
                 else
                 {
-                    var coordinate = MiMapBasicUtility.EvalMapBasicCommand(string.Format("MapperInfo({0},{1})", windowid, 17));
+                    var coordinate = MiMapBasicUtility.EvalMapBasicCommand(string.Format("MapperInfo({0},{1})", windowid, (int)MapBasicEnums.MapperInfoTypes.MISF_MAPPERINFO_PROJECTION));
                     // The current coordinate setting is read before the raster coordinate system
                     // is applied, so the finally block can restore it.
                     MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set  {0} ", rasterCoordinate));
@@ -390,7 +390,7 @@ namespace TeltaTro.RasterEngine.OM
                 {
                     var windowid = MiMapBasicUtility.GetFrontWindowId;
 
-                    var coordinate = MiMapBasicUtility.EvalMapBasicCommand(string.Format("MapperInfo({0},{1})", windowid, 17));
+                    var coordinate = MiMapBasicUtility.EvalMapBasicCommand(string.Format("MapperInfo({0},{1})", windowid, (int)MapBasicEnums.MapperInfoTypes.MISF_MAPPERINFO_PROJECTION));
                     MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set {0}", rasterCoordinate));
 
                     setonce = true;

@@ -53,7 +53,7 @@ namespace TeltaTro.RasterEngine.OM
         /// </summary>
         public MiTable(int windowId, int layerNumber)
         {
-            string cmd = string.Format("LayerInfo({0},{1},{2})", windowId, layerNumber, 1);
+            string cmd = string.Format("LayerInfo({0},{1},{2})", windowId, layerNumber, (int)MapBasicEnums.LayerInfoTypes.MILAYER_INFO_TABLENAME);
 
             TableAlias = MiMapBasicUtility.EvalMapBasicCommand(cmd);
         }
@@ -117,7 +117,7 @@ namespace TeltaTro.RasterEngine.OM
                     }
                     else
                     {
-                        string cmd = string.Format("RasterTableInfo({0},{1})", TableAlias, 1);
+                        string cmd = string.Format("RasterTableInfo({0},{1})", TableAlias, (int)MapBasicEnums.RasterTableInfoTypes.MIRASTERTABLE_RASTER_PATHNAME);
                         _imageFileName = MiMapBasicUtility.EvalMapBasicCommand(cmd);
                     }
                 }

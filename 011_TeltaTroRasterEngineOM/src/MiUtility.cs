@@ -97,7 +97,7 @@ namespace TeltaTro.RasterEngine.OM
             int windowId = windowInfo.WindowId;
             // MapperInfo attribute 9 is read as the layer count. An unparsable answer leaves the
             // count at 0 and returns an empty list.
-            string qResult = MiMapBasicUtility.EvalMapBasicCommand("MapperInfo(" + windowId + ",9)");
+            string qResult = MiMapBasicUtility.EvalMapBasicCommand("MapperInfo(" + windowId + "," + (int)MapBasicEnums.MapperInfoTypes.MISF_MAPPERINFO_LAYERS + ")");
             int layerCount = 0;
             try
             {
