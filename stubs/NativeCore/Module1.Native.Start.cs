@@ -1,5 +1,5 @@
 // Stand-in for the native core of the application (not in the tree): the Module1 members that the
-// entry points of 006 (Module1.cs, Module1.2.cs, Module1.5.cs, Module1.6.cs, Application/Module1.cs,
+// entry points of 006 (Module1.cs, Module1.LayoutWindow.cs, Module1.LegendDesignerAndContextMenus.cs, Module1.ServicesAndEvents.cs, Application/Module1.cs,
 // TeltaTro.Application.cs) and CoreControllerImpl call. It answers as a running core with no
 // tables, maps, menus, MapBasic programs or dialogs of its own that keeps what it is told: the
 // windows it hands out, the commands enabled and checked, the front document window, the tool

@@ -1,6 +1,6 @@
 // Stand-in for the native core of the application (not in the tree): the C structs, handles and
-// enums of the core that Module1's remaining files (Module1.cs, Module1.2.cs, Module1.5.cs,
-// Module1.6.cs, TeltaTro.Application.cs) and CoreControllerImpl pass around. They are only ever
+// enums of the core that Module1's remaining files (Module1.cs, Module1.LayoutWindow.cs, Module1.LegendDesignerAndContextMenus.cs,
+// Module1.ServicesAndEvents.cs, TeltaTro.Application.cs) and CoreControllerImpl pass around. They are only ever
 // handed back to the core, so the structs stay empty; the enums hold the members 006 names.
 using System.Runtime.InteropServices;
 
