@@ -55,12 +55,12 @@ internal partial class Module1 {
 	}
 
 	/// <summary>
-	/// cjj always runs. Bit 1 of A_0 decides whether the 128-byte block is also freed. The pointer
+	/// cjj always runs. Bit 1 of deleteFlags decides whether the 128-byte block is also freed. The pointer
 	/// is returned either way.
 	/// </summary>
-	internal static unsafe void* DeleteDataset(OgrDataset* a, uint A_0) {
+	internal static unsafe void* DeleteDataset(OgrDataset* a, uint deleteFlags) {
 		cjj(a);
-		if ((A_0 & 1U) != 0U) {
+		if ((deleteFlags & 1U) != 0U) {
 			delete((void*)a, 128UL);
 		}
 		return (void*)a;
