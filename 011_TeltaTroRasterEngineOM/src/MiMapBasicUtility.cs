@@ -430,7 +430,7 @@ namespace TeltaTro.RasterEngine.OM
             // the end of this method.
             string appCoordSys = MiMapBasicUtility.EvalMapBasicCommand("SessionInfo(1)");
             // Map basic command fails for Non Map projection when no bounds is added to MapperCoordsys
-            if (!string.IsNullOrEmpty(mapperCoordsys) && mapperCoordsys.Contains("NonEarth"))  //IJRDD-3448
+            if (!string.IsNullOrEmpty(mapperCoordsys) && mapperCoordsys.Contains("NonEarth"))
             {
                 // Bounds of plus or minus 1,000,000 are added to a NonEarth system that has none;
                 // a system that already has bounds is left as it is.

@@ -99,7 +99,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         // add user control frame
         // if frameIndex < 0, then frame will be at top of ZOrder
         IActivatableFrame AddFrame(UserControl userControl, LayoutFrameProperties layoutFrameProperties, int frameIndex);
-        // EXP-39001 - add bDoingWorkspaceOpen to prevent annoying UpdateLayout() calls and re-positioning of the
+        // Add bDoingWorkspaceOpen to prevent annoying UpdateLayout() calls and re-positioning of the
         // text frame that seem to screw up the Z-toOrder of other text frames, so that subsequent operations with
         // selected text frames (such as font open/close via the format toolbar) might apply to the wrong frame.
         // The text frame should probably be re-positioned after adding all of the other text frames, anyway, 
@@ -378,7 +378,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
         // make this the frame which currently has keyboard focus
         void SetFrameFocus(IFrame frame);
 
-        // EXP-23473 - Simplified version of Copy/Paste until we can generalize cut and copy interop
+        // Simplified version of Copy/Paste until we can generalize cut and copy interop
         // The arrangement is simplified by allowing the group created to remain bound to selection until move and the group remains with Bitmap Files in workspace
         // After move single frames are translated to separated group bindings and group done to cache bitmap in TLS
         void SelectLastNItems(int numItemsToSelect, int layoutPageIndex);
