@@ -11,17 +11,17 @@ namespace TeltaTro.MelsaNex.Controllers
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ShowNotificationsPreferencesDialog(IntPtr owner)
         {
-            bool flag = false;
+            bool accepted = false;
             // No dialog instance is ever assigned in this class, so unless one is set elsewhere
             // the method returns false without showing anything.
             NotificationsPreferencesDialog dialog = this._notificationsPreferencesDialog;
             if (null != dialog)
             {
-                Nullable<bool> flag2 = dialog.ShowModalDialog(owner, true);
+                Nullable<bool> dialogResult = dialog.ShowModalDialog(owner, true);
                 // A null dialog result, as well as false, counts as not accepted.
-                flag = (flag2.HasValue && flag2.Value) ? true : flag;
+                accepted = dialogResult.HasValue && dialogResult.Value;
             }
-            return flag;
+            return accepted;
         }
 
         public virtual void ShowHelp()
