@@ -48,7 +48,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool isLastActiveWindowisMapper() => 
-            (Module1.get_last_active_window(1L) != 0) ? true : false;
+            Module1.get_last_active_window(1L) != 0;
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool isSelection() => 
@@ -57,15 +57,13 @@ namespace TeltaTro.MelsaNex.Controllers
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool IsOracleConnection()
         {
-            bool flag = false;
-            return ((Module1.IsOracle(this._hConnection) != 0) ? true : flag);
+            return Module1.IsOracle(this._hConnection) != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool IsSnowflakeConnection()
         {
-            bool flag = false;
-            return ((Module1.srv_IsSnowflakeConnection(this._hConnection) != 0) ? true : flag);
+            return Module1.srv_IsSnowflakeConnection(this._hConnection) != 0;
         }
 
         public virtual int GetLastActiveWindowMapper()
