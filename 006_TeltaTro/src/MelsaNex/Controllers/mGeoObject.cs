@@ -44,13 +44,13 @@ namespace TeltaTro.MelsaNex.Controllers
         public unsafe virtual bool Finish([MarshalAs(UnmanagedType.U1)] bool bCalcCentroid, [MarshalAs(UnmanagedType.U1)] bool bWithinAlreadySet)
         {
             OBJECT* pMI_OBJECT = Module1.LockMIObject(this.m_hObj);
-            short num = !bWithinAlreadySet ? Module1.FinishObjectGeometry(pMI_OBJECT, (short) (bCalcCentroid ? 1 : 0)) :
+            short finished = !bWithinAlreadySet ? Module1.FinishObjectGeometry(pMI_OBJECT, (short) (bCalcCentroid ? 1 : 0)) :
                 Module1.FinishObjectGeometryRespectingWithinFlags(pMI_OBJECT, (short) (bCalcCentroid ? 1 : 0));
             Module1.UnLockMIObject(this.m_hObj);
             // Keeps this instance reachable until the unlock has run, so it cannot be collected
             // while its handle is locked. The same pattern follows every lock in this class.
             GC.KeepAlive(this);
-            return num != 0;
+            return finished != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -67,10 +67,10 @@ namespace TeltaTro.MelsaNex.Controllers
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe virtual bool IsClosed()
         {
-            short num = Module1.ObjIsClosed(Module1.LockMIObject(this.m_hObj));
+            short closed = Module1.ObjIsClosed(Module1.LockMIObject(this.m_hObj));
             Module1.UnLockMIObject(this.m_hObj);
             GC.KeepAlive(this);
-            return num != 0;
+            return closed != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -94,10 +94,10 @@ namespace TeltaTro.MelsaNex.Controllers
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe virtual bool IsEmpty()
         {
-            short num = Module1.IsObjectEmpty(Module1.LockMIObject(this.m_hObj));
+            short empty = Module1.IsObjectEmpty(Module1.LockMIObject(this.m_hObj));
             Module1.UnLockMIObject(this.m_hObj);
             GC.KeepAlive(this);
-            return num != 0;
+            return empty != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
