@@ -513,12 +513,7 @@ namespace TeltaTro.MelsaNex.Controllers
                 if (m_TlvViewInfo != null && m_TlvViewInfo.TableCollection != null && m_TlvViewInfo.TableCollection.Count > 0)
                 {
                     UpdateTlvViewInfo();
-                    bool flag = false;
-                    if (Module1.IsLibraryServiceEnabled() != 0)
-                    {
-                        flag = true;
-                    }
-                    _TlvView.IsLibraryServiceEnabled = flag;
+                    _TlvView.IsLibraryServiceEnabled = Module1.IsLibraryServiceEnabled() != 0;
                 }
                 else
                     _TlvView.IsLibraryServiceEnabled = true;
