@@ -112,11 +112,9 @@ namespace TeltaTro.MelsaNex.Controllers
         {
             get
             {
-                IntPtr ptr;
 #pragma warning disable 618
-                ptr = (IntPtr) this._dataGridWin;
+                return (IntPtr) this._dataGridWin;
 #pragma warning restore 618
-                return ptr;
             }
         }
 
@@ -252,38 +250,38 @@ namespace TeltaTro.MelsaNex.Controllers
         public virtual bool GenerateAndRunCreateQuery(string queryName, [MarshalAs(UnmanagedType.U1)] bool newBrowse, string newMapName, string existingMapId)
         {
             string command = string.Format("{0} {1} {2} {3} {4} {5} {6}", new object[] { InteropUtility.TokenText(0x420), InteropUtility.TokenText(0xa0d), InteropUtility.TokenText(0x42a), InteropUtility.TokenText(0x467), InteropUtility.MapBasicWindowIDFromWindow(this._dataGridWin), InteropUtility.TokenText(0x432), queryName });
-            bool flag = InteropUtility.RunMapBasicCommand(command, true, false);
-            if (flag)
+            bool succeeded = InteropUtility.RunMapBasicCommand(command, true, false);
+            if (succeeded)
             {
                 if (newBrowse)
                 {
                     command = string.Format("{0} * {1} {2}", InteropUtility.TokenText(0x41d), InteropUtility.TokenText(0x42a), queryName);
-                    flag = InteropUtility.RunMapBasicCommand(command, true, false);
+                    succeeded = InteropUtility.RunMapBasicCommand(command, true, false);
                 }
-                if (flag)
+                if (succeeded)
                 {
                     // A non-null newMapName opens a new map of the query and takes precedence over
                     // existingMapId. An empty name skips the title command.
                     if (newMapName != null)
                     {
                         command = string.Format("{0} {1} {2}", InteropUtility.TokenText(0x51f), InteropUtility.TokenText(0x42a), queryName);
-                        flag = InteropUtility.RunMapBasicCommand(command, true, false);
-                        if (flag && (newMapName.Length > 0))
+                        succeeded = InteropUtility.RunMapBasicCommand(command, true, false);
+                        if (succeeded && (newMapName.Length > 0))
                         {
                             // Doubles embedded quotes so a map name containing " stays a single
                             // quoted literal.
                             command = string.Format("{0} {1} FrontWindow() {2} \"{3}\" ", new object[] { InteropUtility.TokenText(0x43f), InteropUtility.TokenText(0x467), InteropUtility.TokenText(0x540), newMapName.Replace("\"", "\"\"") });
-                            flag = InteropUtility.RunMapBasicCommand(command, true, false);
+                            succeeded = InteropUtility.RunMapBasicCommand(command, true, false);
                         }
                     }
                     else if (existingMapId != null)
                     {
                         command = string.Format("{0} {1} {2} {3} {4} {5} {6}", new object[] { InteropUtility.TokenText(0x41a), InteropUtility.TokenText(0x51f), InteropUtility.TokenText(0x467), existingMapId, InteropUtility.TokenText(0x619), InteropUtility.TokenText(0x44e), queryName });
-                        flag = InteropUtility.RunMapBasicCommand(command, true, false);
+                        succeeded = InteropUtility.RunMapBasicCommand(command, true, false);
                     }
                 }
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
