@@ -415,7 +415,7 @@ namespace TeltaTro.MelsaNex.Controllers
     [return: MarshalAs(UnmanagedType.U1)]
     private bool DoesMapSupportPriority(long winID)
     {
-      int num = 0;
+      int layerCount = 0;
 
       bool result = false;
 
@@ -427,9 +427,9 @@ namespace TeltaTro.MelsaNex.Controllers
         {
           if ((def.Type == LayerType.Table) || (def.Type == LayerType.ThematicLayer))
           {
-            num++;
+            layerCount++;
 
-            if (num > 1)
+            if (layerCount > 1)
             {
               result = true;
               break;
