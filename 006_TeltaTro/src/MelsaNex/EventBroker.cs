@@ -1034,16 +1034,16 @@ namespace TeltaTro.MelsaNex
                 // The name "Selection" is matched case-insensitively, so "selection" or
                 // "SELECTION" also take this branch and resolve through GetSelectionTable instead
                 // of by alias.
-                bool flag = string.Compare(tableName, "Selection", true) == 0;
+                bool isSelection = string.Compare(tableName, "Selection", true) == 0;
                 // A zero handle means the name did not resolve to a table; the method then falls
                 // through to return null and no table event fires.
-                ulong num = flag ? InteropUtility.GetSelectionTable() : InteropUtility.TableAliasToHandle(tableName);
-                if (num != 0L)
+                ulong hTable = isSelection ? InteropUtility.GetSelectionTable() : InteropUtility.TableAliasToHandle(tableName);
+                if (hTable != 0L)
                 {
                     // The external-events flag is always false for the selection table. For any
                     // other table it is true only when filter_RaiseExternalEvents returns a
                     // nonzero value for the handle.
-                    return new TableExternalEventArgs(tableName, !flag ? (global::Module1.filter_RaiseExternalEvents(num) != 0) : false);
+                    return new TableExternalEventArgs(tableName, !isSelection ? (global::Module1.filter_RaiseExternalEvents(hTable) != 0) : false);
                 }
             }
             return null;
