@@ -108,10 +108,10 @@ namespace MiProAddInHelpers
 
 			if (windowId > 0 && frameIndex > 0)
 			{
-				int num;
+				int frameTypeCode;
 				string EvalCommand = string.Format("LayoutItemInfo({0},{1},11)", windowId, frameIndex);
-				Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out num);
-				frameType = GetFrameType(num);
+				Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out frameTypeCode);
+				frameType = GetFrameType(frameTypeCode);
 			}
 
 			return frameType;
@@ -132,12 +132,12 @@ namespace MiProAddInHelpers
 
 			if (windowId > 0 && frameIndex > 0 && pageIndex > 0)
 			{
-				int num;
+				int frameTypeCode;
 				// The argument order here is window, page, frame, while the method takes frame
 				// before page. Callers must pass frameIndex second and pageIndex third.
 				string EvalCommand = string.Format("LayoutPageItemInfo({0},{1},{2},11)", windowId, pageIndex, frameIndex);
-				Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out num);
-				frameType = GetFrameType(num);
+				Int32.TryParse(TeltaTroApplication.EvalMapBasicCommand(EvalCommand), out frameTypeCode);
+				frameType = GetFrameType(frameTypeCode);
 			}
 
 			return frameType;
