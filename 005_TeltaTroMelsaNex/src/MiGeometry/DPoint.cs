@@ -56,10 +56,10 @@ namespace TeltaTro.MelsaNex.MiGeometry
         {
             if (obj is DPoint)
             {
-                DPoint obj1 = (DPoint)obj;
+                DPoint other = (DPoint)obj;
                 // Exact comparison with no tolerance. A point containing NaN is never equal to
                 // itself, so == returns false for it.
-                return X == obj1.X && Y == obj1.Y;
+                return X == other.X && Y == other.Y;
             }
 
             return false;

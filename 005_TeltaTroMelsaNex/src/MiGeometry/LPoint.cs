@@ -69,8 +69,8 @@ namespace TeltaTro.MelsaNex.MiGeometry
 		{
             if (obj is LPoint)
             {
-                LPoint obj1 = (LPoint)obj;
-                return X == obj1.X && Y == obj1.Y;
+                LPoint other = (LPoint)obj;
+                return X == other.X && Y == other.Y;
             }
 
             return false;
