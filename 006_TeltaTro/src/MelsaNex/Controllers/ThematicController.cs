@@ -474,8 +474,7 @@ namespace TeltaTro.MelsaNex.Controllers
             nuint hThmLayer = TeltaTro.MelsaNex.Interop.InteropUtility.GetThematicHandle(mapWindowId, layerId);
             if (hThmLayer != 0) {
                 // Any nonzero native value counts as clockwise.
-                var clkWiseValue = TeltaTro.MelsaNex.Interop.InteropUtility.ThmPieGetClockwise(hThmLayer) != 0 ? 1 : 0;
-                clockWise = (clkWiseValue)!=0;
+                clockWise = TeltaTro.MelsaNex.Interop.InteropUtility.ThmPieGetClockwise(hThmLayer) != 0;
             }
         }
         
@@ -499,9 +498,9 @@ namespace TeltaTro.MelsaNex.Controllers
 
             nuint hThmLayer = TeltaTro.MelsaNex.Interop.InteropUtility.GetThematicHandle(mapWindowId, layerId);
             if (hThmLayer != 0) {
-                // Both sides are reduced to 0 or 1 before comparing, so a native value of, say, 2
-                // still matches clockWise == true, and nothing is written.
-                if ((System.Byte)((TeltaTro.MelsaNex.Interop.InteropUtility.ThmPieGetClockwise(hThmLayer) != 0) ? 1 : 0) != (clockWise ? 1 : 0)) {
+                // The native value is reduced to true or false before comparing, so a native value
+                // of, say, 2 still matches clockWise == true, and nothing is written.
+                if ((TeltaTro.MelsaNex.Interop.InteropUtility.ThmPieGetClockwise(hThmLayer) != 0) != clockWise) {
                     var newClkWiseValue = ((clockWise) ? 1 : 0);
                     // Always written as 1 or 0, whatever nonzero value was stored before.
                     TeltaTro.MelsaNex.Interop.InteropUtility.ThmPieSetClockwise(hThmLayer, (short)newClkWiseValue);
