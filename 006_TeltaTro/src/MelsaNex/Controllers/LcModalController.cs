@@ -248,7 +248,6 @@ namespace TeltaTro.MelsaNex.Controllers
                 // target becomes their parent layer. The lookup uses -1 as the third ItemId field.
                 if (layerDef.Type == LayerType.Label || layerDef.Type == LayerType.Style)
                 {
-                    // Bug#131993
                     ItemId itemId = new ItemId(layerDef.MapId, layerDef.ParentLayer, -1);
                     lyrDef = LcModelOps.GetLayerDefinition(_viewInfo, itemId);
                 }
@@ -262,7 +261,6 @@ namespace TeltaTro.MelsaNex.Controllers
                     GetTrueLayerIndex(mapDef, lyrDef);
                 }
 
-                //Bug#130869
                 if ((lyrDef.Type == LayerType.Group) && ((relativePosition == 0) || (relativePosition == 1 && lyrDef.IsExpanded)))
                 {
                     position = lyrDef.Id;
@@ -378,7 +376,6 @@ namespace TeltaTro.MelsaNex.Controllers
                 layerDef = LcModelOps.GetLayerDefinition(_viewInfo, selItemId);
                 if (null != layerDef)
                 {
-                    //Bug#147006            
                     if (layerDef.Type == LayerType.Cosmetic || layerDef.Type == LayerType.Annotation || layerDef.Type == LayerType.Grid)
                     {
                         bSelectedLayerTypeAnnotation = true;
@@ -401,7 +398,6 @@ namespace TeltaTro.MelsaNex.Controllers
 
                 }
 
-                //FIX#127998
                 IntPtr hwndOwner = new IntPtr(Module1.obtain_dialog_owner(e_win_type.window_map));
                 LcDisplayPropsController.InvokeView(hwndOwner, nActiveTab);
             }
@@ -429,7 +425,6 @@ namespace TeltaTro.MelsaNex.Controllers
                     //If the table name is invalid for the seamless table (][mirender] from FO data) then DO NOT LAUNCH dialog
                     if(null != LcHotlinkPropsController) 
                     {
-                        //FIX#127998
                         IntPtr hwndOwner = new IntPtr(Module1.obtain_dialog_owner(e_win_type.window_map));
                         LcHotlinkPropsController.InvokeView(hwndOwner);
                     }
@@ -447,7 +442,6 @@ namespace TeltaTro.MelsaNex.Controllers
             //Get list of all open tables
             ILcAddLayerController LcAddLayerController = new LcAddLayerController(InteropUtility.GetOpenTableList(new filterproc(Module1.filter_mappabletables), true));
 
-            //FIX#127998
             IntPtr hwnd = new IntPtr(Module1.obtain_dialog_owner(e_win_type.window_map));
             
             if (LcAddLayerController.InvokeView(hwnd))
@@ -488,14 +482,13 @@ namespace TeltaTro.MelsaNex.Controllers
                                 // after the add statements, in the same pending batch.
                                 if ((selectedTableDefs[i].HasDefaultTheme) && (InteropUtility.GetAutoDefaultThemePreference()))
                                 {
-                                    //Bug#147265
                                     autoApplyDefaultThemeCmds += string.Format(" Shade Window {0} {1} With Metadata", InteropUtility.MapBasicWindowIDFromWindow(mapDef.Id.ToPointer()), layerDef.TableName.Value);
                                     autoDefaultThemeLyrCount++;
                                 }
                             }
                         }
 
-                        // Bug 131441 - update the pending statements rather than clear them
+                        // Update the pending statements rather than clear them
                         mapDef.PendingMBStatements += LcModelOps.GetMBForAdd(mapDef, 0, false);
 
                         if(autoDefaultThemeLyrCount > 0)
@@ -1197,7 +1190,6 @@ namespace TeltaTro.MelsaNex.Controllers
             // group, or below an expanded group, makes the group the new parent and expands it.
             if ((LayerType.Group & targetLayer.Type) == LayerType.Group)
             {
-                //Bug#130875
                 if ((relativePosition == 0) || (relativePosition == 1 && targetLayer.IsExpanded))
                 {
                     groupId = targetLayer.Id;
