@@ -423,7 +423,7 @@ namespace TeltaTro.MelsaNex.Controllers
 
       if (mapDef != null)
       {
-        foreach (LayerDefinition def in (System.Collections.Generic.IEnumerable<LayerDefinition>)mapDef.Layers)
+        foreach (LayerDefinition def in mapDef.Layers)
         {
           if ((def.Type == LayerType.Table) || (def.Type == LayerType.ThematicLayer))
           {
