@@ -25,19 +25,19 @@ namespace TeltaTro.MelsaNex.Controllers
         public virtual void CreateAutoSpacedGridline(int winId, string coordSys, double horizontalSpacing, double verticalSpacing, string horizontalSpacingUnits, string verticalSpacingUnits)
         {
             StringBuilder builder = new StringBuilder();
-            string str = "create gridline ";
-            string str2 = " into Window {0} ";
-            string str3 = " spacing auto ";
+            string createClause = "create gridline ";
+            string intoWindowFormat = " into Window {0} ";
+            string spacingAutoClause = " spacing auto ";
             // G10 with InvariantCulture writes at most 10 significant digits with a period as the
             // decimal separator, whatever the user's locale. For example, 0.1 + 0.2 is written as
             // 0.3.
-            string str4 = " Horizontal {0:G10} Units \"{1}\"";
-            string str5 = " Vertical {0:G10} Units \"{1}\"";
-            builder.Append(str);
+            string horizontalFormat = " Horizontal {0:G10} Units \"{1}\"";
+            string verticalFormat = " Vertical {0:G10} Units \"{1}\"";
+            builder.Append(createClause);
             // A negative winId leaves out the Into Window clause.
             if (winId > -1)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str2, new object[] { winId }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, intoWindowFormat, new object[] { winId }));
             }
             // coordSys is appended as given and unescaped, so the caller must pass a complete
             // clause. A blank or null value omits it.
@@ -45,45 +45,45 @@ namespace TeltaTro.MelsaNex.Controllers
             {
                 builder.Append(coordSys);
             }
-            builder.Append(str3);
-            builder.Append(string.Format(CultureInfo.InvariantCulture, str4, new object[] { horizontalSpacing, EscapeUnits(horizontalSpacingUnits) }));
-            builder.Append(string.Format(CultureInfo.InvariantCulture, str5, new object[] { verticalSpacing, EscapeUnits(verticalSpacingUnits) }));
+            builder.Append(spacingAutoClause);
+            builder.Append(string.Format(CultureInfo.InvariantCulture, horizontalFormat, new object[] { horizontalSpacing, EscapeUnits(horizontalSpacingUnits) }));
+            builder.Append(string.Format(CultureInfo.InvariantCulture, verticalFormat, new object[] { verticalSpacing, EscapeUnits(verticalSpacingUnits) }));
             InteropUtility.RunMapBasicCommand(builder.ToString(), true, false);
         }
 
         public virtual void CreateGridline(int winId, double horizontalSpacing, double verticalSpacing, double horizontalMinSpacing, string horizontalMinSpacingUnits, double verticalMinSpacing, string verticalMinSpacingUnits, string coordSys)
         {
             StringBuilder builder = new StringBuilder();
-            string str = "create gridline ";
-            string str2 = " into Window {0} ";
-            string str3 = " spacing ";
-            string str4 = " Horizontal {0:G10} ";
-            string str5 = " Vertical {0:G10} ";
+            string createClause = "create gridline ";
+            string intoWindowFormat = " into Window {0} ";
+            string spacingClause = " spacing ";
+            string horizontalFormat = " Horizontal {0:G10} ";
+            string verticalFormat = " Vertical {0:G10} ";
             // The min value uses plain {0} rather than G10, so it is written in general format
             // without the 10-digit limit.
-            string str6 = " Min {0} Units \"{1}\" ";
-            builder.Append(str);
+            string minUnitsFormat = " Min {0} Units \"{1}\" ";
+            builder.Append(createClause);
             if (winId > -1)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str2, new object[] { winId }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, intoWindowFormat, new object[] { winId }));
             }
             if (!string.IsNullOrWhiteSpace(coordSys))
             {
                 builder.Append(coordSys);
             }
-            builder.Append(str3);
-            builder.Append(string.Format(CultureInfo.InvariantCulture, str4, new object[] { horizontalSpacing }));
+            builder.Append(spacingClause);
+            builder.Append(string.Format(CultureInfo.InvariantCulture, horizontalFormat, new object[] { horizontalSpacing }));
             // A Min clause is written only for positive values. Zero, negative or NaN leaves it
             // out, and the matching units are then ignored. For example, 1000 with a minimum of 10
             // km gives  Horizontal 1000  Min 10 Units "km" .
             if (horizontalMinSpacing > 0.0)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { horizontalMinSpacing, EscapeUnits(horizontalMinSpacingUnits) }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, minUnitsFormat, new object[] { horizontalMinSpacing, EscapeUnits(horizontalMinSpacingUnits) }));
             }
-            builder.Append(string.Format(CultureInfo.InvariantCulture, str5, new object[] { verticalSpacing }));
+            builder.Append(string.Format(CultureInfo.InvariantCulture, verticalFormat, new object[] { verticalSpacing }));
             if (verticalMinSpacing > 0.0)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { verticalMinSpacing, EscapeUnits(verticalMinSpacingUnits) }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, minUnitsFormat, new object[] { verticalMinSpacing, EscapeUnits(verticalMinSpacingUnits) }));
             }
             InteropUtility.RunMapBasicCommand(builder.ToString(), true, false);
         }
@@ -119,15 +119,15 @@ namespace TeltaTro.MelsaNex.Controllers
             if (layerId == -1)
             {
                 LcController lcController = DialogControllers.LcController;
-                List<ItemId> list = new List<ItemId>();
-                lcController.GetSelectedLayers(list);
-                if (list.Count > 0)
+                List<ItemId> selectedLayers = new List<ItemId>();
+                lcController.GetSelectedLayers(selectedLayers);
+                if (selectedLayers.Count > 0)
                 {
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < selectedLayers.Count; i++)
                     {
-                        if (lcController.GetLayerDefinition(list[i]).Type == LayerType.Grid)
+                        if (lcController.GetLayerDefinition(selectedLayers[i]).Type == LayerType.Grid)
                         {
-                            layerId = list[i].LayerId;
+                            layerId = selectedLayers[i].LayerId;
                             if (layerId != -1)
                             {
                                 break;
@@ -141,45 +141,45 @@ namespace TeltaTro.MelsaNex.Controllers
                 }
             }
             StringBuilder builder = new StringBuilder();
-            string str = "Set Map {0} Layer {1} gridline spacing ";
-            string str2 = " Horizontal {0:G10} ";
-            string str3 = " Vertical {0:G10} ";
-            string str4 = " auto ";
-            string str5 = " Min {0}";
-            string str6 = " Units \"{0}\" ";
+            string setMapFormat = "Set Map {0} Layer {1} gridline spacing ";
+            string horizontalFormat = " Horizontal {0:G10} ";
+            string verticalFormat = " Vertical {0:G10} ";
+            string autoClause = " auto ";
+            string minFormat = " Min {0}";
+            string unitsFormat = " Units \"{0}\" ";
             if (winId > -1)
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str, new object[] { "Window " + winId.ToString(CultureInfo.InvariantCulture), layerId }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, setMapFormat, new object[] { "Window " + winId.ToString(CultureInfo.InvariantCulture), layerId }));
             }
             else
             {
                 // Without a window ID the command targets the front window, as in Set Map window
                 // frontwindow() Layer 2 ...
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str, new object[] { "window frontwindow()", layerId }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, setMapFormat, new object[] { "window frontwindow()", layerId }));
             }
             // In auto mode the min spacing values are not written, but each spacing is still
             // followed by the units of its min spacing.
             if (useAutoSpacing)
             {
-                builder.Append(str4);
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str2, new object[] { horizontalSpacing }));
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { EscapeUnits(horizontalMinSpacingUnits) }));
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str3, new object[] { verticalSpacing }));
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { EscapeUnits(verticalMinSpacingUnits) }));
+                builder.Append(autoClause);
+                builder.Append(string.Format(CultureInfo.InvariantCulture, horizontalFormat, new object[] { horizontalSpacing }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, unitsFormat, new object[] { EscapeUnits(horizontalMinSpacingUnits) }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, verticalFormat, new object[] { verticalSpacing }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, unitsFormat, new object[] { EscapeUnits(verticalMinSpacingUnits) }));
             }
             else
             {
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str2, new object[] { horizontalSpacing }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, horizontalFormat, new object[] { horizontalSpacing }));
                 if (horizontalMinSpacing > 0.0)
                 {
-                    builder.Append(string.Format(CultureInfo.InvariantCulture, str5, new object[] { horizontalMinSpacing }));
-                    builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { EscapeUnits(horizontalMinSpacingUnits) }));
+                    builder.Append(string.Format(CultureInfo.InvariantCulture, minFormat, new object[] { horizontalMinSpacing }));
+                    builder.Append(string.Format(CultureInfo.InvariantCulture, unitsFormat, new object[] { EscapeUnits(horizontalMinSpacingUnits) }));
                 }
-                builder.Append(string.Format(CultureInfo.InvariantCulture, str3, new object[] { verticalSpacing }));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, verticalFormat, new object[] { verticalSpacing }));
                 if (verticalMinSpacing > 0.0)
                 {
-                    builder.Append(string.Format(CultureInfo.InvariantCulture, str5, new object[] { verticalMinSpacing }));
-                    builder.Append(string.Format(CultureInfo.InvariantCulture, str6, new object[] { EscapeUnits(verticalMinSpacingUnits) }));
+                    builder.Append(string.Format(CultureInfo.InvariantCulture, minFormat, new object[] { verticalMinSpacing }));
+                    builder.Append(string.Format(CultureInfo.InvariantCulture, unitsFormat, new object[] { EscapeUnits(verticalMinSpacingUnits) }));
                 }
             }
             InteropUtility.RunMapBasicCommand(builder.ToString(), true, false);
