@@ -540,7 +540,7 @@ internal static partial class Module1
 		{
 			result = ColumnType.Number;
 		}
-		else if ((byte)((type == ALLTYPE_TYPE.ALLTYPE_DATE || type == ALLTYPE_TYPE.ALLTYPE_DATETIME || type == ALLTYPE_TYPE.ALLTYPE_TIME) ? 1 : 0) != 0)
+		else if (type == ALLTYPE_TYPE.ALLTYPE_DATE || type == ALLTYPE_TYPE.ALLTYPE_DATETIME || type == ALLTYPE_TYPE.ALLTYPE_TIME)
 		{
 			result = ColumnType.DateTime;
 		}
