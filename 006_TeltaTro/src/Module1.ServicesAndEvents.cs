@@ -122,18 +122,18 @@ internal static partial class Module1
 	internal static unsafe HINSTANCE__ **AllocateInstanceHandles(std.jf *a, ulong _Count)
 	{
 		// For example, 3 handles need 3 * 8 = 24 bytes, which takes the @new path.
-		ulong num = _Count * 8;
+		ulong byteCount = _Count * 8;
 		// Any count above this limit would overflow count * 8 bytes, so the size becomes
 		// ulong.MaxValue and the allocation fails instead of returning a short block. The limit is
 		// ulong.MaxValue / 8.
 		if (2305843009213693951uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
 		// Requests under 4096 bytes go through @new and larger ones through cje. A count of zero
 		// returns null without allocating, so callers must accept a null result for an empty
 		// request.
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (HINSTANCE__ **)value;
 	}
 
@@ -153,14 +153,14 @@ internal static partial class Module1
 	{
 		// Each jh node is 64 bytes, which matches the size passed to delete in FreeJhNode. For
 		// example, 100 nodes need 6400 bytes and go through cje.
-		ulong num = _Count * 64;
+		ulong byteCount = _Count * 64;
 		// ulong.MaxValue / 64. Above this count the byte size would wrap, so it is forced to
 		// ulong.MaxValue.
 		if (288230376151711743uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.jh *)value;
 	}
 
@@ -168,13 +168,13 @@ internal static partial class Module1
 	{
 		// Each jl node is 40 bytes, the same size FreeJlNode releases. Keep the two values in
 		// step.
-		ulong num = _Count * 40;
+		ulong byteCount = _Count * 40;
 		// ulong.MaxValue / 40. This guards count * 40 against wrapping around.
 		if (461168601842738790uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.jl *)value;
 	}
 
@@ -194,13 +194,13 @@ internal static partial class Module1
 
 	internal static unsafe std.iq *AllocateIqItems(std.je *a, ulong _Count)
 	{
-		ulong num = _Count * 40;
+		ulong byteCount = _Count * 40;
 		// Same 40-byte element size and overflow limit as the jl nodes.
 		if (461168601842738790uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.iq *)value;
 	}
 
@@ -212,12 +212,12 @@ internal static partial class Module1
 	internal static unsafe InternalRegisteredFunction **AllocateRegisteredFunctions(std.ix *a, ulong _Count)
 	{
 		// Pointer-sized elements: 8 bytes each, with the limit at ulong.MaxValue / 8.
-		ulong num = _Count * 8;
+		ulong byteCount = _Count * 8;
 		if (2305843009213693951uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (InternalRegisteredFunction **)value;
 	}
 
@@ -272,13 +272,13 @@ internal static partial class Module1
 
 	internal static unsafe std.km *AllocateKmItems(std.ko *a, ulong _Count)
 	{
-		ulong num = _Count * 40;
+		ulong byteCount = _Count * 40;
 		// Same 40-byte element size and overflow limit as the iq items.
 		if (461168601842738790uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.km *)value;
 	}
 
@@ -327,12 +327,12 @@ internal static partial class Module1
 	internal static unsafe WFSFeatureType **AllocateFeatureTypes(std.kv *a, ulong _Count)
 	{
 		// WFSFeatureType pointers are 8 bytes, so the limit is ulong.MaxValue / 8.
-		ulong num = _Count * 8;
+		ulong byteCount = _Count * 8;
 		if (2305843009213693951uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (WFSFeatureType **)value;
 	}
 
@@ -365,25 +365,25 @@ internal static partial class Module1
 
 	internal static unsafe std.lk *AllocateLkNodes(std.lt *a, ulong _Count)
 	{
-		ulong num = _Count * 72;
+		ulong byteCount = _Count * 72;
 		// ulong.MaxValue / 72. The lk nodes are 72 bytes, which matches FreeLkNode.
 		if (256204778801521550uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.lk *)value;
 	}
 
 	internal static unsafe std.lo *AllocateLoNodes(std.lu *a, ulong _Count)
 	{
-		ulong num = _Count * 72;
+		ulong byteCount = _Count * 72;
 		// Same 72-byte size and limit as the lk nodes. FreeLoNode releases 72 bytes.
 		if (256204778801521550uL < _Count)
 		{
-			num = ulong.MaxValue;
+			byteCount = ulong.MaxValue;
 		}
-		void *value = (num < 4096) ? ((num != 0) ? @new(num) : null) : cje(num);
+		void *value = (byteCount < 4096) ? ((byteCount != 0) ? @new(byteCount) : null) : cje(byteCount);
 		return (std.lo *)value;
 	}
 
