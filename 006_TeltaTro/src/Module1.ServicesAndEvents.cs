@@ -180,16 +180,14 @@ internal static partial class Module1
 
 	internal static unsafe void FreeJhNode(std.jq *_Al, std.jh *_Ptr)
 	{
-		void* _Ptr2 = _Ptr;
 		// The size must equal the element size used in AllocateJhNodes (64).
-		delete(_Ptr2, 64uL);
+		delete(_Ptr, 64uL);
 	}
 
 	internal static unsafe void FreeJlNode(std.js *_Al, std.jl *_Ptr)
 	{
-		void* _Ptr2 = _Ptr;
 		// The size must equal the element size used in AllocateJlNodes and AllocateIqItems (40).
-		delete(_Ptr2, 40uL);
+		delete(_Ptr, 40uL);
 	}
 
 	internal static unsafe std.iq *AllocateIqItems(std.je *a, ulong _Count)
@@ -389,15 +387,13 @@ internal static partial class Module1
 
 	internal static unsafe void FreeLkNode(std.lt *_Al, std.lk *_Ptr)
 	{
-		void* _Ptr2 = _Ptr;
 		// The size must equal the 72-byte node size used in AllocateLkNodes.
-		delete(_Ptr2, 72uL);
+		delete(_Ptr, 72uL);
 	}
 
 	internal static unsafe void FreeLoNode(std.lu *_Al, std.lo *_Ptr)
 	{
-		void* _Ptr2 = _Ptr;
-		delete(_Ptr2, 72uL);
+		delete(_Ptr, 72uL);
 	}
 
 	internal static unsafe void FreeNodeLq(std.lq *a, std.lo *_Pnode)
