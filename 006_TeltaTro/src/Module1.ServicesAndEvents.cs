@@ -19,8 +19,8 @@ internal static partial class Module1
 		{
 			// The path must be a null-terminated string. A null path or a window ID of 0 makes the
 			// call do nothing.
-			string path2 = new string(path);
-			MelmeMex.Instance.MIApplication.PrintTimeSlider(MapBasicWindowIDFromWindowID(win), hRes, vRes, path2, imageFormat);
+			string pathString = new string(path);
+			MelmeMex.Instance.MIApplication.PrintTimeSlider(MapBasicWindowIDFromWindowID(win), hRes, vRes, pathString, imageFormat);
 		}
 	}
 
@@ -819,9 +819,8 @@ internal static partial class Module1
 		}
 		else
 		{
-			byte b = (byte)((interactive != 0) ? 1u : 0u);
-			// Interactive is reduced to 0 or 1 before it is passed as a bool.
-			EventBroker.GetEventBroker().OnApplicationQuit(b != 0);
+			// Any nonzero interactive value is passed as true.
+			EventBroker.GetEventBroker().OnApplicationQuit(interactive != 0);
 		}
 	}
 
