@@ -37,10 +37,10 @@ internal partial class Module1
     {
         global::System.Object item;
         global::System.Object child;
-        global::System.Collections.IEnumerator enumerator;
-        global::System.Collections.IEnumerator enumerator2;
-        global::System.IDisposable disposable;
-        global::System.IDisposable disposable2;
+        global::System.Collections.IEnumerator childrenEnumerator;
+        global::System.Collections.IEnumerator itemsEnumerator;
+        global::System.IDisposable itemsDisposable;
+        global::System.IDisposable childrenDisposable;
         global::TeltaTro.MelsaNex.Controls.VisualHost visualHost;
         // Only content under the canvas named "DesignerItemStyleCanvas" is printed. Without that
         // canvas nothing is printed. Once the canvas is found, designerItem must be non-null.
@@ -59,12 +59,12 @@ internal partial class Module1
             global::System.Double actualHeight;
             global::System.Double frameX = dFrameX - borderThickness;
             global::System.Double frameY = dFrameY - borderThickness;
-            enumerator = canvas.Children.GetEnumerator();
+            childrenEnumerator = canvas.Children.GetEnumerator();
             try
             {
-                while (enumerator.MoveNext())
+                while (childrenEnumerator.MoveNext())
                 {
-                    item = enumerator.Current;
+                    item = childrenEnumerator.Current;
                     if (item != null)
                     {
                         // Every non-null Canvas child must be an ItemsControl, and each of its
@@ -72,12 +72,12 @@ internal partial class Module1
                         global::System.Windows.Controls.ItemsControl itemsControl = (global::System.Windows.Controls.ItemsControl)item;
                         if (itemsControl != null)
                         {
-                            enumerator2 = ((global::System.Collections.IEnumerable)itemsControl.Items).GetEnumerator();
+                            itemsEnumerator = ((global::System.Collections.IEnumerable)itemsControl.Items).GetEnumerator();
                             try
                             {
-                                while (enumerator2.MoveNext())
+                                while (itemsEnumerator.MoveNext())
                                 {
-                                    child = enumerator2.Current;
+                                    child = itemsEnumerator.Current;
                                     if (child != null)
                                     {
                                         // Every visual is printed at the designer item's size and
@@ -96,10 +96,10 @@ internal partial class Module1
                             {
                                 // Disposal here matches what foreach does for enumerators that
                                 // implement IDisposable.
-                                disposable = enumerator2 as global::System.IDisposable;
-                                if (disposable != null)
+                                itemsDisposable = itemsEnumerator as global::System.IDisposable;
+                                if (itemsDisposable != null)
                                 {
-                                    disposable.Dispose();
+                                    itemsDisposable.Dispose();
                                 }
                             }
                         }
@@ -108,10 +108,10 @@ internal partial class Module1
             }
             finally
             {
-                disposable2 = enumerator as global::System.IDisposable;
-                if (disposable2 != null)
+                childrenDisposable = childrenEnumerator as global::System.IDisposable;
+                if (childrenDisposable != null)
                 {
-                    disposable2.Dispose();
+                    childrenDisposable.Dispose();
                 }
             }
         }
