@@ -150,24 +150,24 @@ internal partial class Module1
         // Each map node takes 88 bytes. The limit is ulong.MaxValue / 88, and any larger count
         // would wrap the product, so those counts get a byte size of ulong.MaxValue instead. For
         // example, 2 nodes ask for 176 bytes.
-        ulong num = _Count * 88uL;
+        ulong byteCount = _Count * 88uL;
         if (209622091746699450uL < _Count)
         {
-            num = ulong.MaxValue;
+            byteCount = ulong.MaxValue;
         }
-        else if (num < 4096uL)
+        else if (byteCount < 4096uL)
         {
             // Requests under 4096 bytes go through Module1.@new. Larger ones, including the
             // saturated size, go through Module1.cje. A count of zero allocates nothing and
             // returns a null pointer.
-            if (num != 0uL)
+            if (byteCount != 0uL)
             {
-                void* result = Module1.@new(num);
+                void* result = Module1.@new(byteCount);
                 return (std.ed*)result;
             }
             return (std.ed*)0;
         }
-        return (std.ed*)Module1.cje(num);
+        return (std.ed*)Module1.cje(byteCount);
     }
 
     internal static unsafe std.fq* AllocateListNodes(std.fv* allocator, ulong _Count)
@@ -175,21 +175,21 @@ internal partial class Module1
         // Each list node takes 40 bytes, and the limit is ulong.MaxValue / 40 so the product
         // cannot wrap. For example, 3 nodes ask for 120 bytes and take the @new path, while 103
         // nodes ask for 4120 bytes and take the cje path.
-        ulong num = _Count * 40uL;
+        ulong byteCount = _Count * 40uL;
         if (461168601842738790uL < _Count)
         {
-            num = ulong.MaxValue;
+            byteCount = ulong.MaxValue;
         }
-        else if (num < 4096uL)
+        else if (byteCount < 4096uL)
         {
-            if (num != 0uL)
+            if (byteCount != 0uL)
             {
-                void* result = Module1.@new(num);
+                void* result = Module1.@new(byteCount);
                 return (std.fq*)result;
             }
             return (std.fq*)0;
         }
-        return (std.fq*)Module1.cje(num);
+        return (std.fq*)Module1.cje(byteCount);
     }
 
     internal static unsafe void DeallocateListNode(std.fv* _Al, std.fq* _Ptr)
