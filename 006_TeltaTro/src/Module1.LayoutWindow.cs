@@ -162,8 +162,7 @@ internal partial class Module1
             // returns a null pointer.
             if (byteCount != 0uL)
             {
-                void* result = Module1.@new(byteCount);
-                return (std.ed*)result;
+                return (std.ed*)Module1.@new(byteCount);
             }
             return (std.ed*)0;
         }
@@ -184,8 +183,7 @@ internal partial class Module1
         {
             if (byteCount != 0uL)
             {
-                void* result = Module1.@new(byteCount);
-                return (std.fq*)result;
+                return (std.fq*)Module1.@new(byteCount);
             }
             return (std.fq*)0;
         }
