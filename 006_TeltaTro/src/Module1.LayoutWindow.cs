@@ -387,10 +387,10 @@ internal partial class Module1
         // list.
         if (controller != null && hLayoutShapeFrameSpec != 0uL)
         {
-            global::System.UIntPtr uIntPtr;
-            global::System.Collections.Generic.List<global::System.Windows.Point> list = Module1.cro(hLayoutShapeFrameSpec, pData);
-            uIntPtr = (global::System.UIntPtr)hLayoutShapeFrameSpec;
-            return (global::System.Int16)(controller.AddShape(uIntPtr, list) ? 1 : 0);
+            global::System.UIntPtr frameSpec;
+            global::System.Collections.Generic.List<global::System.Windows.Point> shapePoints = Module1.cro(hLayoutShapeFrameSpec, pData);
+            frameSpec = (global::System.UIntPtr)hLayoutShapeFrameSpec;
+            return (global::System.Int16)(controller.AddShape(frameSpec, shapePoints) ? 1 : 0);
         }
         return 0;
     }
