@@ -418,11 +418,11 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
 
         // The alias is passed as a quoted string literal with embedded quotes doubled. 46
         // (TABLE_INFO_LOCK) selects the lock attribute of TableInfo.
-        string str = string.Format("TableInfo(\"{0}\", {1})", tableAlias.Replace("\"", "\"\""), TABLE_INFO_LOCK);
+        string tableInfoExpression = string.Format("TableInfo(\"{0}\", {1})", tableAlias.Replace("\"", "\"\""), TABLE_INFO_LOCK);
 
         // Only the result "T", in either case, counts as locked; any other result, including null,
         // counts as not locked.
-        bool retVal = string.Equals(this.EvalMapBasicCommand(str, false, false, null), "T", StringComparison.InvariantCultureIgnoreCase) ? true : false;
+        bool retVal = string.Equals(this.EvalMapBasicCommand(tableInfoExpression, false, false, null), "T", StringComparison.InvariantCultureIgnoreCase) ? true : false;
 
         return retVal;
     }
@@ -438,9 +438,9 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
             throw new ExternalException(InteropUtility.GetResString(IDS_MI_IV_NULL_TABLEALIAS), IDS_MI_IV_NULL_TABLEALIAS);
 
         // Here the alias is inserted without quoting, unlike in IsTableInUse.
-        string str = string.Format("Refresh Display Table {0}", tableAlias);
+        string refreshCommand = string.Format("Refresh Display Table {0}", tableAlias);
 
-        RunMapBasicCommand(str, false, false);
+        RunMapBasicCommand(refreshCommand, false, false);
 
         return true;
     }
