@@ -422,9 +422,7 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
 
         // Only the result "T", in either case, counts as locked; any other result, including null,
         // counts as not locked.
-        bool retVal = string.Equals(this.EvalMapBasicCommand(tableInfoExpression, false, false, null), "T", StringComparison.InvariantCultureIgnoreCase) ? true : false;
-
-        return retVal;
+        return string.Equals(this.EvalMapBasicCommand(tableInfoExpression, false, false, null), "T", StringComparison.InvariantCultureIgnoreCase);
     }
 
     /// <summary>
@@ -771,8 +769,7 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
 
     public bool QueryQuit(bool bInteractive)
     {
-        const bool b = true;        
-        return (Module1.QueryQuit((short)(bInteractive == b ? 1 : 0)) == 0 ? false : true);
+        return (Module1.QueryQuit((short)(bInteractive ? 1 : 0)) == 0 ? false : true);
     }
 
     public void SetShowWorkspaceMessagePrompt(bool value)
