@@ -565,9 +565,9 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
     /// </summary>
     public UserControl CreateLayerControl(int windowId)
     {
-        LcControl_Ux lcControlUx1 = new LcControl_Ux();
-        lcControlUx1.ShowButtons = true;
-        LcController lcController = new LcController(EventBroker.GetEventBroker(), null, lcControlUx1, false, ControllerIdentifier.Layer, LayerController.Instance().ViewInfo);
+        LcControl_Ux lcControlUx = new LcControl_Ux();
+        lcControlUx.ShowButtons = true;
+        LcController lcController = new LcController(EventBroker.GetEventBroker(), null, lcControlUx, false, ControllerIdentifier.Layer, LayerController.Instance().ViewInfo);
      
         // link LC CONTROLLER and LC VIEW
 
@@ -580,7 +580,7 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
             // controller is installed.
             SetLayerController(false);
         }
-        return lcControlUx1;
+        return lcControlUx;
     }
 
     /// <summary>
@@ -931,10 +931,10 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
 
                     foreach (ItemId id in selectedList)
                     {
-                        UIntPtr p = id.MapId;
+                        UIntPtr mapWindow = id.MapId;
                         // Each map id is turned from the core window pointer back into a MapBasic
                         // window id, so both output lists hold MapBasic-side ids.
-                        mapIds.Add(Module1.MapBasicWindowIDFromWindowID(p.ToPointer()));
+                        mapIds.Add(Module1.MapBasicWindowIDFromWindowID(mapWindow.ToPointer()));
                         layerIds.Add(id.LayerId);
                     }
                 }
