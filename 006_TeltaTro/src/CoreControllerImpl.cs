@@ -816,7 +816,7 @@ public partial class CoreControllerImpl : TeltaTroPro.ICoreController
     {
         // MRU ids from the ribbon are zero-based relative to the core's list, so CURRWINDIFF (150)
         // is added. For example, id 0 becomes 150 and id 3 becomes 153.
-        Module1.HandleMRUPick(id + CURRWINDIFF, (short)(flag));
+        Module1.HandleMRUPick(id + CURRWINDIFF, flag);
     }
 
     // Implemented methods from the ICoreController for the Open DBC Table->Server Dialog
