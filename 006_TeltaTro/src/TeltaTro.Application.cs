@@ -370,13 +370,12 @@ internal partial class Module1
     // ask ide to check if a window has been moved from default position
     internal static short IsWindowInDefaultState(long win)
     {
-        bool ret = true;
         if (win != 0 && TeltaTro.Application.MelmeMex.Instance.MIApplication != null)
         {
             int intWin = MapBasicWindowIDFromWindowID(win);
             // This returns 1 only when the application reports the default state. A zero handle or
             // a missing application gives 0, the same as a moved window.
-            return (short)((TeltaTro.Application.MelmeMex.Instance.MIApplication.IsWindowInDefaultState(intWin) == ret) ? 1 : 0);
+            return (short)(TeltaTro.Application.MelmeMex.Instance.MIApplication.IsWindowInDefaultState(intWin) ? 1 : 0);
         }
         return 0;
     }
