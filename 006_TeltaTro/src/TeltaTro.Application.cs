@@ -493,8 +493,7 @@ internal partial class Module1
             return 0;
         // Path separators count among the invalid file-name characters, so "a\b.tab" returns 0
         // just like "a?.tab". Null, empty and whitespace-only names also return 0.
-        short b = (short)((f.IndexOfAny(Path.GetInvalidFileNameChars()) < 0) ? 1 : 0);
-        return b;
+        return (short)((f.IndexOfAny(Path.GetInvalidFileNameChars()) < 0) ? 1 : 0);
     }
 
     internal static unsafe short InputDialog(char* caption, char* prompt, char* defaultValue, char* type, char* properties, char* valuesExpr, char** value)
@@ -514,11 +513,11 @@ internal partial class Module1
             if (properties != null)
                 props = new string(properties);
 
-            var b = TeltaTro.Application.MelmeMex.Instance.MIApplication.InputDialog(new string(caption), new string(prompt), ref mivalue, new string(type), props, vExpr);
+            var accepted = TeltaTro.Application.MelmeMex.Instance.MIApplication.InputDialog(new string(caption), new string(prompt), ref mivalue, new string(type), props, vExpr);
             // The value is written back whether or not the dialog was accepted; the return value
             // tells the caller which.
             TeltaTro.MelsaNex.Interop.InteropUtility.StringToWChar(mivalue, value);
-            return (short)(b ? 1 : 0);
+            return (short)(accepted ? 1 : 0);
         }
         return 0;
     }
