@@ -187,7 +187,7 @@ namespace TeltaTro.MelsaNex.Interop
 		public static bool IsValidDocumentWindowId(long winId)
 		{
 			// A window id of zero means no window; any other value counts as valid.
-			return ((winId != 0L) ? 1 : 0) != 0;
+			return winId != 0L;
 		}
 
 		public static IntPtr StringToHGlobal(string str)
@@ -261,13 +261,13 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool CheckEsc()
 		{
-			return ((Module1.CheckEsc() != 0) ? 1 : 0) != 0;
+			return Module1.CheckEsc() != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool CheckEsc4Update([MarshalAs(UnmanagedType.U1)] bool bReset)
 		{
-			return ((Module1.CheckEsc4Update((short)(bReset ? 1 : 0)) != 0) ? 1 : 0) != 0;
+			return Module1.CheckEsc4Update((short)(bReset ? 1 : 0)) != 0;
 		}
 
 		public static void ShowWaitCursor()
@@ -424,7 +424,7 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsBaseTableClosing(ulong hBaseTable)
 		{
-			return ((Module1.BaseTableIsClosing(hBaseTable) != 0 || Module1.bInteractiveTableClose != 0) ? 1 : 0) != 0;
+			return Module1.BaseTableIsClosing(hBaseTable) != 0 || Module1.bInteractiveTableClose != 0;
 		}
 
 		public unsafe static IntPtr ObtainDialogOwner(e_win_type wtype)
@@ -750,7 +750,7 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsDrawingSomething()
 		{
-			return ((Module1.IsDrawingPoly() == 0 && Module1.IsDrawingRuler() == 0) ? 0 : 1) != 0;
+			return Module1.IsDrawingPoly() != 0 || Module1.IsDrawingRuler() != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
