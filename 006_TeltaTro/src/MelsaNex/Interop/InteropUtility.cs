@@ -115,49 +115,40 @@ namespace TeltaTro.MelsaNex.Interop
 			{
 				if (unit == DateTimeUnit.Day)
 				{
-					DateTime dateTime2 = dateTime.AddDays(count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddDays(count);
 				}
 				else if (unit == DateTimeUnit.Week)
 				{
-					DateTime dateTime2 = dateTime.AddDays(count * 7.0);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddDays(count * 7.0);
 				}
 				else if (unit == DateTimeUnit.Month)
 				{
-					DateTime dateTime2 = dateTime.AddMonths((int)count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddMonths((int)count);
 				}
 				else if (unit == DateTimeUnit.Year)
 				{
-					DateTime dateTime2 = dateTime.AddYears((int)count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddYears((int)count);
 				}
 				else if (unit == DateTimeUnit.Hour)
 				{
-					DateTime dateTime2 = dateTime.AddHours(count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddHours(count);
 				}
 				else if (unit == DateTimeUnit.Minute)
 				{
-					DateTime dateTime2 = dateTime.AddMinutes(count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddMinutes(count);
 				}
 				else if (unit == DateTimeUnit.Second)
 				{
-					DateTime dateTime2 = dateTime.AddSeconds(count);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddSeconds(count);
 				}
 				else if (unit == DateTimeUnit.Decade)
 				{
 					// The count is truncated before scaling, so 2.5 decades adds 20 years, not 25.
-					DateTime dateTime2 = dateTime.AddYears((int)count * 10);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddYears((int)count * 10);
 				}
 				else if (unit == DateTimeUnit.Century)
 				{
-					DateTime dateTime2 = dateTime.AddYears((int)count * 100);
-					dateTime = dateTime2;
+					dateTime = dateTime.AddYears((int)count * 100);
 				}
 				else
 				{
@@ -231,15 +222,15 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool ShowExpressionDialog(ref string expression, string tableAlias)
 		{
-			ALLTYPE_TYPE alltype_TYPE = default(ALLTYPE_TYPE);
-			return InteropUtility.ShowExpressionDialog(ref expression, tableAlias, ref alltype_TYPE);
+			ALLTYPE_TYPE outputType = default(ALLTYPE_TYPE);
+			return InteropUtility.ShowExpressionDialog(ref expression, tableAlias, ref outputType);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool ShowExpressionDialog(ref string expression, ulong hTable, uint dataType)
 		{
-			ALLTYPE_TYPE alltype_TYPE = default(ALLTYPE_TYPE);
-			return InteropUtility.ShowExpressionDialog(ref expression, hTable, dataType, ref alltype_TYPE);
+			ALLTYPE_TYPE outputType = default(ALLTYPE_TYPE);
+			return InteropUtility.ShowExpressionDialog(ref expression, hTable, dataType, ref outputType);
 		}
 
 		public static ulong TableAliasToHandle(string tableAlias)
