@@ -308,13 +308,13 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public static ulong ReadHotlinkMetaData(ulong hTable)
 		{
-			ulong result = Module1.HotlinkCreate();
-			if (result != 0uL)
+			ulong hHotlink = Module1.HotlinkCreate();
+			if (hHotlink != 0uL)
 			{
-				Module1.HotlinkInit(result, hTable);
-				Module1.HotlinkReadMetadata(result);
+				Module1.HotlinkInit(hHotlink, hTable);
+				Module1.HotlinkReadMetadata(hHotlink);
 			}
-			return result;
+			return hHotlink;
 		}
 
 		/// <summary>
@@ -422,17 +422,16 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			// A dialog-centred parent set on the native side takes priority over the owner that
 			// would be derived from the window type.
-			bool flag = Module1.hDialogCenteredParent != null;
-			IntPtr result;
-			if (flag)
+			IntPtr owner;
+			if (Module1.hDialogCenteredParent != null)
 			{
-				result = new IntPtr((void*)Module1.hDialogCenteredParent);
+				owner = new IntPtr((void*)Module1.hDialogCenteredParent);
 			}
 			else
 			{
-				result = new IntPtr((void*)Module1.obtain_dialog_owner(wtype));
+				owner = new IntPtr((void*)Module1.obtain_dialog_owner(wtype));
 			}
-			return result;
+			return owner;
 		}
 
 		public unsafe static short testGrid(global::table* pTable)
@@ -496,66 +495,59 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public unsafe static void MaintainEditMenuForWpfControl(IInputElement inputElement)
 		{
-			bool flag = inputElement == null;
-			if (!flag)
+			if (inputElement != null)
 			{
 				Module1.bEditMenuSetupForEditControl = 1;
 				Module1.ChangeMenuText(203, Module1.strres(2142));
 				Module1.ChangeMenuText(204, Module1.strres(2144));
-				bool flag2 = ApplicationCommands.Cut.CanExecute(null, inputElement);
-				Module1.EnableMenu(202, (short)(flag2 ? 1 : 0));
-				bool flag3 = ApplicationCommands.Copy.CanExecute(null, inputElement);
-				Module1.EnableMenu(203, (short)(flag3 ? 1 : 0));
-				bool flag4 = ApplicationCommands.Paste.CanExecute(null, inputElement);
-				Module1.EnableMenu(204, (short)(flag4 ? 1 : 0));
-				bool flag5 = ApplicationCommands.Delete.CanExecute(null, inputElement);
-				Module1.EnableMenu(205, (short)(flag5 ? 1 : 0));
-				bool flag6 = ApplicationCommands.Undo.CanExecute(null, inputElement);
-				bool flag7 = ApplicationCommands.Redo.CanExecute(null, inputElement);
+				bool canCut = ApplicationCommands.Cut.CanExecute(null, inputElement);
+				Module1.EnableMenu(202, (short)(canCut ? 1 : 0));
+				bool canCopy = ApplicationCommands.Copy.CanExecute(null, inputElement);
+				Module1.EnableMenu(203, (short)(canCopy ? 1 : 0));
+				bool canPaste = ApplicationCommands.Paste.CanExecute(null, inputElement);
+				Module1.EnableMenu(204, (short)(canPaste ? 1 : 0));
+				bool canDelete = ApplicationCommands.Delete.CanExecute(null, inputElement);
+				Module1.EnableMenu(205, (short)(canDelete ? 1 : 0));
+				bool canUndo = ApplicationCommands.Undo.CanExecute(null, inputElement);
+				bool canRedo = ApplicationCommands.Redo.CanExecute(null, inputElement);
 				// Item 201 serves as both Undo and Redo. Its checked state picks the mode, and
 				// undo wins when both are possible.
-				bool flag8 = flag6;
-				short num;
-				if (flag8)
+				short undoRedoEnable;
+				if (canUndo)
 				{
 					Module1.SetChecked(201, 0);
-					num = 1;
+					undoRedoEnable = 1;
 				}
 				else
 				{
-					bool flag9 = flag7;
-					if (flag9)
+					if (canRedo)
 					{
 						Module1.SetChecked(201, 1);
-						num = 1;
+						undoRedoEnable = 1;
 					}
 					else
 					{
-						num = 0;
+						undoRedoEnable = 0;
 					}
 				}
-				Module1.EnableMenu(201, num);
-				Module1.EnableMenu(2917, (short)(flag7 ? 1 : 0));
-				Module1.EnableMenu(2916, (short)(flag6 ? 1 : 0));
+				Module1.EnableMenu(201, undoRedoEnable);
+				Module1.EnableMenu(2917, (short)(canRedo ? 1 : 0));
+				Module1.EnableMenu(2916, (short)(canUndo ? 1 : 0));
 				// For text boxes, Delete is enabled only when text is selected, which overrides
 				// the Delete command result set above.
 				TextBox textBox = inputElement as TextBox;
-				bool flag10 = textBox != null;
-				if (flag10)
+				if (textBox != null)
 				{
-					bool flag11 = textBox.SelectionLength > 0;
-					short enable = (short)(flag11 ? 1 : 0);
-					Module1.EnableMenu(205, enable);
+					bool hasSelection = textBox.SelectionLength > 0;
+					Module1.EnableMenu(205, (short)(hasSelection ? 1 : 0));
 				}
 				else
 				{
 					RichTextBox richTextBox = inputElement as RichTextBox;
-					bool flag12 = richTextBox != null;
-					if (flag12)
+					if (richTextBox != null)
 					{
-						bool flag13 = !richTextBox.Selection.IsEmpty;
-						short enable2 = (short)(flag13 ? 1 : 0);
-						Module1.EnableMenu(205, enable2);
+						bool hasSelection = !richTextBox.Selection.IsEmpty;
+						Module1.EnableMenu(205, (short)(hasSelection ? 1 : 0));
 					}
 				}
 			}
@@ -568,12 +560,10 @@ namespace TeltaTro.MelsaNex.Interop
 				// Any failure while looking up the command or building the gesture is swallowed,
 				// so a bad accelerator leaves the command without a shortcut.
 				global::System.Windows.Input.RoutedUICommand routedUICommand = Module1.dmc(menuitem);
-				bool flag = routedUICommand != null;
-				if (flag)
+				if (routedUICommand != null)
 				{
 					global::System.Windows.Input.KeyGesture keyGesture = Module1.dme(accelkey, virtualKey);
-					bool flag2 = keyGesture != null;
-					if (flag2)
+					if (keyGesture != null)
 					{
 						routedUICommand.InputGestures.Add(keyGesture);
 					}
