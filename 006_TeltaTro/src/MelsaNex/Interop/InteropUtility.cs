@@ -595,45 +595,40 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public unsafe static short GetTableDominantObjectType(ulong hTable)
 		{
-			short num = 0;
-			bool flag = hTable != 0uL;
-			if (flag)
+			short objectType = 0;
+			if (hTable != 0uL)
 			{
-				bool flag2 = Module1.filter_rasterorgridorWMSortileservertables(hTable) != 0;
-				if (flag2)
+				if (Module1.filter_rasterorgridorWMSortileservertables(hTable) != 0)
 				{
-					num = 7;
+					objectType = 7;
 				}
 				else
 				{
-					bool flag3 = 0uL != Module1.GraphicBaseTable(hTable);
-					if (flag3)
+					if (0uL != Module1.GraphicBaseTable(hTable))
 					{
-						num = Module1.GetTableObjectType(hTable);
+						objectType = Module1.GetTableObjectType(hTable);
 					}
 				}
 			}
-			return num;
+			return objectType;
 		}
 
 		public unsafe static string AllTypeToString(global::ALLTYPE* pAllType)
 		{
-			bool flag = pAllType != null;
 			string result;
-			if (flag)
+			if (pAllType != null)
 			{
 				// The buffer holds the maximum text length plus one terminator, counted in
 				// two-byte chars, so a length of 10 allocates 22 bytes.
-				uint num = Module1.MaxAlltypeToStringLen(pAllType) + 1U;
-				char* ptr = (char*)Module1.malloc((ulong)num * 2uL);
-				bool flag2 = ptr != null;
-				if (flag2)
+				uint bufferLength = Module1.MaxAlltypeToStringLen(pAllType) + 1U;
+				char* buffer = (char*)Module1.malloc((ulong)bufferLength * 2uL);
+				if (buffer != null)
 				{
-					Module1.AlltypeToString(pAllType, ptr, (int)num, -1);
+					Module1.AlltypeToString(pAllType, buffer, (int)bufferLength, -1);
 				}
-				string text = new string(ptr);
-				Module1.free((void*)ptr);
-				result = text;
+				string allTypeText = new string(buffer);
+				Module1.free((void*)buffer);
+				result = allTypeText;
 			}
 			else
 			{
@@ -650,17 +645,15 @@ namespace TeltaTro.MelsaNex.Interop
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe static bool IsStringEmpty(ulong hString)
 		{
-			bool flag = hString == 0uL;
 			bool result;
-			if (flag)
+			if (hString == 0uL)
 			{
 				result = false;
 			}
 			else
 			{
-				string text = new string((char*)hString);
-				bool flag2 = string.IsNullOrEmpty(text) || string.IsNullOrWhiteSpace(text);
-				if (flag2)
+				string content = new string((char*)hString);
+				if (string.IsNullOrEmpty(content) || string.IsNullOrWhiteSpace(content))
 				{
 					result = true;
 				}
