@@ -741,9 +741,8 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public static uint ClrToNativeColor(global::System.Windows.Media.Color clrColor)
 		{
-			uint num = (uint)clrColor.R * 256U;
-			uint num2 = (((uint)clrColor.G + num) * 256U + (uint)clrColor.B);
-			return num2;
+			uint redShifted = (uint)clrColor.R * 256U;
+			return ((uint)clrColor.G + redShifted) * 256U + (uint)clrColor.B;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -807,17 +806,17 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public static string FindNextName(string folderPath, string prefix, string extension, ref int nextId, List<string> exclusionFileNamesList)
 		{
-			string arg;
+			string candidateName;
 			string path;
 			do
 			{
-				int num = nextId;
-				nextId = num + 1;
-				arg = string.Format("{0}_{1}", prefix, num) + extension;
-				path = Path.Combine(folderPath, arg);
+				int candidateId = nextId;
+				nextId = candidateId + 1;
+				candidateName = string.Format("{0}_{1}", prefix, candidateId) + extension;
+				path = Path.Combine(folderPath, candidateName);
 			}
 			while (File.Exists(path) || (exclusionFileNamesList != null && exclusionFileNamesList.Contains(path)));
-			return arg;
+			return candidateName;
 		}
 
 		public static bool RanUserInstaller
