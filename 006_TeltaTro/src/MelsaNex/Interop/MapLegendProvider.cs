@@ -110,23 +110,23 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public virtual bool UpdateLegendReferenceSamples()
 		{
-			int num = 0;
+			int index = 0;
 			LegendInfo legendInfo;
 			int count;
 			bool result = false;
 			count = _legendInfoList.Count;
-			num = 0;
+			index = 0;
 			if (0 < count)
 			{
 				while (true)
 				{
-					legendInfo = _legendInfoList[num];
+					legendInfo = _legendInfoList[index];
 					if (HasReferenceSample(legendInfo))
 					{
 						result = UpdateReferenceSampleInLegendControl(legendInfo);
 					}
-					num++;
-					if (num >= count)
+					index++;
+					if (index >= count)
 					{
 						break;
 					}
@@ -142,40 +142,40 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public virtual bool RefreshStyles(LegendInfo pLegendInfo)
 		{
-			bool flag = false;
+			bool refreshed = false;
 			if (pLegendInfo != null && pLegendInfo.bRefreshable)
 			{
-				int val;
+				int currentColumns;
 				switch (pLegendInfo.legendSource)
 				{
 				case LegendSource.raster:
-					flag = RefreshRasterStyles(pLegendInfo);
+					refreshed = RefreshRasterStyles(pLegendInfo);
 					break;
 				case LegendSource.vector:
-					flag = RefreshVectorStyles(pLegendInfo);
+					refreshed = RefreshVectorStyles(pLegendInfo);
 					break;
 				default:
-					flag = false;
+					refreshed = false;
 					break;
 				}
-				if (flag)
+				if (refreshed)
 				{
 					if (pLegendInfo.pLegendControl.ColumnsNumber > 1)
 					{
-						val = pLegendInfo.pLegendControl.ColumnsNumber;
+						currentColumns = pLegendInfo.pLegendControl.ColumnsNumber;
 					}
 					else
 					{
-						val = 1;
+						currentColumns = 1;
 					}
-					// If NumStyles is 0, num is 0 and SetColumnsNumber ignores it, leaving the
-					// previous column count in place.
-					int num = Math.Min(val, pLegendInfo.pLegendControl.NumStyles);
-					SetColumnsNumber(pLegendInfo.pLegendControl, num);
-					flag = true;
+					// If NumStyles is 0, columnsNumber is 0 and SetColumnsNumber ignores it,
+					// leaving the previous column count in place.
+					int columnsNumber = Math.Min(currentColumns, pLegendInfo.pLegendControl.NumStyles);
+					SetColumnsNumber(pLegendInfo.pLegendControl, columnsNumber);
+					refreshed = true;
 				}
 			}
-			return flag;
+			return refreshed;
 		}
 
 		public virtual int NumLegends()
@@ -190,27 +190,25 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		public virtual void CenterSwatches()
 		{
-			double num;
 			if (!_bAlignAcrossLegends)
 			{
-				foreach (LegendInfo legendInfo3 in _legendInfoList)
+				foreach (LegendInfo legendInfo in _legendInfoList)
 				{
-					LegendControl pLegendControl2 = legendInfo3.pLegendControl;
-					SetLegendSwatchMaxWidth(pLegendControl2, GetLegendSwatchMaxWidth(pLegendControl2));
+					LegendControl pLegendControl = legendInfo.pLegendControl;
+					SetLegendSwatchMaxWidth(pLegendControl, GetLegendSwatchMaxWidth(pLegendControl));
 				}
 				return;
 			}
-			double num2 = 0.0;
+			double maxSwatchWidth = 0.0;
 			foreach (LegendInfo legendInfo in _legendInfoList)
 			{
-				num = ((!(num2 > GetLegendSwatchMaxWidth(legendInfo.pLegendControl))) ? GetLegendSwatchMaxWidth(legendInfo.pLegendControl) : num2);
-				num2 = num;
+				maxSwatchWidth = (maxSwatchWidth > GetLegendSwatchMaxWidth(legendInfo.pLegendControl)) ? maxSwatchWidth : GetLegendSwatchMaxWidth(legendInfo.pLegendControl);
 			}
-			if (num2 > 0.0)
+			if (maxSwatchWidth > 0.0)
 			{
-				foreach (LegendInfo legendInfo2 in _legendInfoList)
+				foreach (LegendInfo legendInfo in _legendInfoList)
 				{
-					SetLegendSwatchMaxWidth(legendInfo2.pLegendControl, num2);
+					SetLegendSwatchMaxWidth(legendInfo.pLegendControl, maxSwatchWidth);
 				}
 			}
 		}
@@ -412,9 +410,9 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			if (pLegendInfo != null)
 			{
-				if (pLegendInfo.pLegendTitle is IDisposable disposable2)
+				if (pLegendInfo.pLegendTitle is IDisposable disposable)
 				{
-					disposable2.Dispose();
+					disposable.Dispose();
 				}
 				return true;
 			}
@@ -557,19 +555,17 @@ namespace TeltaTro.MelsaNex.Interop
 				ObservableCollection<LegendRowVm> legendRows = legend.LegendRows;
 				if (legendRows != null)
 				{
-					foreach (LegendRowVm item in legendRows)
+					foreach (LegendRowVm row in legendRows)
 					{
-						if (item.SwatchDrawing != null)
+						if (row.SwatchDrawing != null)
 						{
 							// A row with a drawing is measured by the drawing's width; a row
 							// without one is measured by its SwatchWidth.
-							double num = ((!(result > item.SwatchDrawing.Width)) ? item.SwatchDrawing.Width : result);
-							result = num;
+							result = (result > row.SwatchDrawing.Width) ? result : row.SwatchDrawing.Width;
 						}
 						else
 						{
-							double num = ((!(result > item.SwatchWidth)) ? item.SwatchWidth : result);
-							result = num;
+							result = (result > row.SwatchWidth) ? result : row.SwatchWidth;
 						}
 					}
 				}
@@ -588,22 +584,21 @@ namespace TeltaTro.MelsaNex.Interop
 				ObservableCollection<LegendRowVm> legendRows = legend.LegendRows;
 				if (legendRows != null)
 				{
-					foreach (LegendRowVm item in legendRows)
+					foreach (LegendRowVm row in legendRows)
 					{
-						item.SwatchWidth = maxSampleWidth;
-						if (item.SwatchDrawing != null)
+						row.SwatchWidth = maxSampleWidth;
+						if (row.SwatchDrawing != null)
 						{
-							double num;
-							if (!(item.SwatchHeight > item.SwatchDrawing.Height))
+							double swatchHeight;
+							if (!(row.SwatchHeight > row.SwatchDrawing.Height))
 							{
-								num = item.SwatchDrawing.Height;
+								swatchHeight = row.SwatchDrawing.Height;
 							}
 							else
 							{
-								double swatchHeight = item.SwatchHeight;
-								num = swatchHeight;
+								swatchHeight = row.SwatchHeight;
 							}
-							item.SwatchHeight = num;
+							row.SwatchHeight = swatchHeight;
 						}
 					}
 				}
@@ -646,69 +641,69 @@ namespace TeltaTro.MelsaNex.Interop
 			ToolSettingsWrapper styleDefs = row.GetStyleDefs();
 			if (styleDefs != null && !(((FHandleWrapper)styleDefs).FHandle == (UIntPtr)0))
 			{
-				List<ulong> list = new List<ulong>();
-				if (list == null)
+				List<ulong> styleOverride = new List<ulong>();
+				if (styleOverride == null)
 				{
 					return false;
 				}
 				nuint fHandle = ((FHandleWrapper)styleDefs).FHandle;
-				list.Add((ulong)fHandle);
+				styleOverride.Add((ulong)fHandle);
 				int collectionFlags = row.CollectionFlags;
-				SwatchDrawing swatchDrawing = null;
+				SwatchDrawing pointDrawing = null;
 				System.Windows.Size swatchSizePoint = default(System.Windows.Size);
 				// CollectionFlags bit 4 selects a point swatch, bit 2 a line swatch and bit 1 a
 				// region swatch; any combination can be set and each present part is sized
 				// separately.
 				if ((collectionFlags & 4) != 0)
 				{
-					TOOL_SETTINGS* ptr = (TOOL_SETTINGS*)(void*)((FHandleWrapper)styleDefs).FHandle;
-					swatchDrawing = new SwatchDrawing();
-					CreateSymbolDrawing(swatchDrawing, ptr, eSTYLE_TYPE.ST_POINT, pRenderingInfo, null);
-					swatchSizePoint.Width = swatchDrawing.Width;
-					swatchSizePoint.Height = swatchDrawing.Height;
+					TOOL_SETTINGS* pToolSettings = (TOOL_SETTINGS*)(void*)((FHandleWrapper)styleDefs).FHandle;
+					pointDrawing = new SwatchDrawing();
+					CreateSymbolDrawing(pointDrawing, pToolSettings, eSTYLE_TYPE.ST_POINT, pRenderingInfo, null);
+					swatchSizePoint.Width = pointDrawing.Width;
+					swatchSizePoint.Height = pointDrawing.Height;
 				}
-				SwatchDrawing swatchDrawing2 = null;
+				SwatchDrawing lineDrawing = null;
 				System.Windows.Size swatchSizeLine = default(System.Windows.Size);
 				if ((collectionFlags & 2) != 0)
 				{
-					swatchDrawing2 = new SwatchDrawing();
-					CreateLineDrawing(swatchDrawing2, eSTYLE_TYPE.ST_LINE, pRenderingInfo, list, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
+					lineDrawing = new SwatchDrawing();
+					CreateLineDrawing(lineDrawing, eSTYLE_TYPE.ST_LINE, pRenderingInfo, styleOverride, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
 					// Line and region sizes are read from _swatchRect, which CreateLineDrawing and
 					// CreateRectDrawing leave behind, so each read must follow its own drawing
 					// call before the next one overwrites the field.
 					swatchSizeLine.Width = _swatchRect.Width;
 					swatchSizeLine.Height = _swatchRect.Height;
 				}
-				SwatchDrawing swatchDrawing3 = null;
+				SwatchDrawing regionDrawing = null;
 				System.Windows.Size swatchSizeRegion = default(System.Windows.Size);
 				if ((collectionFlags & 1) != 0)
 				{
-					swatchDrawing3 = new SwatchDrawing();
-					CreateRectDrawing(swatchDrawing3, eSTYLE_TYPE.ST_REGION, pRenderingInfo, list, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
+					regionDrawing = new SwatchDrawing();
+					CreateRectDrawing(regionDrawing, eSTYLE_TYPE.ST_REGION, pRenderingInfo, styleOverride, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
 					swatchSizeRegion.Width = _swatchRect.Width;
 					swatchSizeRegion.Height = _swatchRect.Height;
 				}
 				// The point, line and region drawings are combined here, and the parts are
 				// disposed once the combined drawing exists. A null result leaves the row's
 				// existing swatch untouched.
-				SwatchDrawing swatchDrawing4 = SwatchHelper.CreateCollectionStyleSwatch(swatchDrawing, swatchSizePoint, swatchDrawing2, swatchSizeLine, swatchDrawing3, swatchSizeRegion);
-				if (list is IDisposable disposable)
+				SwatchDrawing collectionDrawing = SwatchHelper.CreateCollectionStyleSwatch(pointDrawing, swatchSizePoint, lineDrawing, swatchSizeLine, regionDrawing, swatchSizeRegion);
+				if (styleOverride is IDisposable disposable)
 				{
 					disposable.Dispose();
 				}
-				if (swatchDrawing is IDisposable disposable2)
+				if (pointDrawing is IDisposable disposable2)
 				{
 					disposable2.Dispose();
 				}
-				if (swatchDrawing2 is IDisposable disposable3)
+				if (lineDrawing is IDisposable disposable3)
 				{
 					disposable3.Dispose();
 				}
-				if (swatchDrawing3 is IDisposable disposable4)
+				if (regionDrawing is IDisposable disposable4)
 				{
 					disposable4.Dispose();
 				}
-				if (swatchDrawing4 == null)
+				if (collectionDrawing == null)
 				{
 					return false;
 				}
@@ -718,7 +713,7 @@ namespace TeltaTro.MelsaNex.Interop
 				{
 					disposable5.Dispose();
 				}
-				((LabelRow)row).SwatchDrawing = (ISwatchDrawing)(object)swatchDrawing4;
+				((LabelRow)row).SwatchDrawing = (ISwatchDrawing)(object)collectionDrawing;
 				AdjustRowMargin(row, 0L);
 				return true;
 			}
@@ -745,8 +740,7 @@ namespace TeltaTro.MelsaNex.Interop
 		{
 			if (hStyleDef != 0)
 			{
-				bool result = Module1.IsFlagged(hStyleDef) != 0;
-				return result;
+				return Module1.IsFlagged(hStyleDef) != 0;
 			}
 			return false;
 		}
@@ -795,19 +789,18 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		private bool PreferPaletteDisplay(int numEntries)
 		{
-			long result = 20L;
-			if (long.TryParse(ConfigurationManager.AppSettings["LegendSwatchThreshold"], out result))
+			long threshold = 20L;
+			if (long.TryParse(ConfigurationManager.AppSettings["LegendSwatchThreshold"], out threshold))
 			{
-				if (result < 0)
+				if (threshold < 0)
 				{
-					result = 0L;
+					threshold = 0L;
 				}
 				else
 				{
-					long num = ((result > int.MaxValue) ? int.MaxValue : result);
-					result = num;
+					threshold = (threshold > int.MaxValue) ? int.MaxValue : threshold;
 				}
-				return numEntries <= result;
+				return numEntries <= threshold;
 			}
 			return numEntries <= 20;
 		}
@@ -829,11 +822,11 @@ namespace TeltaTro.MelsaNex.Interop
 			int count = pStyleOverride.Count;
 			// The first override handle must be non-zero; it alone drives CalcStyleSwatchSize,
 			// which sets _swatchRect for every line added below.
-			bool num = count >= 1 && pStyleOverride[0] != 0;
-			if (num)
+			bool result = count >= 1 && pStyleOverride[0] != 0;
+			if (result)
 			{
-				num = CalcStyleSwatchSize(pStyleOverride[0], eSTYLE_TYPE.ST_LINE, pRenderingInfo, pStyleOverride, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
-				if (num)
+				result = CalcStyleSwatchSize(pStyleOverride[0], eSTYLE_TYPE.ST_LINE, pRenderingInfo, pStyleOverride, rgnWidth, rgnHeight, lnWidth, useAutoFontSize, fontHeight);
+				if (result)
 				{
 					EdgeMode edgeMode = StyleInterop.EnhancedRenderingToEdgeMode(pRenderingInfo);
 					for (int i = 0; i < count; i++)
@@ -841,15 +834,15 @@ namespace TeltaTro.MelsaNex.Interop
 						// Each override handle is treated as a TOOL_SETTINGS pointer whose leading
 						// bytes are read as an s_cpen, so every entry must point at a live native
 						// line style.
-						TOOL_SETTINGS* ptr = (TOOL_SETTINGS*)pStyleOverride[i];
+						TOOL_SETTINGS* pToolSettings = (TOOL_SETTINGS*)pStyleOverride[i];
 						double swatchWidth = WpfHelper.ConvertFromDeviceToWpf(_swatchRect.Width, _hres);
 						double swatchHeight = WpfHelper.ConvertFromDeviceToWpf(_swatchRect.Height, _vres);
-						s_cpen sCPen = *(s_cpen*)ptr;
+						s_cpen sCPen = *(s_cpen*)pToolSettings;
 						drawing.AddLine(swatchWidth, swatchHeight, WpfStyles.ConvertCPenToWpfPen(sCPen), edgeMode);
 					}
 				}
 			}
-			return num;
+			return result;
 		}
 
 		/// <summary>
