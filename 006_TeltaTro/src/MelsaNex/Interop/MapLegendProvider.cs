@@ -293,7 +293,7 @@ namespace TeltaTro.MelsaNex.Interop
 					return i;
 				}
 			}
-			return -1;
+			return InvalidKey;
 		}
 
 		/// <summary>
@@ -789,7 +789,7 @@ namespace TeltaTro.MelsaNex.Interop
 		/// </summary>
 		private bool PreferPaletteDisplay(int numEntries)
 		{
-			long threshold = 20L;
+			long threshold = SwatchThresholdDefault;
 			if (long.TryParse(ConfigurationManager.AppSettings["LegendSwatchThreshold"], out threshold))
 			{
 				if (threshold < 0)
@@ -802,7 +802,7 @@ namespace TeltaTro.MelsaNex.Interop
 				}
 				return numEntries <= threshold;
 			}
-			return numEntries <= 20;
+			return numEntries <= SwatchThresholdDefault;
 		}
 
 		private unsafe bool CreateLineDrawing(SwatchDrawing drawing, eSTYLE_TYPE stType, ENHANCED_RENDERING_INFO* pRenderingInfo, List<ulong> pStyleOverride, int rgnWidth, int rgnHeight, int lnWidth, FontAutoSizeSetting useAutoFontSize, int fontHeight)
