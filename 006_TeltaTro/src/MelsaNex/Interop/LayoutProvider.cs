@@ -67,13 +67,13 @@ namespace TeltaTro.MelsaNex.Interop
         /// </summary>
         public virtual unsafe bool SetTextFrameString(ITextFrameControl textFrame, char* pString)
         {
-            bool flag = false;
+            bool result = false;
             if (textFrame != null && pString != null)
             {
                 textFrame.Text = new string(pString);
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -100,7 +100,6 @@ namespace TeltaTro.MelsaNex.Interop
         /// </summary>
         public virtual unsafe bool GetLayoutItemSeriliazedFileName(int itemNum, int layoutPageIndex, char* seriliazedFileName, int lenBuf)
         {
-            bool result;
             if (itemNum >= 0 && layoutPageIndex >= 0 && seriliazedFileName != null && lenBuf > 0 && _layoutView != null)
             {
                 ICustomFrameControl customFrameControl = GetCustomFrameControl(itemNum, layoutPageIndex);
@@ -108,18 +107,15 @@ namespace TeltaTro.MelsaNex.Interop
                 {
                     if (customFrameControl is CustomFrameControl && !string.IsNullOrEmpty(((CustomFrameControl)customFrameControl).SeriliazedFileName))
                     {
-                        result = InteropUtility.StringToChar(((CustomFrameControl)customFrameControl).SeriliazedFileName, seriliazedFileName, (ulong)lenBuf);
-                        return result;
+                        return InteropUtility.StringToChar(((CustomFrameControl)customFrameControl).SeriliazedFileName, seriliazedFileName, (ulong)lenBuf);
                     }
                     if (customFrameControl is ActivatableCustomFrameControl && !string.IsNullOrEmpty(((ActivatableCustomFrameControl)customFrameControl).SeriliazedFileName))
                     {
-                        result = InteropUtility.StringToChar(((ActivatableCustomFrameControl)customFrameControl).SeriliazedFileName, seriliazedFileName, (ulong)lenBuf);
-                        return result;
+                        return InteropUtility.StringToChar(((ActivatableCustomFrameControl)customFrameControl).SeriliazedFileName, seriliazedFileName, (ulong)lenBuf);
                     }
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
@@ -128,7 +124,6 @@ namespace TeltaTro.MelsaNex.Interop
         /// </summary>
         public virtual unsafe bool GetLayoutItemXpsFileName(int itemNum, int layoutPageIndex, char* xpsFileName, int lenBuf)
         {
-            bool result;
             if (itemNum >= 0 && layoutPageIndex >= 0 && xpsFileName != null && lenBuf > 0 && _layoutView != null)
             {
                 ICustomFrameControl customFrameControl = GetCustomFrameControl(itemNum, layoutPageIndex);
@@ -136,18 +131,15 @@ namespace TeltaTro.MelsaNex.Interop
                 {
                     if (customFrameControl is CustomFrameControl && !string.IsNullOrEmpty(((CustomFrameControl)customFrameControl).XpsFileName))
                     {
-                        result = InteropUtility.StringToChar(((CustomFrameControl)customFrameControl).XpsFileName, xpsFileName, (ulong)lenBuf);
-                        return result;
+                        return InteropUtility.StringToChar(((CustomFrameControl)customFrameControl).XpsFileName, xpsFileName, (ulong)lenBuf);
                     }
                     if (customFrameControl is ActivatableCustomFrameControl && !string.IsNullOrEmpty(((ActivatableCustomFrameControl)customFrameControl).XpsFileName))
                     {
-                        result = InteropUtility.StringToChar(((ActivatableCustomFrameControl)customFrameControl).XpsFileName, xpsFileName, (ulong)lenBuf);
-                        return result;
+                        return InteropUtility.StringToChar(((ActivatableCustomFrameControl)customFrameControl).XpsFileName, xpsFileName, (ulong)lenBuf);
                     }
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
@@ -300,13 +292,13 @@ namespace TeltaTro.MelsaNex.Interop
             {
                 return false;
             }
-            bool flag = layoutView.AddNoAddinCustomFrame(mbxFullName, serializedFullName, xpsFullFileName, itemFrameProperties);
-            if (flag)
+            bool added = layoutView.AddNoAddinCustomFrame(mbxFullName, serializedFullName, xpsFullFileName, itemFrameProperties);
+            if (added)
             {
                 _noAddinCustomFrameFiles.Add(serializedFullName);
                 _noAddinCustomFrameFiles.Add(xpsFullFileName);
             }
-            return flag;
+            return added;
         }
         
         /// <summary>
@@ -329,10 +321,10 @@ namespace TeltaTro.MelsaNex.Interop
                 return string.Empty;
             }
             string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(workSpaceFileName);
-            string str;
-            string text = new string(Module1.strres(8350));
-            str = fileNameWithoutExtension + text;
-            return Path.Combine(directoryName, str);
+            string folderName;
+            string folderSuffix = new string(Module1.strres(8350));
+            folderName = fileNameWithoutExtension + folderSuffix;
+            return Path.Combine(directoryName, folderName);
         }
 
         /// <summary>
@@ -341,23 +333,23 @@ namespace TeltaTro.MelsaNex.Interop
         /// </summary>
         private string GetNoAddinCustomFrameMB(ICustomFrameControl customFrame, LayoutFrameProperties itemFrameProperties)
         {
-            string inpath = null;
+            string serializedFilePath = null;
             INoAddInCustomFrame noAddInCustomFrame = customFrame.InternalAddInFrame as INoAddInCustomFrame;
-            inpath = null;
-            string text = HandleCustomFrameAssociateFile(noAddInCustomFrame, false, ref inpath);
-            if (string.IsNullOrEmpty(text))
+            serializedFilePath = null;
+            string serializedFileName = HandleCustomFrameAssociateFile(noAddInCustomFrame, false, ref serializedFilePath);
+            if (string.IsNullOrEmpty(serializedFileName))
             {
                 return string.Empty;
             }
-            string inpath2 = null;
-            string text2 = HandleCustomFrameAssociateFile(noAddInCustomFrame, true, ref inpath2);
-            if (string.IsNullOrEmpty(text2))
+            string xpsFilePath = null;
+            string xpsFileName = HandleCustomFrameAssociateFile(noAddInCustomFrame, true, ref xpsFilePath);
+            if (string.IsNullOrEmpty(xpsFileName))
             {
                 try
                 {
-                    if (!string.IsNullOrEmpty(inpath) && File.Exists(inpath))
+                    if (!string.IsNullOrEmpty(serializedFilePath) && File.Exists(serializedFilePath))
                     {
-                        File.Delete(inpath);
+                        File.Delete(serializedFilePath);
                     }
                 }
                 catch (Exception)
@@ -383,25 +375,25 @@ namespace TeltaTro.MelsaNex.Interop
                 itemFrameProperties.OptionalNameClause(_layoutController),
                 Environment.NewLine,
                 GetAddinMbxPartialPath(noAddInCustomFrame.AddinMBXFileName),
-                text,
-                text2
+                serializedFileName,
+                xpsFileName
             };
             return string.Format(format, args);
         }
         
         private string GetAddinCustomFrameMB(ICustomFrameControl customFrame, LayoutFrameProperties itemFrameProperties)
         {
-            string text = null;
-            string text2 = null;
+            string serializedFileName = null;
+            string xpsFileName = null;
             string addinMBXFileName = customFrame.InternalAddInFrame.AddinMBXFileName;
             // Writes the frame's files into the custom frame folder and returns their names
-            // relative to it through text and text2.
-            if (!SaveAddinCustomFrameFiles(customFrame, _customFrameFolder, itemFrameProperties, _noAddinCustomFrameFiles, ref text, ref text2))
+            // relative to it through serializedFileName and xpsFileName.
+            if (!SaveAddinCustomFrameFiles(customFrame, _customFrameFolder, itemFrameProperties, _noAddinCustomFrameFiles, ref serializedFileName, ref xpsFileName))
             {
                 return string.Empty;
             }
-            string serializedFileFullPath = Path.Combine(_customFrameFolder, text);
-            string xpsFileFullPath = Path.Combine(_customFrameFolder, text2);
+            string serializedFileFullPath = Path.Combine(_customFrameFolder, serializedFileName);
+            string xpsFileFullPath = Path.Combine(_customFrameFolder, xpsFileName);
             // Stores the full paths on the control so that later name lookups return them.
             CustomFrameControl customFrameControl = customFrame as CustomFrameControl;
             if (customFrameControl != null)
@@ -433,8 +425,8 @@ namespace TeltaTro.MelsaNex.Interop
                 itemFrameProperties.OptionalNameClause(_layoutController),
                 Environment.NewLine,
                 GetAddinMbxPartialPath(addinMBXFileName),
-                text,
-                text2
+                serializedFileName,
+                xpsFileName
             };
             return string.Format(format, args);
         }
