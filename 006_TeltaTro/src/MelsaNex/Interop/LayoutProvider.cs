@@ -185,7 +185,7 @@ namespace TeltaTro.MelsaNex.Interop
         public static unsafe void OnWorkspaceSaved()
         {
             DirectoryInfo directoryInfo = null;
-            _pEnv = (_iobuf*)((void*)null);
+            _pEnv = null;
 
             // Uses the parameterless overload of DoWeHaveCustomFrames rather than the instance
             // method that takes a file name.
@@ -631,7 +631,7 @@ namespace TeltaTro.MelsaNex.Interop
         static unsafe LayoutProvider()
         {
             _customFrameFolder = string.Empty;
-            _pEnv = (_iobuf*)((void*)null);
+            _pEnv = null;
             _noAddinCustomFrameFiles = null;
         }
     }
