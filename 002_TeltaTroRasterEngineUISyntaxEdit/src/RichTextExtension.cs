@@ -279,10 +279,10 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
             var textPointer = startPointer.GetPositionAtOffset(textLength, LogicalDirection.Forward);
             // GetPositionAtOffset counts symbols, including element edges, rather than characters,
             // so this first guess can miss and the loop below corrects it one insertion position
-            // at a time. Length is always measured from ContentStart, so the target is textLength
-            // characters from the document start.
+            // at a time. Length is measured from startPointer, so the target is textLength
+            // characters from the start pointer.
             var calculatedLength =
-                new TextRange(textBox.Document.ContentStart, textPointer).Text.Length;
+                new TextRange(startPointer, textPointer).Text.Length;
             LogicalDirection? lastDirection = null;
 
             // now what if our calculation is off (because of whitespace or formatting)
@@ -312,7 +312,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 
                 // re-calculate length with new pointer
                 calculatedLength =
-                    new TextRange(textBox.Document.ContentStart, textPointer).Text.Length;
+                    new TextRange(startPointer, textPointer).Text.Length;
             }
 
             return textPointer;
