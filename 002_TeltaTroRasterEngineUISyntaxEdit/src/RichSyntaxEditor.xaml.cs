@@ -97,8 +97,8 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
             //different handlers for key events and text input,
             //use PreviewKeyDown for non-text keys, PreviewTextInput for text
             //because Space and Tab are non-text input keys
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), UIElement.MouseLeftButtonDownEvent,
-                new RoutedEventHandler(IntellisenseBoxOnMouseDown));
+            //Clicks on IntellisenseBox's items reach IntellisenseBoxOnMouseDown through the EventSetter
+            //of its item style, before the item handles them, so each editor hears only its own list
 
             #endregion
         }
