@@ -145,8 +145,8 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                 exprRTB.Selection.Text = Clipboard.GetText();
             }
 
-            // Set handled so the default paste handling doesn't run
-            e.Handled = true;
+            // Cancel the command so the default paste handling doesn't run
+            e.CancelCommand();
         }
         private void TextChangedHandler(object sender, TextChangedEventArgs e)
         {
