@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Runtime.Serialization;
 using TeltaTro.MelsaNex.Controllers;
 using TeltaTro.MelsaNex.Dialogs;
 using Xunit;
@@ -69,6 +71,32 @@ namespace Tests.App006
             Assert.False(_controller.ThemeValueSetApplyAttribute(31, 3, 3));
             _controller.ThemeValueGetApplyAttribute(31, 3, out applyAttr);
             Assert.Equal(0, applyAttr);
+        }
+
+        // The layer control's model of window 31 (its pane, a WPF view, is not made): only the
+        // layer asked for gives its theme; one the map does not have gives none.
+        [Fact]
+        public void ALayerTheMapDoesNotHaveHasNoThemeOfAnotherLayer()
+        {
+            var map = new MapDefinition((UIntPtr)31);
+            map.Layers.Add(new LayerDefinition((UIntPtr)31, 4, LayerType.Table, "States", null, null)
+                { ThemeDefinition = new ThemeDefinition(ThemeType.Range, _controller.GetThemeModel(31, 4, true)) });
+            var lc = (LcController)FormatterServices.GetUninitializedObject(typeof(LcController));
+            typeof(LcController).GetField("_viewInfo", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lc, new LcViewInfo());
+            lc.ViewInfo.Maps.Add(map);
+            DialogControllers.LayerControlController = lc;
+            try
+            {
+                Assert.True(_controller.IsValidThematicLayer(31, 4, out _, out ThemeType type, out _, out _));
+                Assert.Equal(ThemeType.Range, type);
+                Assert.False(_controller.IsValidThematicLayer(31, 5, out _, out _, out bool hasModel, out _));
+                Assert.False(hasModel);
+                Assert.Null(_controller.GetThemeModel(31, 5, false));
+            }
+            finally
+            {
+                DialogControllers.LayerControlController = null;
+            }
         }
     }
 }

@@ -5,9 +5,9 @@ namespace TeltaTro.MelsaNex.Controllers
         private bool _isUpdating;
         /// <summary>
         /// Finds the layer definition for a MapBasic window id and layer id. Returns null when
-        /// there is no layer-control controller or no map definition for the window. The loop stops
-        /// at the first layer whose Id equals layerId, is not a CMS layer and has a
-        /// ThemeDefinition.
+        /// there is no layer-control controller, no map definition for the window or no layer that
+        /// matches. The loop stops at the first layer whose Id equals layerId, is not a CMS layer
+        /// and has a ThemeDefinition.
         /// </summary>
         private TeltaTro.MelsaNex.Dialogs.LayerDefinition GetLayerDefinition(int mapWindowId, int layerId) {
             var controller = DialogControllers.LcController;
@@ -26,6 +26,8 @@ namespace TeltaTro.MelsaNex.Controllers
                                 break;
                             }
                         }
+                        // Not the layer asked for: a scan that ends without a match returns null.
+                        layerDefinition = null;
                     }
                 }
             }
