@@ -615,9 +615,8 @@ namespace TeltaTro.MelsaNex.Controllers
         {
             LayerDefinition layerDef;
 
-            // The first ItemId field is passed as 0 here, and the layer id goes in the third
-            // field.
-            layerDef = LcModelOps.GetLayerDefinition(_viewInfo, new ItemId(winID, 0, lyrID));
+            // The layer id goes in the layer field; -1 in the group field means no group.
+            layerDef = LcModelOps.GetLayerDefinition(_viewInfo, new ItemId(winID, lyrID, -1));
 
             if (null != layerDef)
             {
@@ -630,7 +629,7 @@ namespace TeltaTro.MelsaNex.Controllers
         {
             LayerDefinition layerDef;
 
-            layerDef = LcModelOps.GetLayerDefinition(_viewInfo, new ItemId(winID, 0, lyrID));
+            layerDef = LcModelOps.GetLayerDefinition(_viewInfo, new ItemId(winID, lyrID, -1));
 
             if (null != layerDef)
             {
