@@ -595,7 +595,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ControlNameExists(ulong hProgram, long window, ulong hStr)
     {
-        return Module1.ControlNameExists(hProgram, window, hStr);
+        // A name exists when the program named a control so, or a built-in control of the window has it.
+        string name = new string((char*)hStr);
+        return GetNameDictionary(hProgram).ContainsKey(name) || GetBuiltInDictionary(window).ContainsKey(name);
     }
 
     internal static System.Collections.Generic.IDictionary<string, object> GetDictionary(int id)
