@@ -13,6 +13,15 @@ namespace TeltaTro.MelsaNex.Controllers
     {
         bool _bOK;
 		MapDefinition _mapDef;
+
+        /// <summary>
+        /// The controller sets the label priority of the given map.
+        /// </summary>
+        public LabelPriorityController(MapDefinition mapDef)
+        {
+            _mapDef = mapDef;
+        }
+
          #region Methods
          /// <summary>
          /// invoke the LabelPriority modal dialog
