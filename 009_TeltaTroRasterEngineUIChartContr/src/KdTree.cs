@@ -278,7 +278,7 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
           nearestNode = Nearest(node.RtTree, point, nearestNode);
 
         //search in opposite
-        if (!node.IsLevelEven && Point2D.X_ORDER.Compare(point, node.Point2D) < 0)
+        if (!node.IsLevelEven || Point2D.Y_ORDER.Compare(point, node.Point2D) >= 0)
           nearestNode = Nearest(node.LbTree, point, nearestNode);
         else
           nearestNode = Nearest(node.RtTree, point, nearestNode);

@@ -28,6 +28,19 @@ namespace Tests.RasterChart
         }
 
         [Fact]
+        public void NearestInTheLeftSubtreeIsFoundFromRightOfOrOnTheSplit()
+        {
+            var tree = new KdTree { BoundingRect = new AxisAlignedRect(3.5, -1, 6, 11) };
+            tree.Insert(P(5, 0));
+            tree.Insert(P(4.5, 10));
+
+            // Right of the root's split line, with no right subtree.
+            Assert.Equal(4.5, tree.Nearest(P(5.1, 10)).X);
+            // On the root's split line.
+            Assert.Equal(4.5, tree.Nearest(P(5, 10)).X);
+        }
+
+        [Fact]
         public void AnEmptyTreeHasNoNearestPoint()
         {
             var tree = new KdTree { BoundingRect = new AxisAlignedRect(0, 0, 1, 1) };
