@@ -526,6 +526,7 @@ namespace TeltaTro.RasterEngine.OM
             // the first computation.
             if (!string.IsNullOrEmpty(cordinateSystem) && MiUtility.Instance.TableList.FirstOrDefault(v => v.TableAlias == TableAlias) != null)
             {
+                string oldCoordSysCommand = MiMapBasicUtility.EvalMapBasicCommand(@"SessionInfo(1)");
                 // Setting cordinate system for the given table
                 MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set CoordSys Table {0}", TableAlias));
 
@@ -538,7 +539,6 @@ namespace TeltaTro.RasterEngine.OM
                 string tableMaxYCommand = MiMapBasicUtility.EvalMapBasicCommand(string.Format("TableInfo( {0}, {1} )", TableAlias,
                     23));
 
-                string oldCoordSysCommand = MiMapBasicUtility.EvalMapBasicCommand(@"SessionInfo(1)");
                 // Restore the co-ordinate system
                 MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set {0}", oldCoordSysCommand));
 
@@ -571,6 +571,7 @@ namespace TeltaTro.RasterEngine.OM
                 {
                     if (MiUtility.Instance.TableList.FirstOrDefault(v => v.TableAlias == TableAlias) != null)
                     {
+                        string oldCoordSysCommand = MiMapBasicUtility.EvalMapBasicCommand(@"SessionInfo(1)");
                         // Setting cordinate system for the given table
                         MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set CoordSys Table \"{0}\"", TableAlias));
 
@@ -583,7 +584,6 @@ namespace TeltaTro.RasterEngine.OM
                         String tableMaxYCommand = MiMapBasicUtility.EvalMapBasicCommand(String.Format("TableInfo( {0}, {1} )", TableAlias,
                             23));
 
-                        string oldCoordSysCommand = MiMapBasicUtility.EvalMapBasicCommand(@"SessionInfo(1)");
                         // Restore the co-ordinate system
                         MiMapBasicUtility.ExecuteMapBasicCommand(string.Format("Set {0}", oldCoordSysCommand));
 

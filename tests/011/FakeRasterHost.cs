@@ -31,7 +31,9 @@ namespace Tests.RasterOM
         }
 
         public string EvalMapBasicCommand(string command) => _answers.TryGetValue(Key(command), out var answer) ? answer : "";
-        public void RunMapBasicCommand(string command, bool flag) => Run.Add(command);
+        // Called with each command run, after it is recorded: a test can make the host's state follow it.
+        public Action<string> Ran;
+        public void RunMapBasicCommand(string command, bool flag) { Run.Add(command); Ran?.Invoke(command); }
         public IMapBasicApplication GetMapBasicApplication(string mbxname) => null;
         public readonly List<IWindowInfo> OpenWindows = new List<IWindowInfo>();
         public IEnumerable<IWindowInfo> Windows => OpenWindows;

@@ -149,6 +149,28 @@ namespace Tests.RasterOM
             Assert.Equal(4, host.Run.Count);
         }
 
+        // The host's session takes the coordsys that each Set CoordSys names, so the session's own must be read before
+        // the table's is set for it to come back.
+        [Fact]
+        public void ExtentReadsPutBackTheSessionCoordSysTheyFound()
+        {
+            var host = FakeRasterHost.Install();
+            host["TableInfo(Elev,20)"] = "100";
+            host["TableInfo(Elev,21)"] = "200";
+            host["TableInfo(Elev,22)"] = "350.5";
+            host["TableInfo(Elev,23)"] = "260";
+            host["SessionInfo(1)"] = "CoordSys Earth Projection 1, 104";
+            host.Ran = command => host["SessionInfo(1)"] =
+                command.StartsWith("Set CoordSys Table") ? "CoordSys Earth Projection 8, 104" : command.Substring("Set ".Length);
+            new TableUtility().AddNewTable("Elev");
+            var table = MiUtility.Instance.TableList.Single();
+
+            Assert.Equal(250.5, table.GetTableWidth("CoordSys Earth Projection 8, 104"));
+            Assert.Equal(60, table.GetTableHeight("CoordSys Earth Projection 8, 104"));
+            Assert.Equal(new[] { "Set CoordSys Table Elev", "Set CoordSys Earth Projection 1, 104",
+                "Set CoordSys Table \"Elev\"", "Set CoordSys Earth Projection 1, 104" }, host.Run);
+        }
+
         [Theory]
         [InlineData(OpenFileInto.NoView, "Open Table \"{0}\"")]
         [InlineData(OpenFileInto.NewMapper, "Map From  \"DEM\"")]
