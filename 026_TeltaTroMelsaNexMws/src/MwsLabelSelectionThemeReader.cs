@@ -65,8 +65,8 @@ namespace TeltaTro.MelsaNex.Mws
           }
           xmlReader.ReadEndElement(); // </LabelSelectionConditionList>
         }
-        xmlReader.ReadEndElement(); // </LabelSelectionTheme>
       }
+      xmlReader.ReadEndElement(); // </LabelSelectionTheme>
     }
 
     /// <summary>

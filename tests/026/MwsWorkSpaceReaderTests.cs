@@ -149,6 +149,17 @@ namespace Tests.Mws
         }
 
         [Fact]
+        public void LabelSelectionThemeWithoutConditionListIsFollowedByTheNextTheme()
+        {
+            string xml = Workspace.Replace("</BaseLabelProperties>", "</BaseLabelProperties>\n              <LabelThemeList>" +
+                "<LabelSelectionTheme name=\"a\"><Visibility visible=\"true\"/></LabelSelectionTheme>" +
+                "<LabelSelectionTheme name=\"b\"><LabelSelectionConditionList><LabelSelectionCondition><StringFilter><StringValue>12</StringValue></StringFilter></LabelSelectionCondition></LabelSelectionConditionList></LabelSelectionTheme>" +
+                "</LabelThemeList>");
+
+            Assert.Contains(Environment.NewLine + " Object 12 " + Environment.NewLine, Read(xml)[5]);
+        }
+
+        [Fact]
         public void EachStyleWritesItsClause()
         {
             string xml = Head + @"
