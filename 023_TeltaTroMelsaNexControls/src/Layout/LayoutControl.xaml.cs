@@ -626,7 +626,7 @@ namespace TeltaTro.MelsaNex.Controls.Layout
             if (designerItem != null)
             {
                 var legend = designerItem.Content as LegendControl;
-                if (legend != null && legend.LegendDesignerController != null)
+                if (legend == null || legend.LegendDesignerController == null)
                 {
                     return false;
                 }
