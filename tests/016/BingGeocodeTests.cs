@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.IO;
@@ -15,13 +16,15 @@ namespace Tests.BingGeocodeTests
     /// <summary>
     /// A local Locations service on 127.0.0.1, reached through CredentialManager's proxy: the code's
     /// dev.virtualearth.net requests arrive here with their full URL (Mono's HttpListener refuses
-    /// such proxy requests for a 127.0.0.1 prefix, so this listens on a plain socket).
+    /// such proxy requests for a 127.0.0.1 prefix, so this listens on a plain socket). It speaks no
+    /// TLS: an https request's tunnel (CONNECT) is recorded and closed unanswered.
     /// </summary>
     public sealed class FakeLocations : IDisposable
     {
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly IWebProxy _oldProxy;
         public readonly List<Uri> Queries = new List<Uri>();
+        public readonly List<string> Requests = new List<string>();
         public Func<string, int> Status = q => 200;
         public Func<string, string> Json = q => "{}";
 
@@ -43,8 +46,11 @@ namespace Tests.BingGeocodeTests
                 using (var stream = client.GetStream())
                 {
                     var reader = new StreamReader(stream, Encoding.ASCII);
-                    var url = new Uri(reader.ReadLine().Split(' ')[1]);
+                    var line = reader.ReadLine();
                     while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    lock (Requests) Requests.Add(line);
+                    if (line.StartsWith("CONNECT ")) continue;
+                    var url = new Uri(line.Split(' ')[1]);
                     lock (Queries) Queries.Add(url);
                     var q = Uri.UnescapeDataString(url.Query.Split('&')[0].Substring(3)); // ?q=... comes first
                     var body = Encoding.UTF8.GetBytes(Json(q));
@@ -60,6 +66,40 @@ namespace Tests.BingGeocodeTests
         {
             CredentialManager.DefaultCredentialManager.Proxy = _oldProxy;
             _listener.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Runs a test of BingGeocodeTests in a domain whose .config points the Locations requests at
+    /// plain http (setting BingLocationsBaseUrl), which the fake can answer; the code's default is
+    /// https. A failure comes back as text: xunit's exceptions do not cross domains.
+    /// </summary>
+    public class PlainHttpDomain : MarshalByRefObject
+    {
+        private static PlainHttpDomain _instance;
+
+        /// <summary>False inside the domain; elsewhere runs the test there and returns true.</summary>
+        public static bool Elsewhere(string test)
+        {
+            if (AppDomain.CurrentDomain.FriendlyName == "016 plain http") return false;
+            if (_instance == null)
+            {
+                var config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Bing016.config");
+                File.WriteAllText(config, "<configuration><appSettings><add key=\"BingLocationsBaseUrl\" value=\"http://dev.virtualearth.net\"/></appSettings></configuration>");
+                var domain = AppDomain.CreateDomain("016 plain http", null,
+                    new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+                _instance = (PlainHttpDomain)domain.CreateInstanceAndUnwrap(typeof(PlainHttpDomain).Assembly.FullName, typeof(PlainHttpDomain).FullName);
+            }
+            _instance.Run(test);
+            return true;
+        }
+
+        public override object InitializeLifetimeService() => null;
+
+        public void Run(string test)
+        {
+            try { typeof(BingGeocodeTests).GetMethod(test).Invoke(new BingGeocodeTests(), null); }
+            catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
         }
     }
 
@@ -81,6 +121,7 @@ namespace Tests.BingGeocodeTests
         [Fact]
         public void FindsAnAddressThenServesItFromTheCache()
         {
+            if (PlainHttpDomain.Elsewhere(nameof(FindsAnAddressThenServesItFromTheCache))) return;
             using (var server = new FakeLocations { Json = q => q == "1 Main St" ? TwoMatches : "{}" })
             {
                 var geocode = new BingGeocode();
@@ -115,6 +156,7 @@ namespace Tests.BingGeocodeTests
         [Fact]
         public void EachNewSearchGetsAnAnswer()
         {
+            if (PlainHttpDomain.Elsewhere(nameof(EachNewSearchGetsAnAnswer))) return;
             using (var server = new FakeLocations { Json = q => @"{""statusCode"":200,""resourceSets"":[{""estimatedTotal"":0,""resources"":[]}]}" })
             {
                 var geocode = new BingGeocode();
@@ -129,6 +171,7 @@ namespace Tests.BingGeocodeTests
         [Fact]
         public void RejectedKeyGivesTheInvalidKeyMessage()
         {
+            if (PlainHttpDomain.Elsewhere(nameof(RejectedKeyGivesTheInvalidKeyMessage))) return;
             using (new FakeLocations { Status = q => 401 })
             {
                 var geocode = new BingGeocode();
@@ -144,6 +187,7 @@ namespace Tests.BingGeocodeTests
         [Fact]
         public void NoMatchGivesAnEmptyResult()
         {
+            if (PlainHttpDomain.Elsewhere(nameof(NoMatchGivesAnEmptyResult))) return;
             using (new FakeLocations { Json = q => @"{""statusCode"":200,""resourceSets"":[{""estimatedTotal"":0,""resources"":[]}]}" })
             {
                 var geocode = new BingGeocode();
@@ -151,6 +195,19 @@ namespace Tests.BingGeocodeTests
                 var found = geocode.GetLocation("nowhere at all", "en-US", 5, 5, 5, out ok);
                 Assert.True(ok, geocode.ErrorMsg);
                 Assert.Empty(found);
+            }
+        }
+
+        [Fact]
+        public void TheKeyAndAddressGoOnlyOverHttps()
+        {
+            using (var server = new FakeLocations())
+            {
+                bool ok;
+                new BingGeocode().GetLocation("1 Secret St", "en-US", 5, 5, 5, out ok);
+                Assert.False(ok);
+                Assert.NotEmpty(server.Requests);
+                Assert.All(server.Requests, r => Assert.StartsWith("CONNECT dev.virtualearth.net:443 ", r));
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -219,13 +220,14 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
 
         /// <summary>
         /// Errors during the request and parsing are caught. They set ErrorMsg and bSuccess to
-        /// false, and whatever locations were collected so far are returned.
+        /// false, and whatever locations were collected so far are returned. The application
+        /// setting "BingLocationsBaseUrl" points the request at another address.
         /// </summary>
         public ObservableCollection<MiLocation> GetLocation(string address, string lang, long connTimeout, long sendTimeout, long receiveTimeout, out bool bSuccess)
         {
             var locationCollection = new ObservableCollection<MiLocation>();
             bSuccess = true;
-            var stringBuilder = new StringBuilder("http://dev.virtualearth.net/REST/v1/Locations?q=");
+            var stringBuilder = new StringBuilder((ConfigurationManager.AppSettings["BingLocationsBaseUrl"]?.TrimEnd('/') ?? "https://dev.virtualearth.net") + "/REST/v1/Locations?q=");
             // Escaping keeps spaces, '&' and '#' in the address from breaking the query string.
             stringBuilder.Append(Uri.EscapeDataString(address));
             stringBuilder.Append("&maxResults=");
