@@ -45,11 +45,11 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed
 
         /// <summary>
         /// Note the argument order: the 64-bit default is used only in a 64-bit process; otherwise
-        /// the RssUrlForProductUpdate setting is used.
+        /// the RssUrlForProductUpdateDefault setting is used.
         /// </summary>
         public static string RssUrlForProductUpdateDefault
         {
-            get { return GetPlatformSpecificSetting(Settings.Default.RssUrlForProductUpdateDefault64Bit, Settings.Default.RssUrlForProductUpdate); }
+            get { return GetPlatformSpecificSetting(Settings.Default.RssUrlForProductUpdateDefault64Bit, Settings.Default.RssUrlForProductUpdateDefault); }
         }
 
         public static string ProductUpdateFrequency

@@ -82,6 +82,10 @@ namespace TeltaTro.MelsaNex.MIDisplayRssFeed.Properties {
         public string RssUrlForProductUpdate { get { return ((string)(this["RssUrlForProductUpdate"])); } }
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/rss/productupdate.xml")]
+        public string RssUrlForProductUpdateDefault { get { return ((string)(this["RssUrlForProductUpdateDefault"])); } }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/rss/productupdate64.xml")]
         public string RssUrlForProductUpdateDefault64Bit { get { return ((string)(this["RssUrlForProductUpdateDefault64Bit"])); } }
         
