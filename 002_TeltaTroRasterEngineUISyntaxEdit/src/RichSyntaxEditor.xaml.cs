@@ -171,10 +171,8 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
         public void InvalidateSyntax()
         {
             string allText = new TextRange(exprRTB.Document.ContentStart, exprRTB.Document.ContentEnd).Text;
-            // This is a symbol offset, not a character count as in TextChangedHandler;
-            // UpdateTextBoxSyntax walks the pointer until the text before the caret matches
-            // caretPos characters.
-            int caretPos = exprRTB.Document.ContentStart.GetOffsetToPosition(exprRTB.CaretPosition);
+            // A character count, as in TextChangedHandler; the caret is put back by text length.
+            int caretPos = new TextRange(exprRTB.Document.ContentStart, exprRTB.CaretPosition).Text.Length;
 
             InvalidateSyntax(allText, caretPos);
         }
@@ -735,9 +733,9 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
                 return;
             }
             string exprStr = new TextRange(exprRTB.Document.ContentStart, exprRTB.Document.ContentEnd).Text;
-            // caretPos is a symbol offset taken before the replace; after the text changes length,
-            // the caret is placed by character count, so it can move.
-            int caretPos = exprRTB.Document.ContentStart.GetOffsetToPosition(exprRTB.CaretPosition);
+            // caretPos is a character count taken before the replace; the caret keeps that count,
+            // so it does not follow a change of length before it.
+            int caretPos = new TextRange(exprRTB.Document.ContentStart, exprRTB.CaretPosition).Text.Length;
             // Every occurrence is replaced, including ones that are part of longer words or that
             // sit inside quotes.
             string modifiedExprStr = exprStr.Replace(oldWord, newWord);

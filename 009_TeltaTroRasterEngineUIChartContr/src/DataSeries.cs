@@ -1023,7 +1023,8 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
             // Copies DataPoints on every call.
             List<PointWithData> list = DataPoints.ToList();
             // The search compares X only, so DataPoints must be sorted by X and Y is ignored.
-            // DataPoints must hold at least one point, since an empty list is indexed at -1 below.
+            // An empty series has no nearest point.
+            if (list.Count == 0) { return null; }
             int nearestIndex = list.BinarySearch(new PointWithData(point));
 
             // A miss gives the complement of the insertion index, which is the first point with
@@ -1056,7 +1057,7 @@ namespace TeltaTro.RasterEngine.UI.ChartControl
             // Searches the tree built from DataPoints in data coordinates, comparing both X and Y.
             // The result is a new object, so Data is not returned.
             Point2D p = _kdTree.Nearest(new Point2D(point));
-            return new PointWithData(p.X, p.Y);
+            return p == null ? null : new PointWithData(p.X, p.Y);
         }
     }
 }

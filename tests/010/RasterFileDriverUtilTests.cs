@@ -70,5 +70,15 @@ namespace Tests.RasterHelpers
                 Assert.StartsWith(capabilities.Name + " (", entries[i][0]);
             }
         }
+
+        [Fact]
+        public void SingleBandWriteKeepsDriversWithoutMultipleBands()
+        {
+            var names = RasterFileDriverUtil.GetAllWriteFormatsDrivers(RasterFieldType.Continuous, out var filter, true, FieldBandFilterMode.SingleBand)
+                .Select(d => d.Capabilities.Name).ToList();
+
+            Assert.Contains("ESRI ASCII Grid", names);
+            Assert.Contains("GeoTiff Image", names);
+        }
     }
 }

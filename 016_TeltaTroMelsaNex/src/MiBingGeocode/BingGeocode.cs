@@ -255,6 +255,7 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
                     // manager's credentials. A second failure goes to the outer catch.
                     if (webresponse != null && webresponse.StatusCode == HttpStatusCode.ProxyAuthenticationRequired)
                     {
+                        webresponse.Close();
                         webrequest = CreateWebRequest(stringBuilder.ToString(), (int)connTimeout, readWriteTimeOut);
                         SetCredentialManager(stringBuilder.ToString(), webrequest);
                         response = webrequest.GetResponse() as HttpWebResponse;
@@ -308,7 +309,7 @@ namespace TeltaTro.MelsaNex.MiBingGeocode
             }
             catch (WebException ex)
             {
-                var webresponse = ex.Response as HttpWebResponse;
+                using (var webresponse = ex.Response as HttpWebResponse)
                 if (webresponse != null && webresponse.StatusCode == HttpStatusCode.Unauthorized)
                     ErrorMsg = Environment.NewLine + Environment.NewLine + Resources.InvalidBingKeyMessage;
                 else

@@ -528,13 +528,7 @@ namespace TeltaTro.RasterEngine.UI.Helpers
                             }
                             break;
                         case FieldBandFilterMode.SingleBand:
-                            // SingleBand uses the same test as MultiBand, so a driver stays listed
-                            // if it supports multiple fields or multiple bands.
-                            if ((!RasterDriverUtil.GetDriverCapabilities(i).SupportsMultipleField) && (!RasterDriverUtil.GetDriverCapabilities(i).SupportsMultipleBand))
-                            {
-                                addFormat = false;
-                                continue;
-                            }
+                            // Every driver can write a single band, so none is dropped.
                             break;
                         default:
                             break;
